@@ -1,0 +1,46 @@
+namespace FDEForBitlocker.Install
+{
+    public abstract class InstallStatus
+    {
+        protected bool Sucessful;
+        protected string Reason;
+        public bool IsSucessful { get { return Sucessful; } }
+        public string Message { get { return Reason; } }
+    }
+    public class InstallFailed : InstallStatus
+    {
+        public InstallFailed( string reason)
+        {
+            Sucessful = false;
+            Reason = reason;
+        }
+    }
+    public class InstallSucessful : InstallStatus
+    {
+        public bool SoftwareEnabled { get; set; }
+        public InstallSucessful(bool software)
+        {
+            Sucessful = true;
+            SoftwareEnabled = software;
+        }
+    }
+    public class InstallAlreadyInstalled : InstallStatus
+    {
+        public InstallAlreadyInstalled() { Sucessful = true; }
+    }
+    public class InstallFDEAlreadyInstalled : InstallAlreadyInstalled
+    {
+        public InstallFDEAlreadyInstalled()
+            : base()
+        {
+        }
+    }
+    public class InstallLanraLioAlreadyInstalled : InstallAlreadyInstalled
+    {
+        public InstallLanraLioAlreadyInstalled() { }
+    }
+    public class Install3rdPartyInstalled : InstallAlreadyInstalled
+    {
+        public Install3rdPartyInstalled() { }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using CydaNia;
+
+namespace CydaNia
+{
+    class Product
+    {
+        public const String LogNamePipe = "\\\\.\\pipe\\TMFDELOG_NamedPipe";
+    }
+}

@@ -1,0 +1,527 @@
+using System;
+
+namespace CydaNia.Policy
+{
+    public class PolicyNames
+    {
+        public static int FindEnumForPolicy(string applicationname, string policyName)
+        {
+            switch (policyName)
+            {
+                case "BLACKBERRY_ALLOW_BCC_RECIPIENTS": return 60111;
+                case "BLACKBERRY_ALLOW_BROWSER": return 60202;
+                case "BLACKBERRY_ALLOW_EXTERNAL_CONNECTIONS": return 60515;
+                case "BLACKBERRY_ALLOW_INTERNAL_CONNECTIONS": return 60514;
+                case "BLACKBERRY_ALLOW_OUTGOING_CALL_WHEN_LOCKED": return 60526;
+                case "BLACKBERRY_ALLOW_PEER_TO_PEER_MESSAGES": return 60102;
+                case "BLACKBERRY_ALLOW_PHONE": return 60201;
+                case "BLACKBERRY_ALLOW_RESETTING_OF_IDLE_TIMER": return 60552;
+                case "BLACKBERRY_ALLOW_SCREEN_SHOT_CAPTURE": return 60554;
+                case "BLACKBERRY_ALLOW_SMART_CARD_PASSWORD_CACHING": return 60536;
+                case "BLACKBERRY_ALLOW_SMS": return 60110;
+                case "BLACKBERRY_ALLOW_SPLIT_PIPE_CONNECTIONS": return 60516;
+                case "BLACKBERRY_ALLOW_THIRD_PARTY_APPS_TO_USE_SERIAL_PORT": return 60512;
+                case "BLACKBERRY_BLACKBERRY_SMART_CARD_READER_POLICIES": return 60900;
+                case "BLACKBERRY_BLUETOOTH_POLICIES": return 60700;
+                case "BLACKBERRY_CAMERA_POLICIES": return 61000;
+                case "BLACKBERRY_CERTIFICATE_STATUS_CACHE_TIMEOUT": return 60509;
+                case "BLACKBERRY_CERTIFICATE_STATUS_MAXIMUM_EXPIRY_TIME": return 60521;
+                case "BLACKBERRY_COMMON_POLICIES": return 60300;
+                case "BLACKBERRY_CONTENT_PROTECTION_STRENGTH": return 60513;
+                case "BLACKBERRY_DEFAULT_BROWSER_CONFIG_UID": return 60115;
+                case "BLACKBERRY_DESKTOP_BACKUP": return 60533;
+                case "BLACKBERRY_DEVICE_ONLY_ITEMS": return 60100;
+                case "BLACKBERRY_DISABLE_3DES_TRANSPORT_CRYPTO": return 60529;
+                case "BLACKBERRY_DISABLE_BLUETOOTH": return 60701;
+                case "BLACKBERRY_DISABLE_CAMERA": return 61001;
+                case "BLACKBERRY_DISABLE_CUT_COPY_PASTE": return 60523;
+                case "BLACKBERRY_DISABLE_EXTERNAL_MEMORY": return 60542;
+                case "BLACKBERRY_DISABLE_FILE_TRANSFER": return 60703;
+                case "BLACKBERRY_DISABLE_FORWARDING_BETWEEN_SERVICES": return 60525;
+                case "BLACKBERRY_DISABLE_GEO_TAGGING_OF_PHOTOS": return 60556;
+                case "BLACKBERRY_DISABLE_GPS": return 60537;
+                case "BLACKBERRY_DISABLE_INVALID_CERTIFICATE_USE": return 60517;
+                case "BLACKBERRY_DISABLE_IP_MODEM": return 60535;
+                case "BLACKBERRY_DISABLE_KEY_STORE_BACKUP": return 60520;
+                case "BLACKBERRY_DISABLE_MEDIA_MANAGER": return 60545;
+                case "BLACKBERRY_DISABLE_MESSAGE_NORMAL_SEND": return 60505;
+                case "BLACKBERRY_DISABLE_PEER_TO_PEER_NORMAL_SEND": return 60506;
+                case "BLACKBERRY_DISABLE_PERSISTED_PLAIN_TEXT": return 60530;
+                case "BLACKBERRY_DISABLE_PUBLIC_PHOTO_SHARING_APPLICATIONS": return 60555;
+                case "BLACKBERRY_DISABLE_PUBLIC_SOCIAL_NETWORKING_APPLICATIONS": return 60561;
+                case "BLACKBERRY_DISABLE_RADIO_WHEN_CRADLED": return 60524;
+                case "BLACKBERRY_DISABLE_REVOKED_CERTIFICATE_USE": return 60504;
+                case "BLACKBERRY_DISABLE_SECURITY_DATA_LOW_SECURITY": return 60507;
+                case "BLACKBERRY_DISABLE_SMART_PASSWORD_ENTRY": return 60546;
+                case "BLACKBERRY_DISABLE_STALE_CERTIFICATE_STATUS_CHECKS": return 60541;
+                case "BLACKBERRY_DISABLE_STALE_STATUS_USE": return 60522;
+                case "BLACKBERRY_DISABLE_UNTRUSTED_CERTIFICATE_USE": return 60503;
+                case "BLACKBERRY_DISABLE_UNVERIFIED_CERTIFICATE_USE": return 60534;
+                case "BLACKBERRY_DISABLE_UNVERIFIED_CRLS": return 60527;
+                case "BLACKBERRY_DISABLE_USB_MASS_STORAGE": return 60543;
+                case "BLACKBERRY_DISABLE_VIDEO_RECORDER": return 61002;
+                case "BLACKBERRY_DISABLE_VPN_USER_PROFILES": return 60824;
+                case "BLACKBERRY_DISABLE_WEAK_CERTIFICATE_USE": return 60518;
+                case "BLACKBERRY_DISALLOW_THIRD_PARTY_APPLIATION_DOWNLOADS": return 60510;
+                case "BLACKBERRY_DURESS_NOTIFICATION_ADDRESS": return 60405;
+                case "BLACKBERRY_ENABLE_LONG_TERM_TIMEOUT": return 60109;
+                case "BLACKBERRY_ENABLE_VPN": return 60801;
+                case "BLACKBERRY_ENABLE_WAP_CONFIG": return 60114;
+                case "BLACKBERRY_EXTERNAL_FILE_SYSTEM_ENCRYPTION_LEVEL": return 60544;
+                case "BLACKBERRY_FIPS_LEVEL": return 60562;
+                case "BLACKBERRY_FIREWALL_WHITELIST_ADDRESSES": return 60558;
+                case "BLACKBERRY_FORBIDDEN_PASSWORDS": return 60407;
+                case "BLACKBERRY_FORCE_CONTENT_PROTECTION_OF_MASTER_KEYS": return 60538;
+                case "BLACKBERRY_FORCE_ERASE_ALL_KEYS_ON_DISCONNECT_TIMEOUT": return 60908;
+                case "BLACKBERRY_FORCE_INCLUDE_ADDRESS_BOOK_IN_CONTENT_PROTECTION": return 60540;
+                case "BLACKBERRY_FORCE_LED_BLINKING_WHEN_MICROPHONE_IS_ON": return 60539;
+                case "BLACKBERRY_FORCE_LOCK_WHEN_HOLSTERED": return 60511;
+                case "BLACKBERRY_FORCE_MEMORY_CLEAN_WHEN_HOLSTERED": return 60603;
+                case "BLACKBERRY_FORCE_MEMORY_CLEAN_WHEN_IDLE": return 60602;
+                case "BLACKBERRY_FORCE_SMART_CARD_TWO_FACTOR_AUTHENTICATION": return 60502;
+                case "BLACKBERRY_FORCE_SMART_CARD_TWO_FACTOR_CHALLENGE_RESPONSE": return 60547;
+                case "BLACKBERRY_GLOBAL_POLICIES": return 60200;
+                case "BLACKBERRY_GROUP_APPLIES_TO_BLACKBERRY": return 60000;
+                case "BLACKBERRY_HOME_PAGE_ADDRESS": return 60112;
+                case "BLACKBERRY_HOME_PAGE_ADDRESS_IS_READ_ONLY": return 60113;
+                case "BLACKBERRY_KEY_STORE_PASSWORD_MAXIMUM_TIMEOUT": return 60508;
+                case "BLACKBERRY_LOCK_ON_SMART_CARD_REMOVAL": return 60501;
+                case "BLACKBERRY_LOCK_OWNER_INFO": return 60301;
+                case "BLACKBERRY_MAX_BLUETOOTH_ENCRYPTION_KEY_REGEN_PERIOD": return 60909;
+                case "BLACKBERRY_MAX_BLUETOOTH_TRAFFIC_INACTIVITY_TIMEOUT": return 60904;
+                case "BLACKBERRY_MAX_SMART_CARD_AUTH_CERT_STATUS_CHECK_PERIOD": return 60559;
+                case "BLACKBERRY_MAXIMUM_BLACKBERRY_DISCONNECTED_TIMEOUT": return 60902;
+                case "BLACKBERRY_MAXIMUM_BLACKBERRY_LONG_TERM_TIMEOUT": return 60903;
+                case "BLACKBERRY_MAXIMUM_BLUETOOTH_RANGE": return 60907;
+                case "BLACKBERRY_MAXIMUM_CONNECTION_HEARTBEAT_PERIOD": return 60901;
+                case "BLACKBERRY_MAXIMUM_NUMBER_OF_BLACKBERRY_TRANSACTIONS": return 60906;
+                case "BLACKBERRY_MAXIMUM_PASSWORD_AGE": return 60106;
+                case "BLACKBERRY_MAXIMUM_PASSWORD_HISTORY": return 60404;
+                case "BLACKBERRY_MAXIMUM_SECURITY_TIMEOUT": return 60105;
+                case "BLACKBERRY_MAXIMUM_SMART_CARD_NOT_PRESENT_TIMEOUT": return 60905;
+                case "BLACKBERRY_MEMORY_CLEANER_MAXIMUM_IDLE_TIME": return 60601;
+                case "BLACKBERRY_MEMORY_CLEANER_POLICIES": return 60600;
+                case "BLACKBERRY_MESSAGE_CLASSIFICATION_TITLE": return 60557;
+                case "BLACKBERRY_MINIMAL_ENCRYPTION_KEY_STORE_SECURITY_LEVEL": return 60532;
+                case "BLACKBERRY_MINIMAL_SIGNING_KEY_STORE_SECURITY_LEVEL": return 60531;
+                case "BLACKBERRY_MINIMUM_PASSWORD_LENGTH": return 60103;
+                case "BLACKBERRY_PASSWORD_PATTERN_CHECKS": return 60108;
+                case "BLACKBERRY_PASSWORD_POLICIES": return 60400;
+                case "BLACKBERRY_PASSWORD_REQUIRED": return 60101;
+                case "BLACKBERRY_PASSWORD_REQUIRED_FOR_APPLICATION_DOWNLOAD": return 60551;
+                case "BLACKBERRY_PERIODIC_CHALLENGE_TIME": return 60406;
+                case "BLACKBERRY_REMOTE_WIPE_RESET_TO_FACTORY_DEFAULTS": return 60553;
+                case "BLACKBERRY_REQUIRE_ENCRYPTION": return 60702;
+                case "BLACKBERRY_REQUIRE_SECURE_APB_MESSAGES": return 60550;
+                case "BLACKBERRY_REQUIRED_PASSWORD_PATTERN": return 60549;
+                case "BLACKBERRY_SECURE_WIPE_IF_LOW_BATTERY": return 60548;
+                case "BLACKBERRY_SECURITY_POLICIES": return 60500;
+                case "BLACKBERRY_SECURITY_SERVICE_COLORS": return 60528;
+                case "BLACKBERRY_SECURITY_TRANSCODER_COD_FILE_HASHES": return 60560;
+                case "BLACKBERRY_SET_MAXIMUM_PASSWORD_ATTEMPTS": return 60402;
+                case "BLACKBERRY_SET_OWNER_INFO": return 60302;
+                case "BLACKBERRY_SET_OWNER_NAME": return 60303;
+                case "BLACKBERRY_SET_PASSWORD_TIMEOUT": return 60401;
+                case "BLACKBERRY_SUPPRESS_PASSWORD_ECHO": return 60403;
+                case "BLACKBERRY_TRUSTED_CERTIFICATE_THUMBPRINTS": return 60519;
+                case "BLACKBERRY_USE_VPN_XAUTH": return 60813;
+                case "BLACKBERRY_USER_CAN_CHANGE_TIMEOUT": return 60107;
+                case "BLACKBERRY_USER_CAN_DISABLE_PASSWORD": return 60104;
+                case "BLACKBERRY_VPN_ALLOW_HANDHELD_CHANGES": return 60802;
+                case "BLACKBERRY_VPN_ALLOW_PASSWORD_SAVE": return 60820;
+                case "BLACKBERRY_VPN_DISABLE_PROMPT_FOR_CREDENTIALS_RE_ENTRY": return 60823;
+                case "BLACKBERRY_VPN_DNS_CONFIGURATION": return 60809;
+                case "BLACKBERRY_VPN_DOMAIN_NAME": return 60812;
+                case "BLACKBERRY_VPN_GATEWAY_ADDRESS": return 60804;
+                case "BLACKBERRY_VPN_GROUP_NAME": return 60805;
+                case "BLACKBERRY_VPN_GROUP_PASSWORD": return 60806;
+                case "BLACKBERRY_VPN_IKE_CIPHER": return 60816;
+                case "BLACKBERRY_VPN_IKE_DH_GROUP": return 60815;
+                case "BLACKBERRY_VPN_IKE_HASH": return 60817;
+                case "BLACKBERRY_VPN_IPSEC_CIPHER_AND_HASH": return 60819;
+                case "BLACKBERRY_VPN_MIN_CERT_ENCRYPTION_KEY_SECURITY_LEVEL": return 60825;
+                case "BLACKBERRY_VPN_NAT_KEEP_ALIVE": return 60821;
+                case "BLACKBERRY_VPN_PASSWORD_HIDDEN_ON_INPUT": return 60822;
+                case "BLACKBERRY_VPN_PFS": return 60818;
+                case "BLACKBERRY_VPN_POLICIES": return 60800;
+                case "BLACKBERRY_VPN_PRIMARY_DNS": return 60810;
+                case "BLACKBERRY_VPN_SECONDARY_DNS": return 60811;
+                case "BLACKBERRY_VPN_USER_NAME": return 60807;
+                case "BLACKBERRY_VPN_USER_PASSWORD": return 60808;
+                case "BLACKBERRY_VPN_VENDOR_TYPE": return 60803;
+                case "BLACKBERRY_VPN_XAUTH_TYPE": return 60814;
+                case "TM_FDE_ACCOUNTLOCKOUTACTION": return 19017;
+                case "TM_FDE_ACCOUNTLOCKOUTPERIOD": return 19004;
+                case "TM_FDE_ALLOWAUTODEVICEASSIGNMENT": return 19142;
+                case "TM_FDE_ALLOWEDAUTHENTICATIONMETHODS": return 19163;
+                case "TM_FDE_ALLOWEDCHARACTERTYPES": return 19019;
+                case "TM_FDE_ALLOWEMERGENCYCALL": return 19005;
+                case "TM_FDE_ALLOWUSERRECOVERY": return 19143;
+                case "TM_FDE_ALLOWUSERTOCHANGEWIFI": return 19158;
+                case "TM_FDE_ALLOWUSERTOUNINSTALL": return 19030;
+                case "TM_FDE_CANCONTAINUSERID": return 19020;
+                case "TM_FDE_CASESENSITIVE": return 19021;
+                case "TM_FDE_CHANGEPASSWORDEVERY": return 19022;
+                case "TM_FDE_CLIENT_ALL": return 19029;
+                case "TM_FDE_CLIENT_CLIENT": return 19141;
+                case "TM_FDE_COMMON": return 19000;
+                case "TM_FDE_CONSECUTIVECHARSALLOWED": return 19023;
+                case "TM_FDE_DEADMANSWITCH": return 19006;
+                case "TM_FDE_DEVICELOCKEDACTION": return 19007;
+                case "TM_FDE_DOMAINAUTHENTICATION": return 19149;
+                case "TM_FDE_ENCRYPTDEVICE": return 19145;
+                case "TM_FDE_ENCRYPTION_CLIENT": return 19144;
+                case "TM_FDE_ENCRYPTION_KEYSIZE": return 19159;
+                case "TM_FDE_ENCRYPTION_ONLYUSEDSPACE": return 19160;
+                case "TM_FDE_ENABLETOCHANGEBGCOLOR": return 19170;
+                case "TM_FDE_SETBGCOLORRED": return 19171;
+                case "TM_FDE_SETBGCOLORGREEN": return 19172;
+                case "TM_FDE_SETBGCOLORBLUE": return 19173;
+                case "TM_FDE_ENABLETOCHANGBANNER": return 19174;
+                case "TM_FDE_LOGINBANNER": return 19175;
+                case "TM_FDE_ENCRYPTION_ALL": return 19001;
+                case "TM_FDE_ENCRYPTION_PPC": return 19383;
+                case "TM_FDE_ENCRYPTIONKEYUSED": return 19031;
+                case "TM_FDE_FAILEDATTEMPTSALLOWED": return 19008;
+                case "TM_FDE_IFFOUND": return 19009;
+                case "TM_FDE_LEGALNOTICE": return 19010;
+                case "TM_FDE_LEGALNOTICEDISPLAYTIME": return 19011;
+                case "TM_FDE_LEGALNOTICETEXT": return 19013;
+                case "TM_FDE_LOCKDEVICETIMEDELAY": return 19014;
+                case "TM_FDE_LOGFILESIZE": return 19147;
+                case "TM_FDE_LOGGING_PPC": return 19390;
+                case "TM_FDE_LOGGING_CLIENT": return 19146;
+                case "TM_FDE_LOGIN_ALL": return 19003;
+                case "TM_FDE_LOGIN_PPC": return 19392;
+                case "TM_FDE_LOGIN_CLIENT": return 19148;
+                case "TM_FDE_METHOD": return 19154;
+                case "TM_FDE_MINIMUMLENGTH": return 19024;
+                case "TM_FDE_NUMBEROFQUESTIONS": return 19168;
+                case "TM_FDE_OCSPCACERTIFICATES": return 19412;
+                case "TM_FDE_OCSPEXPIREDCERTIFICATESTATUSACTION": return 19415;
+                case "TM_FDE_OCSPGRACE": return 19403;
+                case "TM_FDE_OCSPRESPONDERCERTIFICATE": return 19432;
+                case "TM_FDE_OCSPRESPONDERS": return 19430;
+                case "TM_FDE_OCSPRESPONDERURL": return 19431;
+                case "TM_FDE_OCSPREVOKEDCERTIFICATESTATUSACTION": return 19416;
+                case "TM_FDE_OCSPSHOWSUCCESS": return 19413;
+                case "TM_FDE_OCSPUNKNOWNCERTIFICATESTATUSACTION": return 19414;
+                case "TM_FDE_OCSPVALIDATION": return 19402;
+                case "TM_FDE_PASSWORD_PPC": return 19398;
+                case "TM_FDE_PASSWORD_CLIENT": return 19162;
+                case "TM_FDE_PASSWORD_ALL": return 19018;
+                case "TM_FDE_PASSWORDHISTORYRETENTION": return 19025;
+                case "TM_FDE_PC": return 19131;
+                case "TM_FDE_PERSONALCHALLENGE": return 19155;
+                case "TM_FDE_PPC": return 19382;
+                case "TM_FDE_PPCACCOUNTLOCKOUTACTION": return 19397;
+                case "TM_FDE_PPCAUTHENTICATIONMETHODS": return 19399;
+                case "TM_FDE_PPCDEVICETIMEOUT": return 19393;
+                case "TM_FDE_PPCENCRYPTAPPOINTMENTS": return 19384;
+                case "TM_FDE_PPCENCRYPTCONTACTS": return 19385;
+                case "TM_FDE_PPCENCRYPTDEVICE": return 19386;
+                case "TM_FDE_PPCENCRYPTEMAIL": return 19387;
+                case "TM_FDE_PPCENCRYPTOTHERDATABASES": return 19388;
+                case "TM_FDE_PPCENCRYPTTASKS": return 19389;
+                case "TM_FDE_PPCERASEMEDIAONWIPE": return 19500;
+                case "TM_FDE_PPCLAUNCHAFTERLOGIN": return 19394;
+                case "TM_FDE_PPCLOGFILESIZE": return 19391;
+                case "TM_FDE_REMEMBERUSERBETWEENLOGINS": return 19015;
+                case "TM_FDE_REQUIREHOWMANYCHARS": return 19026;
+                case "TM_FDE_REQUIREHOWMANYNUMBERS": return 19027;
+                case "TM_FDE_REQUIREHOWMANYSPECIALS": return 19028;
+                case "TM_FDE_SELFHELP": return 19153;
+                case "TM_FDE_SMTPSERVER": return 19156;
+                case "TM_FDE_SOURCEEMAIL": return 19157;
+                case "TM_FDE_SUPPORTINFO": return 19016;
+                case "TM_FDE_THEME": return 19169;
+                case "TM_FDE_TOKENAUTHENTICATION": return 19401;
+                case "TM_FDE_TOKENPASSTHRU": return 19410;
+                case "TM_FDE_TOKENREMOVAL": return 19411;
+                case "LANRALIO_ACCOUNTLOCKOUTACTION": return 5403;
+                case "LANRALIO_ACCOUNTLOCKOUTPERIOD": return 5402;
+                case "LANRALIO_ALLOWEDAUTHENTICATIONMETHODS": return 5026;
+                case "LANRALIO_ALLOWEDCHARACTERTYPES": return 5014;
+                case "LANRALIO_ALLOWUSERADMINISTRATIONACCESS": return 5143;
+                case "LANRALIO_ALLOWUSERTOUNINSTALL": return 5702;
+                case "LANRALIO_AUTHENTICATION": return 5000;
+                case "LANRALIO_CANCONTAINUSERID": return 5015;
+                case "LANRALIO_CASESENSITIVE": return 5016;
+                case "LANRALIO_CHANGEPASSWORDEVERY": return 5017;
+                case "LANRALIO_COMMUNICATIONS": return 5400;
+                case "LANRALIO_COMPUTER": return 5700;
+                case "LANRALIO_CONSECUTIVECHARSALLOWED": return 5018;
+                case "LANRALIO_DEADMANSWITCH": return 5701;
+                case "LANRALIO_DOMAINAUTHENTICATION": return 5050;
+                case "LANRALIO_FAILEDATTEMPTSALLOWED": return 5010;
+                case "LANRALIO_IFFOUND": return 5405;
+                case "LANRALIO_INFORMATION": return 5404;
+                case "LANRALIO_LEGALNOTICE": return 5406;
+                case "LANRALIO_LEGALNOTICEDISPLAYTIME": return 5407;
+                case "LANRALIO_LEGALNOTICETEXT": return 5408;
+                case "LANRALIO_LOCALLOGIN": return 5001;
+                case "LANRALIO_LOCKDEVICETIMEDELAY": return 5012;
+                case "LANRALIO_MINIMUMLENGTH": return 5019;
+                case "LANRALIO_NETWORKLOGIN": return 5002;
+                case "LANRALIO_NUMBEROFQUESTIONS": return 5028;
+                case "LANRALIO_OCSPCACERTIFICATES": return 5103;
+                case "LANRALIO_OCSPEXPIREDCERTIFICATESTATUSACTION": return 5106;
+                case "LANRALIO_OCSPGRACE": return 5101;
+                case "LANRALIO_OCSPRESPONDERCERTIFICATE": return 5110;
+                case "LANRALIO_OCSPRESPONDERS": return 5108;
+                case "LANRALIO_OCSPRESPONDERURL": return 5109;
+                case "LANRALIO_OCSPREVOKEDCERTIFICATESTATUSACTION": return 5107;
+                case "LANRALIO_OCSPSHOWSUCCESS": return 5104;
+                case "LANRALIO_OCSPUNKNOWNCERTIFICATESTATUSACTION": return 5105;
+                case "LANRALIO_OCSPVALIDATION": return 5100;
+                case "LANRALIO_PASSWORDHISTORYRETENTION": return 5020;
+                case "LANRALIO_PERSONALCHALLENGE": return 5029;
+                case "LANRALIO_REMEMBERUSERBETWEENLOGINS": return 5013;
+                case "LANRALIO_REQUIREHOWMANYCHARS": return 5021;
+                case "LANRALIO_REQUIREHOWMANYLOWERS": return 5025;
+                case "LANRALIO_REQUIREHOWMANYNUMBERS": return 5022;
+                case "LANRALIO_REQUIREHOWMANYSPECIALS": return 5023;
+                case "LANRALIO_REQUIREHOWMANYUPPERS": return 5024;
+                case "LANRALIO_RSAAUTHENTICATION": return 5051;
+                case "LANRALIO_SELFHELP": return 5027;
+                case "LANRALIO_SUPPORTINFO": return 5409;
+                case "LANRALIO_SYNCINTERVAL": return 5401;
+                case "LANRALIO_TOKENAUTHENTICATION": return 5003;
+                case "LANRALIO_TOKENPASSTHRU": return 5102;
+                case "FILEENCRYPTION_ALLOWEDCHARACTERTYPES":
+                case "FILEARMOR_ALLOWEDCHARACTERTYPES": return 4101;
+                case "FILEENCRYPTION_ALLOWEDENCRYPTIONMETHOD":
+                case "FILEARMOR_ALLOWEDENCRYPTIONMETHOD": return 4208;
+                case "FILEENCRYPTION_ALLOWEDUSBDEVICES":
+                case "FILEARMOR_ALLOWEDUSBDEVICES": return 4304;
+                case "FILEENCRYPTION_ALLOWSECUREDELETE":
+                case "FILEARMOR_ALLOWSECUREDELETE": return 4209;
+                case "FILEENCRYPTION_CANCONTAINUSERID":
+                case "FILEARMOR_CANCONTAINUSERID": return 4102;
+                case "FILEENCRYPTION_CHANGEPASSWORDEVERY":
+                case "FILEARMOR_CHANGEPASSWORDEVERY": return 4124;
+                case "FILEENCRYPTION_CONSECUTIVECHARSALLOWED":
+                case "FILEARMOR_CONSECUTIVECHARSALLOWED": return 4103;
+                case "FILEENCRYPTION_DEVICELOCKEDACTION":
+                case "FILEARMOR_DEVICELOCKEDACTION": return 4001;
+                case "FILEENCRYPTION_DISABLEOPTICALDRIVE":
+                case "FILEARMOR_DISABLEOPTICALDRIVE": return 4207;
+                case "FILEENCRYPTION_DISABLEUSBDRIVE":
+                case "FILEARMOR_DISABLEUSBDRIVE": return 4303;
+                case "FILEENCRYPTION_ENCRYPTION":
+                case "FILEARMOR_ENCRYPTION": return 4200;
+                case "FILEENCRYPTION_ENCRYPTIONKEYUSED":
+                case "FILEARMOR_ENCRYPTIONKEYUSED": return 4205;
+                case "FILEENCRYPTION_FAILEDATTEMPTSALLOWED":
+                case "FILEARMOR_FAILEDATTEMPTSALLOWED": return 4002;
+                case "FILEENCRYPTION_FOLDERSTOENCRYPTONREMOVABLEMEDIA":
+                case "FILEARMOR_FOLDERSTOENCRYPTONREMOVABLEMEDIA": return 4302;
+                case "FILEENCRYPTION_FORCETALKINGTOSERVER":
+                case "FILEARMOR_FORCETALKINGTOSERVER": return 4122;
+                case "FILEENCRYPTION_FULLYENCRYPTDEVICE":
+                case "FILEARMOR_FULLYENCRYPTDEVICE": return 4301;
+                case "FILEENCRYPTION_LOCKDEVICETIMEDELAY":
+                case "FILEARMOR_LOCKDEVICETIMEDELAY": return 4003;
+                case "FILEENCRYPTION_LOGIN":
+                case "FILEARMOR_LOGIN": return 4000;
+                case "FILEENCRYPTION_MINIMUMLENGTH":
+                case "FILEARMOR_MINIMUMLENGTH": return 4104;
+                case "FILEENCRYPTION_PASSWORD":
+                case "FILEARMOR_PASSWORD": return 4100;
+                case "FILEENCRYPTION_PASSWORDHISTORYRETENTION":
+                case "FILEARMOR_PASSWORDHISTORYRETENTION": return 4119;
+                case "FILEENCRYPTION_PHYSICALTOKENREQUIRED":
+                case "FILEARMOR_PHYSICALTOKENREQUIRED": return 4118;
+                case "FILEENCRYPTION_REMEMBERUSERBETWEENLOGINS":
+                case "FILEARMOR_REMEMBERUSERBETWEENLOGINS": return 4004;
+                case "FILEENCRYPTION_REMOVABLEMEDIA":
+                case "FILEARMOR_REMOVABLEMEDIA": return 4300;
+                case "FILEENCRYPTION_REQUIREHOWMANYCHARS":
+                case "FILEARMOR_REQUIREHOWMANYCHARS": return 4115;
+                case "FILEENCRYPTION_REQUIREHOWMANYNUMBERS":
+                case "FILEARMOR_REQUIREHOWMANYNUMBERS": return 4116;
+                case "FILEENCRYPTION_REQUIREHOWMANYSPECIALS":
+                case "FILEARMOR_REQUIREHOWMANYSPECIALS": return 4117;
+                case "FILEENCRYPTION_SPECIFYFOLDERSTOENCRYPT":
+                case "FILEARMOR_SPECIFYFOLDERSTOENCRYPT": return 4206;
+                case "FILEENCRYPTION_USERNAMECASESENSITIVE":
+                case "FILEARMOR_USERNAMECASESENSITIVE": return 4005;
+                case "FILEENCRYPTION_DOMAINAUTHENTICATION":
+                case "FILEARMOR_DOMAINAUTHENTICATION": return 4006;
+                case "FILEENCRYPTION_AUTHENTICATIONMETHODS_CLIENT_LOGIN":
+                case "FILEARMOR_AUTHENTICATIONMETHODS_CLIENT_LOGIN": return 4007;
+                case "FILEENCRYPTION_LEGALNOTICE":
+                case "FILEARMOR_LEGALNOTICE": return 4008;
+                case "FILEENCRYPTION_LEGALNOTICEDISPLAYTIME":
+                case "FILEARMOR_LEGALNOTICEDISPLAYTIME": return 4009;
+                case "FILEENCRYPTION_LEGALNOTICETEXT":
+                case "FILEARMOR_LEGALNOTICETEXT": return 4010;
+                case "KEYARMOR_ACTIONDUETONOCONTACT": return 90203;
+                case "KEYARMOR_ALLOWEDCHARACTERTYPES": return 90004;
+                case "KEYARMOR_ANTIVIRUS": return 90500;
+                case "KEYARMOR_AUTHENTICATIONMETHODS": return 90101;
+                case "KEYARMOR_CANCONTAINUSERID": return 90005;
+                case "KEYARMOR_CHANGEPASSWORDEVERY": return 90010;
+                case "KEYARMOR_CONSECUTIVECHARSALLOWED": return 90006;
+                case "KEYARMOR_DEADMANSWITCH": return 90303;
+                case "KEYARMOR_DEVICELOCKOUTACTION": return 90104;
+                case "KEYARMOR_FAILEDATTEMPTSALLOWED": return 90102;
+                case "KEYARMOR_IFFOUND": return 90402;
+                case "KEYARMOR_INACTIVITYTIMEOUT": return 90301;
+                case "KEYARMOR_INFECTEDFILEACTION": return 90501;
+                case "KEYARMOR_KEYARMOR": return 90300;
+                case "KEYARMOR_LEGALNOTICE": return 90404;
+                case "KEYARMOR_LOCKDEVICETIMEDELAY": return 90103;
+                case "KEYARMOR_LOGIN": return 90100;
+                case "KEYARMOR_MINIMUMLENGTH": return 90007;
+                case "KEYARMOR_MUSTBECONNECTTOPOLICYSERVER": return 90201;
+                case "KEYARMOR_NOTICEMESSAGES": return 90400;
+                case "KEYARMOR_NUMBEROFQUESTIONS": return 90111;
+                case "KEYARMOR_OFFLINETIMEBEFOREFORCEDCONNECTION": return 90202;
+                case "KEYARMOR_PASSWORD": return 90000;
+                case "KEYARMOR_PASSWORDHISTORYRETENTION": return 90008;
+                case "KEYARMOR_PERSONALCHALLENGE": return 90112;
+                case "KEYARMOR_POLICYSERVERCONNECTION": return 90200;
+                case "KEYARMOR_REAUTHENTICATETIME": return 90302;
+                case "KEYARMOR_REMEMBERUSERBETWEENLOGINS": return 90009;
+                case "KEYARMOR_REPAIRINFECTEDFILEFIRST": return 90502;
+                case "KEYARMOR_REQUIREHOWMANYCHARS": return 90001;
+                case "KEYARMOR_REQUIREHOWMANYNUMBERS": return 90002;
+                case "KEYARMOR_REQUIREHOWMANYSPECIALS": return 90003;
+                case "KEYARMOR_SECONDARYACTIONDUETONOCONTACT": return 90205;
+                case "KEYARMOR_SECONDARYACTIONPERIOD": return 90204;
+                case "KEYARMOR_SELFHELP": return 90110;
+                case "KEYARMOR_SHOWLEGALNOTICEONINSERTION": return 90401;
+                case "KEYARMOR_SUPPORTINFO": return 90403;
+                case "KEYARMOR_UPDATEFREQUENCY": return 90503;
+                case "KEYARMOR_UPDATESOURCE": return 90504;
+                case "KEYARMOR_USERNAMECASESENSITIVE": return 90106;
+                case "MOBILEFIREWALL_BLOCK_DOS_ATTACKS": return 8001;
+                case "MOBILEFIREWALL_DOS_ACTION": return 8008;
+                case "MOBILEFIREWALL_DOS_THRESHOLD_PER_PORT": return 8003;
+                case "MOBILEFIREWALL_PORT_NUMBER": return 8007;
+                case "MOBILEFIREWALL_PORT_STATUS": return 8006;
+                case "MOBILEFIREWALL_PORT_TO_MONITOR": return 8004;
+                case "MOBILEFIREWALL_PPC": return 8000;
+                case "MOBILEFIREWALL_SERVICE_NAME": return 8005;
+                case "MOBILEFIREWALL_SOUND_ALARM_ON_INTRUSION": return 8002;
+                case "MOBILESENTINEL_COLLECTDEVICEATTRIBUTESINTERVAL": return 3346;
+                case "MOBILESENTINEL_COLLECTDIRECTORYINFOINTERVAL": return 3347;
+                case "MOBILESENTINEL_COMMON": return 3018;
+                case "MOBILESENTINEL_COMPLIANCE_ALL": return 3019;
+                case "MOBILESENTINEL_COMPLIANCE_PPC": return 3226;
+                case "MOBILESENTINEL_COMPLIANCENETWORKADDRESS": return 3022;
+                case "MOBILESENTINEL_COMPLIANCENETWORKNETMASK": return 3023;
+                case "MOBILESENTINEL_COMPLIANCESERVERADDRESS": return 3024;
+                case "MOBILESENTINEL_DEVICEMANAGEMENT": return 3345;
+                case "MOBILESENTINEL_MOBILESENTINELSYNCINTERVAL": return 3101;
+                case "MOBILESENTINEL_NETWORKCOMPLIANCE": return 3021;
+                case "MOBILESENTINEL_PC": return 3100;
+                case "MOBILESENTINEL_PPC": return 3225;
+                case "MOBILESENTINEL_PPCAUTORESTOREOBJECT": return 3229;
+                case "MOBILESENTINEL_PPCAUTORESTOREOBJECTRUNFLAG": return 3230;
+                case "MOBILESENTINEL_PPCCOMPLIANCENETWORKRESTRICTION": return 3352;
+                case "MOBILESENTINEL_PPCCOMPLIANCEOBJECTLIST": return 3227;
+                case "MOBILESENTINEL_PPCDISABLEBLUETOOTH": return 3241;
+                case "MOBILESENTINEL_PPCDISABLECAMERA": return 3240;
+                case "MOBILESENTINEL_PPCDISABLENEWAPPS": return 3243;
+                case "MOBILESENTINEL_PPCDISABLEOBEX": return 3242;
+                case "MOBILESENTINEL_PPCOBJECTAUTORESTORE": return 3228;
+                case "MOBILESENTINEL_PPCOBJECTCOMPLIANCEINFO": return 3231;
+                case "MOBILESENTINEL_PPCOBJECTNAME": return 3232;
+                case "MOBILESENTINEL_PPCOBJECTVERSION": return 3233;
+                case "MOBILESENTINEL_PPCREMEDIATIONURL": return 3234;
+                case "MOBILESENTINEL_SERVICEPACKDOWNLOAD": return 3102;
+                case "MOBILESENTINEL_SERVICEPACKDOWNLOADBEGINHOUR": return 3103;
+                case "MOBILESENTINEL_SERVICEPACKDOWNLOADENDHOUR": return 3104;
+                case "MOBILESENTINEL_SYNCHRONIZATIONTIMEOUT": return 3020;
+                case "POLICYSERVER_ADDDEVICES": return 1001;
+                case "POLICYSERVER_ADDMODIFYGROUPS": return 1002;
+                case "POLICYSERVER_ADDUSERS": return 1003;
+                case "POLICYSERVER_ADDUSERSTOENTERPRISE": return 1009;
+                case "POLICYSERVER_ADMIN_CONSOLE": return 1200;
+                case "POLICYSERVER_ADMINISTRATOR": return 1000;
+                case "POLICYSERVER_CELLPHONEPDA": return 1401;
+                case "POLICYSERVER_CHANGEPOLICIES": return 1004;
+                case "POLICYSERVER_CONSOLETIMEOUT": return 1202;
+                case "POLICYSERVER_COPYPASTEGROUPS": return 1005;
+                case "POLICYSERVER_DISTINGUISHEDNAME": return 1301;
+                case "POLICYSERVER_DOMAINNAME": return 1305;
+                case "POLICYSERVER_EMAIL": return 1440;
+                case "POLICYSERVER_EMAILDOMAIN": return 1421;
+                case "POLICYSERVER_FAILEDLOGINLOCKOUTCOUNT": return 1203;
+                case "POLICYSERVER_HOSTNAME": return 1302;
+                case "POLICYSERVER_LDAPAUTHENTICATION": return 1300;
+                case "POLICYSERVER_LEGALNOTICE": return 1201;
+                case "POLICYSERVER_MESSAGE": return 1103;
+                case "POLICYSERVER_PDA": return 1400;
+                case "POLICYSERVER_PORTNUMBER": return 1303;
+                case "POLICYSERVER_PREWELCOMELABEL": return 1405;
+                case "POLICYSERVER_REMOVEDEVICES": return 1006;
+                case "POLICYSERVER_REMOVEGROUPS": return 1007;
+                case "POLICYSERVER_REMOVEUSERS": return 1008;
+                case "POLICYSERVER_REMOVEUSERSFROMENTERPRISE": return 1010;
+                case "POLICYSERVER_SERVERTYPE": return 1304;
+                case "POLICYSERVER_SMS": return 1420;
+                case "POLICYSERVER_SMTPSERVERNAME_POLICYSERVER_SMS": return 1422;
+                case "POLICYSERVER_SMTPSERVERNAME_POLICYSERVER_WELCOMEMESSAGE": return 1101;
+                case "POLICYSERVER_SMTPSERVERNAME_POLICYSERVER_EMAIL": return 1442;
+                case "POLICYSERVER_SOURCEEMAIL_POLICYSERVER_WELCOMEMESSAGE": return 1102;
+                case "POLICYSERVER_SOURCEEMAIL_POLICYSERVER_PDA": return 1403;
+                case "POLICYSERVER_SUBJECT_POLICYSERVER_WELCOMEMESSAGE": return 1105;
+                case "POLICYSERVER_SUBJECT_POLICYSERVER_EMAIL": return 1441;
+                case "POLICYSERVER_TETHEREDPDA": return 1402;
+                case "POLICYSERVER_WELCOMEMESSAGE_POLICYSERVER_PDA": return 1404;
+                case "POLICYSERVER_WELCOMEMESSAGE_POLICYSERVER_WELCOMEMESSAGE": return 1100;
+                case "REMOTENETWORK_CRL": return 7000;
+                case "REMOTENETWORK_DESCRIPTION": return 7010;
+                case "REMOTENETWORK_DNS": return 7020;
+                case "REMOTENETWORK_DNSFLAG": return 7030;
+                case "REMOTENETWORK_GWAUTH": return 7040;
+                case "REMOTENETWORK_GWIP": return 7050;
+                case "REMOTENETWORK_GWIPALT": return 7060;
+                case "REMOTENETWORK_GWTYPE": return 7070;
+                case "REMOTENETWORK_IDENTITY": return 7080;
+                case "REMOTENETWORK_IDENTITYFILE": return 7090;
+                case "REMOTENETWORK_IDENTITYPASSWORD": return 7100;
+                case "REMOTENETWORK_IDENTITYTYPE": return 7110;
+                case "REMOTENETWORK_IKE": return 7120;
+                case "REMOTENETWORK_IKEAUTHENTICATION": return 7130;
+                case "REMOTENETWORK_IKEENCRYPTION": return 7140;
+                case "REMOTENETWORK_IKEGROUP": return 7150;
+                case "REMOTENETWORK_IKELT": return 7160;
+                case "REMOTENETWORK_IKEPRF": return 7170;
+                case "REMOTENETWORK_IPSEC": return 7180;
+                case "REMOTENETWORK_IPSECAUTHENTICATION": return 7190;
+                case "REMOTENETWORK_IPSECENCRYPTION": return 7200;
+                case "REMOTENETWORK_IPSECGROUP": return 7210;
+                case "REMOTENETWORK_IPSECLT": return 7220;
+                case "REMOTENETWORK_LOCALAUTH": return 7230;
+                case "REMOTENETWORK_LOCALID": return 7240;
+                case "REMOTENETWORK_LOCALPSK": return 7250;
+                case "REMOTENETWORK_LOCALXANM": return 7260;
+                case "REMOTENETWORK_LOCALXAPW": return 7270;
+                case "REMOTENETWORK_LOCALXATYPE": return 7280;
+                case "REMOTENETWORK_PFSFLAG": return 7290;
+                case "REMOTENETWORK_RETRIES": return 7300;
+                case "REMOTENETWORK_SUBNET": return 7340;
+                case "REMOTENETWORK_SUBNETADDRESS": return 7350;
+                case "REMOTENETWORK_SUBNETNETMASK": return 7360;
+                case "REMOTENETWORK_TIMEOUT": return 7310;
+                case "REMOTENETWORK_TRUSTED": return 7320;
+                case "REMOTENETWORK_WINS": return 7330;
+                case "REMOTENETWORK_XAUTH": return 7225;
+                default: return 0;
+            }
+        }
+
+        public static string FixupPolicyName(string applicationName, string policyName)
+        {
+            string tempName = applicationName.ToUpperInvariant() + "_" + policyName.ToUpperInvariant();
+            tempName = tempName.Replace(" ", "_");
+            tempName = tempName.Replace("-", "_");
+            tempName = tempName.Replace("/", "_");
+            return tempName;
+        }
+    }
+}

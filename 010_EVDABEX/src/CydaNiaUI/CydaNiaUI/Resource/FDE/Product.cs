@@ -1,0 +1,10 @@
+namespace CydaNia
+{
+    class Product
+    {
+        public const string FullName = "Northwind Full Disk Encryption";
+		public const string ShortName = "Full Disk Encryption";
+        public const string Acronym = "EVDABEX";
+		public const string LogNamePipe = @"\\.\pipe\TMFDELOG_NamedPipe";
+    }
+}

@@ -1,0 +1,8 @@
+namespace LanraLio
+{
+    public enum DiskFormat
+    {
+        MBR = 0,
+        GPT = 1
+    }
+}

@@ -1,0 +1,10 @@
+namespace PreInstallCheck
+{
+    public enum CheckResult
+        {
+            Pass,
+            Fail,
+            Warn,
+            Skip
+        }
+}

@@ -1,0 +1,13 @@
+namespace PreInstallCheck
+{
+    public enum DriveVendor
+        {
+            NotDetect = -1,
+            NotSupport,
+            Seagate,
+            SanDisk,
+            Toshiba,
+            Intel,
+            End
+        }
+}
