@@ -2,14 +2,10 @@ using System;
 using CydaNia;
 using CydaNia.Credentials;
 using CydaNia.Authentication;
-using CydaNia.Lookup;
 using CydaNia.Audit;
 using CydaNia.Cryptography;
-using CydaNia.Management;
 using CydaNia.Policy;
-using CydaNia.Mounter;
 using LanraLio;
-using LanraLio.Lookup;
 using System.DirectoryServices.ActiveDirectory;
 
 namespace CydaNia.Authentication

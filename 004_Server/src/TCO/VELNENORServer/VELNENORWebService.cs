@@ -12,11 +12,8 @@ namespace CydaNia.VELNENORServer.Internal
 	using System.Xml.Serialization;
 	using CydaNia;
 	using CydaNia.Authentication;
-	using CydaNia.Management;
 	using CydaNia.Policy;
-	using CydaNia.Privilegemanager;
 	using LanraLio;
-	using LanraLio.Lookup;
 	using CydaNia.Audit;
 	using CydaNia.Credentials;
 	using Microsoft.VisualBasic;

@@ -178,7 +178,7 @@ namespace CydaNia.CydaNiaServer
         public bool InstallClientDeviceOnServer(string deviceName, string enterprise, string userId, TMSecureString password)
         {
             return SetupClientDeviceOnServer(deviceName, enterprise,
-                                             new AesKey(AES_KEY_SIZE.DEK_KEY_SIZE));
+                                             new AesKey(AES_KEY_SIZE.BITS256));
         }
 
         private byte[] GenerateHashedGuidKey(Guid guid)

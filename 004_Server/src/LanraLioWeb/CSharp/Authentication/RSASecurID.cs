@@ -1,7 +1,6 @@
 using LanraLio;
 using CydaNia;
 using CydaNia.Cryptography;
-using CydaNia.ServerCommunication;
 
 namespace CydaNia.Authentication
 {

@@ -3,7 +3,6 @@ using System.Data;
 using LanraLio;
 using CydaNia.Policy;
 using CydaNia.Audit;
-using CydaNia.Log;
 using CydaNia.Data.Types.CommonFramework;
 using CydaNia.Credentials;
 

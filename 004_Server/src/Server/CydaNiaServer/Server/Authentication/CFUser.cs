@@ -6,6 +6,7 @@ using System.Text;
 using System.Xml;
 using LanraLio;
 using CydaNia.Cryptography;
+using CydaNia.Security.Cryptography;
 
 namespace CydaNia.Credentials
 {

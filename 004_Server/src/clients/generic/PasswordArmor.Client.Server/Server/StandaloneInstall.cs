@@ -7,10 +7,7 @@ using CydaNia;
 using CydaNia.VELNENORServer;
 using CydaNia.VELNENORServer.Internal;
 using CydaNia.Cryptography;
-using CydaNia.Hardware.Data;
 
-using LanraLio.Client.Framework.Properties;
-using CydaNia.Driver.Client.Core;
 
 namespace CydaNia.Install
 {

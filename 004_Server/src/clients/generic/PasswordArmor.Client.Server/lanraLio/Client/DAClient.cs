@@ -1,15 +1,8 @@
 using System;
 using CydaNia;
-using CydaNia.Hardware.Data;
-using LanraLio.Client.Framework.Properties;
 using CydaNia.VELNENORServer;
 using CydaNia.VELNENORServer.Internal;
 using CydaNia.Cryptography;
-using CydaNia.UserManagement.Data.Types;
-using CydaNia.Driver.Client.Core;
-using CydaNia.Driver.Client.Core.AdminControl;
-using CydaNia.Extensions;
-using CydaNia.SecurityKey.Data.Types;
 using CydaNia.Data.Types;
 
 namespace CydaNia
