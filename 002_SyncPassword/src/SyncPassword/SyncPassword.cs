@@ -27,7 +27,7 @@ namespace SyncPassword
         {
             get
             {
-                return (CydaNia.Policy.PolicyValueBool)Program.server.GetPolicy(CydaNia.Policy.PolicyIndex.MA_RW_POLICY_FDE_DOMAIN_AUTH);
+                return (CydaNia.Policy.PolicyValueBool)Program.server.GetPolicy(CydaNia.Policy.PolicyIndex.LANRALIO_DOMAINAUTHENTICATION);
             }
         }
 
@@ -177,7 +177,7 @@ namespace SyncPassword
                 }
 
                 CydaNia.Credentials.UserType userType = user.GetUserType();
-                return (userType == Credentials.UserType.MA_UTYPE_USER);
+                return (userType == Credentials.UserType.User);
             }
             catch (Exception ex)
             {
@@ -249,7 +249,7 @@ namespace SyncPassword
                 {
                     return new SyncResult(SyncErrorCode.SYNC_SUCCESS);
                 }
-                else if ( authStatus.Reason == Authentication.AuthenticationStatus.AuthenticationStatusInfo.MA_ASI_TOO_MANY_AUTH )
+                else if ( authStatus.Reason == Authentication.AuthenticationStatus.AuthenticationStatusInfo.AttemptsExceeded )
                 {
                     AttemptsExceeded = true;
                     return new SyncResult(SyncErrorCode.AUTH_ATTEMPS_EXCEEDED);

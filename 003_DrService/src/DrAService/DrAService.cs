@@ -1414,7 +1414,7 @@ namespace DrAService
                                     CheckAndUpdateGroupGUID(this._serverComm.DeviceGroupGUID, nDiskIndex);
                                     bool enableBypass = false;
                                     TMCommon.Policy.PolicyValueBool policyBypass = (TMCommon.Policy.PolicyValueBool)_serverComm.GetPolicy(
-                                    TMCommon.Policy.PolicyIndex.LANRALIO_ALLOWBYPASSATBOOT);
+                                    TMCommon.Policy.PolicyIndex.LANRALIO_PREBOOTBYPASS_CLIENT_COMPUTER);
                                     if (policyBypass != null && policyBypass.Value == true)
                                     {
                                         enableBypass = true;
@@ -2422,7 +2422,7 @@ namespace DrAService
                         if(_scratchspace.StatusFlag == 0)
                         {
                             malog.Info("FDE database was corrupted and then repaired, post audit log.");
-                            this.PostAuditLog(TMCommon.Audit.AuditMessage.DatabaseCorrupted, TMCommon.Audit.AuditSeverity.Warning,
+                            this.PostAuditLog(TMCommon.Audit.AuditMessage.Scratchspace_Corruption, TMCommon.Audit.AuditSeverity.Warning,
                             TMCommon.Audit.AuditCategory.PolicyEnforcement, Resource.DrAService_AuditLog_Database_Corruption);
                         }
                     }
@@ -2786,7 +2786,7 @@ namespace DrAService
 
             logDetail = string.Format(Resource.LanraLioLogin_Audit_Erase_Disk + "\r\n{0}",
                 diskIDStr);
-            this.PostAuditLog(TMCommon.Audit.AuditMessage.KillDeviceOrderRemote, TMCommon.Audit.AuditSeverity.Critical,
+            this.PostAuditLog(TMCommon.Audit.AuditMessage.Device_Kill_Confirmed, TMCommon.Audit.AuditSeverity.Critical,
                 TMCommon.Audit.AuditCategory.PolicyEnforcement, logDetail);
 
             if (this._serverComm != null)
@@ -3038,7 +3038,7 @@ namespace DrAService
                 try
                 {
                     TMCommon.Policy.PolicyValueBool bypass = (TMCommon.Policy.PolicyValueBool)serverComm.GetPolicy(
-                        TMCommon.Policy.PolicyIndex.LANRALIO_ALLOWBYPASSATBOOT);
+                        TMCommon.Policy.PolicyIndex.LANRALIO_PREBOOTBYPASS_CLIENT_COMPUTER);
                     if (bypass == null)
                     {
                         malog.Debug("bypass policy is null");
@@ -3353,7 +3353,7 @@ namespace DrAService
                     if (_scratchspace.StatusFlag == 0)
                     {
                         malog.Info("Repair scratchspace successfully, post auditlog");
-                        this.PostAuditLog(TMCommon.Audit.AuditMessage.DatabaseFixed, TMCommon.Audit.AuditSeverity.Information,
+                        this.PostAuditLog(TMCommon.Audit.AuditMessage.Scratchspace_Repair_Success, TMCommon.Audit.AuditSeverity.Information,
                             TMCommon.Audit.AuditCategory.PolicyEnforcement, Resource.DrAService_AuditLog_Database_Fix);
                         _scratchspace.StatusFlag = 2;
                     }
@@ -3580,7 +3580,7 @@ namespace DrAService
             {
                 // Default bEncryptUsedSector is true - the driver will do quick re-encryption
                 // It is read from the LANRALIO_ENCRYPT_USED_SECTOR policy
-                TMCommon.Policy.PolicyValue pValue = _serverComm.GetPolicy(TMCommon.Policy.PolicyIndex.LANRALIO_ENCRYPT_USED_SECTOR);
+                TMCommon.Policy.PolicyValue pValue = _serverComm.GetPolicy(TMCommon.Policy.PolicyIndex.TM_FDE_ENCRYPTION_ONLYUSEDSPACE);
                 if (null != pValue)
                 {
                     bEncryptUsedSector = ((TMCommon.Policy.PolicyValueBool)pValue).Value;
@@ -3603,7 +3603,7 @@ namespace DrAService
             bool isAESKey128 = false;
             try
             {
-                TMCommon.Policy.PolicyValueString value = (TMCommon.Policy.PolicyValueString)_serverComm.GetPolicy(TMCommon.Policy.PolicyIndex.LANRALIO_DEVICE_ENCRYPTION_LEVEL);
+                TMCommon.Policy.PolicyValueString value = (TMCommon.Policy.PolicyValueString)_serverComm.GetPolicy(TMCommon.Policy.PolicyIndex.TM_FDE_ENCRYPTION_KEYSIZE);
                 if (value != null)
                 {
                     isAESKey128 = (value.Value.ToLowerInvariant() == "encryptionkeysize_128") ? true : false;

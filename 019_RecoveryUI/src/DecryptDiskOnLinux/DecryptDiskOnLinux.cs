@@ -1199,7 +1199,7 @@ namespace RecoveryUI
             bool bKeySize = false;
             try
             {
-                PolicyValueString keySizePolicy = (PolicyValueString)RecoveryUI.serverComm.GetPolicy(PolicyIndex.EncryptionKeySize);
+                PolicyValueString keySizePolicy = (PolicyValueString)RecoveryUI.serverComm.GetPolicy(PolicyIndex.TM_FDE_ENCRYPTION_KEYSIZE);
 
                 if (keySizePolicy != null)
                 {
@@ -1423,7 +1423,7 @@ namespace RecoveryUI
 
 
                     bool enableBypass = false; // will cause MBR replacement with startup loader application
-                    var bypassPolicy = (PolicyValueBool)RecoveryUI.serverComm.GetPolicy(PolicyIndex.TpmEncryptionBypass);
+                    var bypassPolicy = (PolicyValueBool)RecoveryUI.serverComm.GetPolicy(PolicyIndex.LANRALIO_PREBOOTBYPASS_CLIENT_COMPUTER);
 
 
                     if (bypassPolicy != null && bypassPolicy.Value == true)

@@ -184,8 +184,8 @@ namespace RecoveryUI
                         {
                             // For all hardware encryption disk, notify the server the device is encrypted
                             CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.recoveryMedia, "[DoChangeEnterprise] all hardware encryption disk, notify server the device is encrypted by the next syncing.");
-                            RecoveryUI.serverComm.AuditLog.AddAudit(CydaNia.Audit.AuditMessage.EncryptionStarted, 
-                                CydaNia.Audit.AuditSeverity.Informational, CydaNia.Audit.AuditCategory.audit_category_hard_disk,
+                            RecoveryUI.serverComm.AuditLog.AddAudit(CydaNia.Audit.AuditMessage.Device_Encryption_Started, 
+                                CydaNia.Audit.AuditSeverity.Information, CydaNia.Audit.AuditCategory.audit_category_hard_disk,
                                 RecoveryUI.serverComm.LastLoggedinUser(), RecoveryUI.serverComm.DeviceID, string.Empty, string.Empty);
                         }
                     }

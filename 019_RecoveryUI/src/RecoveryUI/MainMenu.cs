@@ -105,8 +105,8 @@ namespace RecoveryUI
                     switch (status.Reason)
                     {
                         case AuthenticationStatus.AuthenticationStatusInfo.CannonicalPassword:
-                        case AuthenticationStatus.AuthenticationStatusInfo.BadUsernameOrPassword:
-                        case AuthenticationStatus.AuthenticationStatusInfo.NotAuthorized:
+                        case AuthenticationStatus.AuthenticationStatusInfo.InvalidCredentials:
+                        case AuthenticationStatus.AuthenticationStatusInfo.NotPermittedToLogon:
                             fixedLoginControl1.DisplayMessage(Properties.Resources.MainMenu_fixedLogin_Invalid_username_password_, true);
                             break;
                         case AuthenticationStatus.AuthenticationStatusInfo.MissingUsername:

@@ -242,7 +242,7 @@ namespace FDEForBitlocker
             {
                 MATrace.WriteLine(MATrace.LogLevel.Log, "Killing Device");
                 KillDevice("{E958E5A1-4FB9-491c-9214-B1C5090C7E75}", _bitlocker.PrimaryDisk);
-                _serverComm.AuditLog.AddAudit(AuditMessage.KillDeviceConfirmed, AuditSeverity.Critical, AuditCategory.SystemLifecycle, _serverComm.LastLoggedinUser(), _serverComm.DeviceID, Resources.FDE_for_Bitlocker, "Kill Device Confirmed");
+                _serverComm.AuditLog.AddAudit(AuditMessage.Device_Kill_Confirmed, AuditSeverity.Critical, AuditCategory.SystemLifecycle, _serverComm.LastLoggedinUser(), _serverComm.DeviceID, Resources.FDE_for_Bitlocker, "Kill Device Confirmed");
                 var process = new Process
                 {
                     StartInfo = new ProcessStartInfo
@@ -379,7 +379,7 @@ namespace FDEForBitlocker
                                 if (!bAuditAdded)
                                 {
                                     bAuditAdded = true;
-                                    _serverComm.AuditLog.AddAudit(AuditMessage.DiskEncryption, AuditSeverity.Major, AuditCategory.SystemLifecycle, _serverComm.LastLoggedinUser(), _serverComm.DeviceID, Resources.FDE_for_Bitlocker, "Encryption start " + vol.DriveLetter);
+                                    _serverComm.AuditLog.AddAudit(AuditMessage.Device_Encryption_Started, AuditSeverity.Major, AuditCategory.SystemLifecycle, _serverComm.LastLoggedinUser(), _serverComm.DeviceID, Resources.FDE_for_Bitlocker, "Encryption start " + vol.DriveLetter);
                                     var app = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\AlmeZo\VELNENOR", true);
                                     try
                                     {
@@ -405,7 +405,7 @@ namespace FDEForBitlocker
                                 if (!bAuditAdded)
                                 {
                                     bAuditAdded = true;
-                                     _serverComm.AuditLog.AddAudit(AuditMessage.DiskDecryption, AuditSeverity.Major, AuditCategory.SystemLifecycle, _serverComm.LastLoggedinUser(), _serverComm.DeviceID, Resources.FDE_for_Bitlocker, "Decryption start " + vol.DriveLetter);
+                                     _serverComm.AuditLog.AddAudit(AuditMessage.Device_Decryption_Started, AuditSeverity.Major, AuditCategory.SystemLifecycle, _serverComm.LastLoggedinUser(), _serverComm.DeviceID, Resources.FDE_for_Bitlocker, "Decryption start " + vol.DriveLetter);
                                 }
                                 vol.DisableBitlocker();
                             }
@@ -558,12 +558,12 @@ namespace FDEForBitlocker
                 if(bPolicyEnc.Value && !bAuditFullyEnc)
                 {
                     bAuditFullyEnc = true; bAuditFullyDec = false;
-                    _serverComm.AuditLog.AddAudit(AuditMessage.DiskEncryptionCompleteAllHardDisk, AuditSeverity.Information, AuditCategory.SystemLifecycle, _serverComm.LastLoggedinUser(), _serverComm.DeviceID, Resources.FDE_for_Bitlocker, "Encrypt Drive Complete");
+                    _serverComm.AuditLog.AddAudit(AuditMessage.Device_Encryption_Complete, AuditSeverity.Information, AuditCategory.SystemLifecycle, _serverComm.LastLoggedinUser(), _serverComm.DeviceID, Resources.FDE_for_Bitlocker, "Encrypt Drive Complete");
                 }
                 else if(!bPolicyEnc.Value && !bAuditFullyDec)
                 {
                     bAuditFullyDec = true; bAuditFullyEnc = false;
-                    _serverComm.AuditLog.AddAudit(AuditMessage.DiskDecryptionCompleteAllHardDisk, AuditSeverity.Information, AuditCategory.SystemLifecycle, _serverComm.LastLoggedinUser(), _serverComm.DeviceID, Resources.FDE_for_Bitlocker, "Decrypt Drive Complete");
+                    _serverComm.AuditLog.AddAudit(AuditMessage.Device_Decryption_Completed, AuditSeverity.Information, AuditCategory.SystemLifecycle, _serverComm.LastLoggedinUser(), _serverComm.DeviceID, Resources.FDE_for_Bitlocker, "Decrypt Drive Complete");
                 }
             }
             ServerData.TotalPhysicalDriveSize = _bitlocker.VolumeSize;

@@ -22,7 +22,7 @@ namespace CydaNia.Authentication
 
 		public override AuthenticationStatus AuthenticateUser(string username, TMSecureString DEK)
 		{
-			LanraLio.UserIdentity du = Credentials.User.SplitUserIdDomain(username);
+			global::LanraLio.UserIdentity du = Credentials.User.SplitUserIdDomain(username);
 			//WARNING, don't log the User object as it contains a DEK
 			if (string.IsNullOrEmpty(du.UserId))
 			{

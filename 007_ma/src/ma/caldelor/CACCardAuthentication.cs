@@ -110,13 +110,13 @@ namespace CydaNia.Authentication
                     if (string.IsNullOrEmpty(username))
                     {
                         ServerComm.AuditLog.AddAudit(Msgfail);
-                        return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.BadLogin);
+                        return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.InvalidCredentials);
 
                     }
                     if ((card.SlotList == null) || (card.SlotList.Count == 0))
                     {
                         ServerComm.AuditLog.AddAudit(Msgfail, AuditSeverity.Warning, AuditCategory.Smartcard, username, ServerComm.DeviceID, ServerComm.ApplicationName, "Smartcard unavailable for authentication attempt.");
-                        return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.SmartcardUnavailable);
+                        return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.UnableToAccessSmartCard);
                     }
                     X509Certificate2 cert = card.GetKeyEnciphermentCert();
 
@@ -134,7 +134,7 @@ namespace CydaNia.Authentication
                             else
                             {
                                 ServerComm.AuditLog.AddAudit(Msgfail, AuditSeverity.PreFail, AuditCategory.Smartcard, username, ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, string.Empty);
-                                return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.BadLogin);
+                                return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.InvalidCredentials);
                             }
                         }
                     }
@@ -145,7 +145,7 @@ namespace CydaNia.Authentication
                         {
                             DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, "SmartCardAuth: AuthenticateUser: User object is null");
                             ServerComm.AuditLog.AddAudit(Msgfail);
-                            return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.BadLogin);
+                            return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.InvalidCredentials);
                         }
 
                         //retrieve the encrypted dek from the database
@@ -164,7 +164,7 @@ namespace CydaNia.Authentication
                                         if (!card.Login(pin))
                                         {
                                             card.Close();
-                                            return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.BadPasscode);
+                                            return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.InvalidPasscode);
                                         }
                                         decryptedDEK = card.Decrypt(encryptedDEK);
                                         card.Close();
@@ -188,7 +188,7 @@ namespace CydaNia.Authentication
                         {
                             ServerComm.AuditLog.AddAudit(Msgfail);
 
-                            return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.BadPasscode);
+                            return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.InvalidPasscode);
                         }
 
                         // Initialize the encryption key object using the decrypted DEK from the server;
@@ -198,7 +198,7 @@ namespace CydaNia.Authentication
                         //Audit Log Success
                         base.SetSuccessfulLoginInfo(foundUser, Pwdtype);
                         ServerComm.AuditLog.AddAudit(MsgSuccess, AuditSeverity.DebugSuccess, AuditCategory.System, foundUser.UserID, ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, "Successful SmartCard login.");
-                        return new AuthenticationStatus(true, AuthenticationStatus.AuthenticationStatusInfo.Success, retrievedDEK, foundUser, string.Empty,  new TMSecureString( pin), AuthenticationStatus.AuthenticationType.Smartcard);
+                        return new AuthenticationStatus(true, AuthenticationStatus.AuthenticationStatusInfo.LoginSuccessful, retrievedDEK, foundUser, string.Empty,  new TMSecureString( pin), AuthenticationStatus.AuthenticationType.SmartCard);
                 }
                 // end of try block
                 catch (Exception ex)

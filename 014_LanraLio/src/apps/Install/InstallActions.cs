@@ -229,14 +229,14 @@ namespace LanraLio
                 ServerCommunications serverComms = new ServerCommunications(_appIndex, ScratchSpace, false);
 
                 // >> Audit Log for installation status
-                serverComms.AuditLog.AddAudit((_installPassed ? CydaNia.Audit.AuditMessage.InstallationPassed : CydaNia.Audit.AuditMessage.InstallationFailed),
+                serverComms.AuditLog.AddAudit((_installPassed ? CydaNia.Audit.AuditMessage.Install_Completed : CydaNia.Audit.AuditMessage.Install_Error),
                                     CydaNia.Audit.AuditSeverity.Medium, CydaNia.Audit.AuditCategory.Installation, serverComms.LastLoggedinUser(), serverComms.DeviceID
                                     , Resources.AuditLog_ModuleName,
                                     (_installPassed ? Resources.AuditLog_Install_Completed : Resources.AuditLog_Install_Failed));
 
                 if (_installPassed && !_bHaveSoftwareDisk && _bHaveHardwareDisk) //In only hardware disk case
                 {
-                    serverComms.AuditLog.AddAudit(CydaNia.Audit.AuditMessage.EncryptionSuccessful,
+                    serverComms.AuditLog.AddAudit(CydaNia.Audit.AuditMessage.Device_Encryption_Complete,
                                     CydaNia.Audit.AuditSeverity.Medium, CydaNia.Audit.AuditCategory.Installation, serverComms.LastLoggedinUser(), serverComms.DeviceID
                                     , Resources.AuditLog_ModuleName, "");
                 }
@@ -1077,7 +1077,7 @@ namespace LanraLio
             {
                 ServerCommunications serverComms = new ServerCommunications(_appIndex, ScratchSpace, false);
 
-                PolicyValueBool enableBypass = (PolicyValueBool)serverComms.GetPolicy(CydaNia.Policy.PolicyIndex.EncryptionBypassDriversMode);
+                PolicyValueBool enableBypass = (PolicyValueBool)serverComms.GetPolicy(CydaNia.Policy.PolicyIndex.LANRALIO_PREBOOTBYPASS_CLIENT_COMPUTER);
 
                 if (enableBypass != null)
                     bypassEnabled = enableBypass.Value;
@@ -1836,7 +1836,7 @@ namespace LanraLio
             try
             {
                 ServerCommunications serverComms = new ServerCommunications(_appIndex, ScratchSpace, false);
-                var EncKeySize = (PolicyValueString)serverComms.GetPolicy(CydaNia.Policy.PolicyIndex.EncryptionKeySize);
+                var EncKeySize = (PolicyValueString)serverComms.GetPolicy(CydaNia.Policy.PolicyIndex.TM_FDE_ENCRYPTION_KEYSIZE);
                 if (EncKeySize != null)
                 {
                    bEnableAES256 = (EncKeySize.Value.ToLowerInvariant() == "encryptionkeysize_128") ? true : false;

@@ -481,7 +481,7 @@ namespace RecoveryUI
             PolicyValueString encKeySizePolicy;
             try
             {
-                encKeySizePolicy = (PolicyValueString)serverComm.GetPolicy(PolicyIndex.ENCRYPTION_KEY_SIZE);
+                encKeySizePolicy = (PolicyValueString)serverComm.GetPolicy(PolicyIndex.TM_FDE_ENCRYPTION_KEYSIZE);
                 if (encKeySizePolicy != null)
                 {
                     bHas128 = (encKeySizePolicy.Value.ToLowerInvariant() == "encryptionkeysize_128" ? true : false);
@@ -857,7 +857,7 @@ namespace RecoveryUI
                 RecoveryUI.SharedData.ScratchSpace = RecoveryUI.serverComm.GetServerData;
 
                 bool bypass = false;
-                PolicyValueBool bypassBitPolicy = (PolicyValueBool)RecoveryUI.serverComm.GetPolicy(PolicyIndex.ENABLE_BYPASS_MODE);
+                PolicyValueBool bypassBitPolicy = (PolicyValueBool)RecoveryUI.serverComm.GetPolicy(PolicyIndex.LANRALIO_PREBOOTBYPASS_CLIENT_COMPUTER);
                 if (bypassBitPolicy != null && bypassBitPolicy.Value == true)
                 {
                     bypass = true;

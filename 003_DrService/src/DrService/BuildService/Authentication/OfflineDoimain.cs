@@ -5,8 +5,8 @@ namespace CydaNia.Authentication
         public OfflineDoimain (ServerCommunications serverComm) : base(serverComm)
         {
             Pwdtype = "Domain";
-            Msgfail = Audit.AuditMessage.AUTHENFAILDOMAINPASSWORD;
-            Msgsuccess = Audit.AuditMessage.AUTHENSUCCESSDOMAINPASSWORD;
+            Msgfail = Audit.AuditMessage.User_Failed_To_Login_Using_Domain;
+            Msgsuccess = Audit.AuditMessage.User_Login_Using_Domain;
         }
     }
 }

@@ -3,12 +3,12 @@ namespace CydaNia.Authentication
   public class AuthenticationStatus : CydaNia.Status
   {
     public enum AuthenticationStatusInfo { InvalidDomain = 0, InvalidPasscode, InvalidUsername, DeadManSwitch, LoginSuccessful, InvalidCredentials, AttemptsExceeded, ValidCredentials, InvalidCertificate,
-            InvalidNumberOfAnswers, UnableToContactPolicyServer, UnableToAccessSmartCard, NotRegesterdToASmartCard, InvalidPIN, NotPermittedToLogon };
+            InvalidNumberOfAnswers, UnableToContactPolicyServer, UnableToAccessSmartCard, NotRegesterdToASmartCard, InvalidPIN, NotPermittedToLogon, CannonicalPassword, MissingUsername, AuthenticationException, RECOVERY_CONSOLE };
     // PassThru when not doing any authenticate other than passThru
     // FixedPassword when doing dom auth but isPin == false, needs to keep going until pin is success
     // Domain when doing dom auth and isPin == true
     // PINPassword when isPin == true, but caller specifically passed FixedPassword
-    public enum AuthenticationType { PassThru = 0, FixedPassword = 1, Domain = 2, PINPassword = 3, ColorCode = 4, SmartCard = 5, Cert = 6, RemoteAuth = 7, QuestionAndAnswer, RSA };
+    public enum AuthenticationType { PassThru = 0, FixedPassword = 1, Domain = 2, PINPassword = 3, ColorCode = 4, SmartCard = 5, Cert = 6, RemoteAuth = 7, QuestionAndAnswer, RSA, AUTH_LOCAL };
 
     private string _untouchedPasscode = string.Empty;
 

@@ -318,7 +318,7 @@ namespace CydaNia.Authentication
 
 
                 PolicyValueInt policy = null;
-                if (authenticationStatusObject.User.GetUserType() == CydaNia.Credentials.User.UserType.EndUser)
+                if (authenticationStatusObject.User.GetUserType() == CydaNia.Credentials.UserType.User)
                 {
                     policy = (PolicyValueInt)ServerComm.GetPolicy(PolicyIndex.COMMON_PASSWORDHISTORYRETENTION_ALL_USER_PASSWORD);
                 }
@@ -382,7 +382,7 @@ namespace CydaNia.Authentication
 
                     DateTime passwordTimeout;
 
-                    if (authenticationStatusObject.User.GetUserType() == CydaNia.Credentials.User.UserType.EndUser)
+                    if (authenticationStatusObject.User.GetUserType() == CydaNia.Credentials.UserType.User)
                     {
                         policy = (PolicyValueInt)ServerComm.GetPolicy(PolicyIndex.COMMON_CHANGEPASSWORDEVERY_ALL_USER_PASSWORD);
                     }
@@ -400,7 +400,7 @@ namespace CydaNia.Authentication
                         passwordTimeout = DateTime.UtcNow.AddYears(100);
                     }
 
-                    if (authenticationStatusObject.User.GetUserType() == CydaNia.Credentials.User.UserType.EndUser)
+                    if (authenticationStatusObject.User.GetUserType() == CydaNia.Credentials.UserType.User)
                     {
                         authenticationStatusObject.User.PasswordTimeout = passwordTimeout;
                     }
@@ -552,7 +552,7 @@ namespace CydaNia.Authentication
             Credentials.User aUser = ServerComm.GetUser(userIdObj.ToString());
 
             PolicyValueInt policy;
-            if (aUser.GetUserType() == Credentials.User.UserType.EndUser)
+            if (aUser.GetUserType() == Credentials.UserType.User)
             {
                 policy = (PolicyValueInt)ServerComm.GetPolicy(PolicyIndex.COMMON_PASSWORDHISTORYRETENTION_ALL_USER_PASSWORD);
             }
@@ -660,7 +660,7 @@ namespace CydaNia.Authentication
 
             Credentials.User aUser = ServerComm.GetUser(userIdObj.ToString());
 
-            if (aUser.GetUserType() == Credentials.User.UserType.EndUser)
+            if (aUser.GetUserType() == Credentials.UserType.User)
             {
                 policy = (PolicyValueInt)ServerComm.GetPolicy(PolicyIndex.COMMON_MINIMUMLENGTH_ALL_USER_PASSWORD);
             }
@@ -675,7 +675,7 @@ namespace CydaNia.Authentication
             }
 
 
-            if (aUser.GetUserType() == Credentials.User.UserType.EndUser)
+            if (aUser.GetUserType() == Credentials.UserType.User)
             {
                 policy = (PolicyValueInt)ServerComm.GetPolicy(PolicyIndex.COMMON_CONSECUTIVECHARSALLOWED_ALL_USER_PASSWORD);
             }
@@ -709,7 +709,7 @@ namespace CydaNia.Authentication
 
 
 
-            if (aUser.GetUserType() == Credentials.User.UserType.EndUser)
+            if (aUser.GetUserType() == Credentials.UserType.User)
             {
                 boolPolicy = (PolicyValueBool)ServerComm.GetPolicy(PolicyIndex.COMMON_CANCONTAINUSERID_ALL_USER_PASSWORD);
             }

@@ -15,7 +15,7 @@ namespace CydaNia.Authentication
 
 		public AuthenticationStatus AuthenticateUser(string username, TMSecureString passcode, X509Certificate2 cert, string domain)
 		{
-            LanraLio.UserIdentity userIdObj = Credentials.User.SplitUserIdDomain(username);
+            global::LanraLio.UserIdentity userIdObj = Credentials.User.SplitUserIdDomain(username);
 
             if (cert == null)
             {
@@ -151,14 +151,14 @@ namespace CydaNia.Authentication
                     expirationDateTime = DateTime.Now.AddYears(3);
                 }
 
-                if (authenticationStatusObject.User.GetUserType() == CydaNia.Credentials.User.UserType.Normal)
+                if (authenticationStatusObject.User.GetUserType() == CydaNia.Credentials.UserType.User)
                 {
                     authenticationStatusObject.User.PasswordTimeout = expirationDateTime;
                 }
                 return retVal;
             }
 
-            ServerComm.AuditLog.AddAudit(CydaNia.Audit.AuditMessage.Change_Password_Error, CydaNia.Audit.AuditSeverity.LogOnly, CydaNia.Audit.AuditCategory.LogMessage, LanraLio.UserIdentity.ToString(authenticationStatusObject.User.UserID, authenticationStatusObject.User.Domain), ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, "InvalidCert");
+            ServerComm.AuditLog.AddAudit(CydaNia.Audit.AuditMessage.Change_Password_Error, CydaNia.Audit.AuditSeverity.LogOnly, CydaNia.Audit.AuditCategory.LogMessage, global::LanraLio.UserIdentity.ToString(authenticationStatusObject.User.UserID, authenticationStatusObject.User.Domain), ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, "InvalidCert");
 
             return new PasscodeChangeStatus(false, PasscodeChangeStatus.PasscodeChangeStatusInfo.InvalidCert);
         }

@@ -18,7 +18,7 @@ namespace CydaNia.Authentication
         protected override PasscodeChangeStatus ChangePasscode(AuthenticationStatus authenticationStatusObject, TMSecureString newPasscode, System.Data.DataSet previousPasscodeData)
         {
             PasscodeChangeStatus retVal;
-            LanraLio.UserIdentity userIdObj = new LanraLio.UserIdentity(authenticationStatusObject.User.UserID, authenticationStatusObject.User.Domain);
+            global::LanraLio.UserIdentity userIdObj = new global::LanraLio.UserIdentity(authenticationStatusObject.User.UserID, authenticationStatusObject.User.Domain);
             retVal = CheckPasscodeChangePolicies(userIdObj, authenticationStatusObject.Passcode, newPasscode);
             
             if (!retVal.Success)
@@ -32,7 +32,7 @@ namespace CydaNia.Authentication
                 ServerComm.AuditLog.AddAudit(Audit.AuditMessage.Password_Reset_to_ColorCode,
                                      Audit.AuditSeverity.LogOnly,
                                      Audit.AuditCategory.LogMessage,
-                                     LanraLio.UserIdentity.ToString(authenticationStatusObject.User.UserID,
+                                     global::LanraLio.UserIdentity.ToString(authenticationStatusObject.User.UserID,
                                                               authenticationStatusObject.User.Domain),
                                      ServerComm.DeviceID,
 									 ServerComm.ApplicationNameFriendly,
@@ -43,7 +43,7 @@ namespace CydaNia.Authentication
         }
 
 
-        protected override PasscodeChangeStatus CheckPasscodeChangePolicies(LanraLio.UserIdentity userIdObj, TMSecureString oldPasscode, TMSecureString newPasscode)
+        protected override PasscodeChangeStatus CheckPasscodeChangePolicies(global::LanraLio.UserIdentity userIdObj, TMSecureString oldPasscode, TMSecureString newPasscode)
         {
             PasscodeChangeStatus retVal;
             retVal = base.IsPasscodeFormatValid(userIdObj, oldPasscode, newPasscode);

@@ -439,7 +439,7 @@ namespace CydaNia.Authentication
 			);
 		}
 
-		protected override PasscodeChangeStatus CheckPasscodeChangePolicies(UserIdentity userIdObj, TMSecureString oldPasscode, TMSecureString newPasscode)
+		protected virtual PasscodeChangeStatus CheckPasscodeChangePolicies(UserIdentity userIdObj, TMSecureString oldPasscode, TMSecureString newPasscode)
 		{
 			// Validate passcode format
 			PasscodeChangeStatus retStatus = base.IsPasscodeFormatValid(userIdObj, oldPasscode, newPasscode);

@@ -2,7 +2,7 @@ using System;
 
 namespace CydaNia.Authentication
 {
-    using LanraLio;
+    using global::LanraLio;
     using CydaNia.Audit;
     using CydaNia.Credentials;
 

@@ -15,11 +15,11 @@ namespace CydaNia.LanraLio
             CydaNia.Policy.PolicyValueBool encryptDevice = null;
             try
             {
-                if (serverComm.GetServerData.ApplicationIndex == CydaNia.Policy.ApplicationIndex.ApplicationDE)
+                if (serverComm.GetServerData.ApplicationIndex == CydaNia.ApplicationIndex.ApplicationDE)
                 {
-                    encryptDevice = ((CydaNia.Policy.PolicyValueBool)serverComm.GetPolicy(CydaNia.Policy.PolicyIndex.EncryptDevice));
+                    encryptDevice = ((CydaNia.Policy.PolicyValueBool)serverComm.GetPolicy(CydaNia.Policy.PolicyIndex.TM_FDE_ENCRYPTDEVICE));
                 }
-                else if (serverComm.GetServerData.ApplicationIndex == CydaNia.Policy.ApplicationIndex.ApplicationCENitro)
+                else if (serverComm.GetServerData.ApplicationIndex == CydaNia.ApplicationIndex.ApplicationCENitro)
                 {
                     encryptDevice = ((CydaNia.Policy.PolicyValueBool)serverComm.GetPolicy(CydaNia.Policy.PolicyIndex.CloudEndpointEncryptScratchSpace));
                 }

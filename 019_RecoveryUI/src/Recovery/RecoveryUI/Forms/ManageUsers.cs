@@ -142,10 +142,10 @@ namespace RecoveryUI
                     dateTimePicker1.Value = UserList[i].PasswordTimeout;
                     switch (UserList[i].GetUserType())
                     {
-                        case UserType.Admin:
+                        case UserType.Administrator:
                             radioButtonAdmin.Checked = true;
                             break;
-                        case UserType.Auth:
+                        case UserType.Authenticator:
                             radioButtonAuth.Checked = true;
                             break;
                         case UserType.CydaNiaUser:
@@ -212,8 +212,8 @@ namespace RecoveryUI
             ((PolicyValueBool)RecoveryUI.serverComm.GetServerData.PolicyCollection[skipPasscodeComplexityChange.Index]).Value = true;
             
             UserType userType;
-            if (radioButtonAdmin.Checked) userType = UserType.Admin;
-            else if (radioButtonAuth.Checked) userType = UserType.Auth;
+            if (radioButtonAdmin.Checked) userType = UserType.Administrator;
+            else if (radioButtonAuth.Checked) userType = UserType.Authenticator;
             else userType = UserType.User;
             TMSecureString passwordToUse = new TMSecureString(textBoxPassword.Text);
             textBoxPassword.Text = null;
@@ -239,7 +239,7 @@ namespace RecoveryUI
                     k = RecoveryUI.LegacyGroupOrEnterpriseFileFolderKey;
                 else
                     k = RecoveryUI.authStatus.User.GetLegacyGroupOrEnterpriseFileFolderKey(RecoveryUI.authStatus.DEK);
-                userAdded = RecoveryUI.serverComm.AddNewUser(textBoxUserName.Text.Trim(), userType, passwordToUse, dateTimePicker1.Value, AuthTypes.UsernamePassword, RecoveryUI.authStatus.DEK, out status, k);
+                userAdded = RecoveryUI.serverComm.AddNewUser(textBoxUserName.Text.Trim(), userType, passwordToUse, dateTimePicker1.Value, AuthTypes.FixedPassword, RecoveryUI.authStatus.DEK, out status, k);
             }
             catch (Exception ex)
             {

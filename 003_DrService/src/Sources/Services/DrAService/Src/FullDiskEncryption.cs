@@ -832,23 +832,23 @@ namespace DrAService
             switch (status)
             {
                 case SystemEncryptionStatus.EncryptionStarted:
-                    eventID = AuditMessage.EventFullDiskEncryptionStart;
+                    eventID = AuditMessage.Device_Encryption_Started;
                     message = Resource.DrAService_EncryptionStarted;
                     break;
                 case SystemEncryptionStatus.Encrypted:
-                    eventID = AuditMessage.EventFullDiskEncryptionComplete;
+                    eventID = AuditMessage.Device_Encryption_Complete;
                     message = string.Format(Resource.DrAService_EncryptionComplete, totalSize, totalSize);
                     break;
                 case SystemEncryptionStatus.Encrypting:
-                    eventID = AuditMessage.EventFullDiskEncryptionIncomplete;
+                    eventID = AuditMessage.Device_Encryption_In_Progress;
                     message = string.Format(Resource.DrAService_EncryptionIncomplete, totalEncryptedSize, totalSize);
                     break;
                 case SystemEncryptionStatus.DecryptionStarted:
-                    eventID = AuditMessage.EventFullDiskDecryptionStart;
+                    eventID = AuditMessage.Device_Decryption_Started;
                     message = Resource.DrAService_DecryptionStarted;
                     break;
                 case SystemEncryptionStatus.Decrypted:
-                    eventID = AuditMessage.EventFullDiskDecryptionComplete;
+                    eventID = AuditMessage.Device_Decryption_Completed;
                     message = Resource.DrAService_DecryptionComplete;
                     break;
             }

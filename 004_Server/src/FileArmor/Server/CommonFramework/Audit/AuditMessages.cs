@@ -181,6 +181,7 @@ namespace CydaNia.Audit
         Device_Encryption_In_Progress = 400010,
         System_MBR_Corrupt = 400011,
         System_DAOS_Kernel_Deleted = 400012,
+        EventRoleAssignmentChanged = 400013,
         Recovery_Console_Accessed = 401000,
         Recovery_Console_Error = 401009,
         Decryption_In_Place_Started = 401010,
@@ -443,5 +444,12 @@ namespace CydaNia.Audit
         Medium = 100009,
         Low = 100010,
         LogOnly = 100011,
+        Information = 100012,
+        Warning = 100013,
+        Major = 100014,
+        HighCritical = 100015,
+        PreFail = 100016,
+        DebugSuccess = 100017,
+        Success = 100018,
     }
 }

@@ -11,7 +11,10 @@ namespace CydaNia.Credentials
         User = 0,
         Administrator = 1,
         Device = 2,
-        Authenticator = 3
+        Authenticator = 3,
+        Domain = 4,
+        Corporate = 5,
+        CydaNiaUser = 6
     }
 
 }

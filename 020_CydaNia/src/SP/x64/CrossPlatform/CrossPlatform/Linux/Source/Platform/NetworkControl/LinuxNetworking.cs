@@ -1108,7 +1108,7 @@ namespace NetworkControl
                                     }
                                     else
                                     {
-                                        MATrace.WriteLine(MATrace.LogLevel.ERROR, "ListNetworkInterfaceInfo() ifconfig output line inet6 addr format is incorrect: " + item);
+                                        MATrace.WriteLine(MATrace.LogLevel.Error, "ListNetworkInterfaceInfo() ifconfig output line inet6 addr format is incorrect: " + item);
                                     }
                                 }
                             }
@@ -1265,7 +1265,7 @@ namespace NetworkControl
                                 }
                                 else
                                 {
-                                    MATrace.WriteLine(MATrace.LogLevel.ERROR, "ListNetworkInterfaceInfo() ifconfig output line inet6 addr format is incorrect: " + item);
+                                    MATrace.WriteLine(MATrace.LogLevel.Error, "ListNetworkInterfaceInfo() ifconfig output line inet6 addr format is incorrect: " + item);
                                 }
                             }
                         }

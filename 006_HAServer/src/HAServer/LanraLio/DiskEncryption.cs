@@ -1,0 +1,12 @@
+namespace CydaNia.LanraLio
+{
+    /// <summary>
+    /// How a disk is encrypted (DiskProperty.Encryption).
+    /// </summary>
+    public enum DiskEncryption
+    {
+        None,
+        Software,
+        Hardware
+    }
+}
