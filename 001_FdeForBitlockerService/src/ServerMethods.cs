@@ -7,7 +7,7 @@ using CydaNia;
 namespace ZenroDex {
     public class ServerMethods : MarshalByRefObject, FDEForBitlocker.ZenroDex.IServerMethods {
 
-        public EncryptionStatus[] DisksStatus {
+        public FDEForBitlocker.EncryptionStatus[] DisksStatus {
             get {
                 return ServerData.DiskStatus;
             }

@@ -317,7 +317,7 @@ namespace DrAService
                 properties["exclusiveAddressUse"]="false";
 
                 channel = new System.Runtime.Remoting.Channels.Ipc.IpcServerChannel(properties, null);
-                System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(channel, true);
+                System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(channel, Type.GetType("Mono.Runtime") == null);
                 System.Runtime.Remoting.RemotingConfiguration.RegisterWellKnownServiceType(
                     typeof(ZenroDex.ServerMethods),
                     "LanraLioServerMethods",
@@ -868,7 +868,7 @@ namespace DrAService
 
             _knownDiskTable = _diskTable.LoadDiskTableFromScrtachSpace();
 
-            LanraLio.Disks.InitializeDiskTable(ref _detectDiskTable, ref _knownDiskTable);
+            LanraLio.Disks.InitializeDiskTable(out _detectDiskTable, ref _knownDiskTable);
 
             _knownDiskTable = TMCommon.LanraLio.DiskPropertyUtil.IntersectDiskTable(_knownDiskTable, _detectDiskTable);
 
@@ -1133,7 +1133,7 @@ namespace DrAService
             }
 
             if (unmanagedDisk.Encryption != TMCommon.LanraLio.DiskEncryption.Hardware ||
-                unmanagedDisk.Type != TMCommon.LanraLio.DiskModel.TCG_SED)
+                unmanagedDisk.Type != TMCommon.LanraLio.DiskModel.Hardware)
             {
                 MATrace.WriteLine(MATrace.LogLevel.LOG_LEVEL_CRITICAL, 
                     string.Format("Unable to know the SED locking status of disk {0} because the disk is not a SED and hardware encryption.", unmanagedDisk.DiskName));
@@ -1226,14 +1226,14 @@ namespace DrAService
 
                 switch (dssScratchSpace)
                 {
-                    case TMCommon.LanraLio.DiskScratchSpace.SystemDisk:
+                    case TMCommon.LanraLio.DiskScratchSpace.Full:
                     {
                         eCheckResult = (eMoveOrProvisionCheckResult)LanraLio.Native.CheckMoveProvissionSystemDisk(strDiskName);
                         localLogger.Debug(string.Format("CheckMoveProvissionSystemDisk() return [{0}]", eCheckResult));
                         break;
                     }
 
-                    case TMCommon.LanraLio.DiskScratchSpace.DataDisk:
+                    case TMCommon.LanraLio.DiskScratchSpace.Short:
                     {
                         eCheckResult = (eMoveOrProvisionCheckResult)LanraLio.Native.CheckMoveProvissionDataDisk(strDiskName);
                         localLogger.Debug(string.Format("CheckMoveProvissionDataDisk() return [{0}]", eCheckResult));
@@ -1942,7 +1942,7 @@ namespace DrAService
                         sRet = "AES-XTS-256";
                         break;
                     }
-                case TMCommon.EncryptionType.UNKNOWN:
+                case TMCommon.EncryptionType.Unknown:
                     {
                         sRet = "Unknown";
                         break;
@@ -2212,7 +2212,7 @@ namespace DrAService
                         foreach (TMCommon.LanraLio.DiskProperty diskProperty in _detectDiskTable)
                         {
                             if (diskProperty.Role == CydaNia.LanraLio.DiskRole.System &&
-                                diskProperty.ScratchSpace == CydaNia.LanraLio.DiskScratchSpace.SystemDisk)
+                                diskProperty.ScratchSpace == CydaNia.LanraLio.DiskScratchSpace.Full)
                             {
                                 localLogger.Info(string.Format("System disk {0} is added into knowDiskTable.", diskProperty.DiskName));
                                 _knownDiskTable.Add(diskProperty);
@@ -3105,7 +3105,7 @@ namespace DrAService
                                         {
                                             malog.Info("SetEncryptionStatus to Decrypt for disk " + iDiskIndex);
                                             SetEncryptionStatus(iDiskIndex,
-                                                    (int)TMCommon.EncryptionStatus.Decrypt);
+                                                    (int)TMCommon.EncryptionStatus.Decrypting);
                                             restart = true;
                                         }
                                         else
@@ -3113,15 +3113,15 @@ namespace DrAService
                                             try
                                             {
                                                 int ret = GetEncryptionType(iDiskIndex);
-                                                TMCommon.EncryptionType currEncryption = ret < 0 ? TMCommon.EncryptionType.UNKNOWN :
+                                                TMCommon.EncryptionType currEncryption = ret < 0 ? TMCommon.EncryptionType.Unknown :
                                                                             (TMCommon.EncryptionType)GetEncryptionType(iDiskIndex);
                                                 int enabledfips = 0;
                                                 int fipsFlag = 0;
-                                                if (currentDisk.ScratchSpace == TMCommon.LanraLio.DiskScratchSpace.SystemDisk)
+                                                if (currentDisk.ScratchSpace == TMCommon.LanraLio.DiskScratchSpace.Full)
                                                 {
                                                     fipsFlag = GetForceFipsFlag(iDiskIndex);
                                                 }
-                                                else if (currentDisk.ScratchSpace == TMCommon.LanraLio.DiskScratchSpace.DataDisk)
+                                                else if (currentDisk.ScratchSpace == TMCommon.LanraLio.DiskScratchSpace.Short)
                                                 {
                                                     fipsFlag = GetForceFipsForShortSpace(iDiskIndex);
                                                 }
@@ -3149,7 +3149,7 @@ namespace DrAService
                                                 malog.Error(string.Format("[TakePolicyAction] failed with exception: {0}", ex.Message.ToString()));
                                             }
                                             SetEncryptionStatus(iDiskIndex,
-                                                    (int)TMCommon.EncryptionStatus.Encrypt);
+                                                    (int)TMCommon.EncryptionStatus.Encrypting);
                                             restart = true;
                                         }
                                     }
@@ -4309,7 +4309,7 @@ namespace DrAService
             string sDiskEncryptingStatus = diskUpdate.Encrypting.ToString();
             switch (diskUpdate.Encrypting)
             {
-                case CydaNia.EncryptionStatus.DoNotKnow:
+                case CydaNia.EncryptionStatus.None:
                     {
                         sDiskEncryptingStatus = RecoveryUI.Properties.Resources.DiskSelection_DiskOwner_Others;
                         break;
@@ -4319,17 +4319,17 @@ namespace DrAService
                         sDiskEncryptingStatus = RecoveryUI.Properties.Resources.DiskSelection_DiskOwner_Orphan;
                         break;
                     }
-                case CydaNia.EncryptionStatus.Decrypt:
+                case CydaNia.EncryptionStatus.Decrypting:
                     {
                         sDiskEncryptingStatus = RecoveryUI.Properties.Resources.DiskProgress_UpdateDisk_Decrypting;
                         break;
                     }
-                case CydaNia.EncryptionStatus.DecryptDone:
+                case CydaNia.EncryptionStatus.Decrypted:
                     {
                         sDiskEncryptingStatus = RecoveryUI.Properties.Resources.DiskProgress_UpdateDisk_Finished_decryption_;
                         break;
                     }
-                case CydaNia.EncryptionStatus.EncryptDone:
+                case CydaNia.EncryptionStatus.Encrypted:
                     {
                         sDiskEncryptingStatus = RecoveryUI.Properties.Resources.DiskProgress_UpdateDisk_Finished_encryption_;
                         break;
@@ -4339,7 +4339,7 @@ namespace DrAService
                         sDiskEncryptingStatus = RecoveryUI.Properties.Resources.DiskProgress_UpdateDisk_Disabled_by_policy_;
                         break;
                     }
-                case CydaNia.EncryptionStatus.Uninit:
+                case CydaNia.EncryptionStatus.NotEncrypted:
                 default:
                     {
                         sDiskEncryptingStatus = RecoveryUI.Properties.Resources.DiskProgress_UpdateDisk_Encrypting;
@@ -4376,7 +4376,7 @@ namespace DrAService
                 return RecoveryUI.Properties.Resources.DiskSelection_DiskOwner_Orphan;
             }
             else if (TMCommon.LanraLio.DiskPropertyUtil.IsMineByDiskName(status.DiskName, _knownDiskTable)
-                && status.Encrypting != TMCommon.EncryptionStatus.DoNotKnow)
+                && status.Encrypting != TMCommon.EncryptionStatus.None)
             {
                 double percentage = ((double)status.EncryptedSize) / ((double)(status.DiskSize));
                 if (percentage > 1)

@@ -35,7 +35,7 @@ namespace RecoveryConsole
             for (int i = 0; i < DiskStatus.Length; i++)
             {
 
-                if (DiskType.FULL_DISK_SOFTWARE_ENCRYPTION == DiskStatus[i].Type || DiskType.REMOVABLE_SOFTWARE_ENCRYPTION == DiskStatus[i].Type)
+                if (DiskType.FullSoftware == DiskStatus[i].Type || DiskType.ShortSoftware == DiskStatus[i].Type)
                 {
                     MATrace.WriteLine(MATrace.LogLevel.Limited, "Disk(" + i + ") is software encryption disk");
                     LanraLio.Util.ExecuteShellScriptInLinux("/bin/mkdir", "-p \"" + DiskStatus[i].MountingPath + "\"");

@@ -157,11 +157,11 @@ namespace RecoveryUI
                     {
                         listOfDisks[i].DiskEncryptionKey = null;
                     }
-                    if (found.Encryption == CydaNia.LanraLio.DiskEncryption.CydaNiaSEDriver)
+                    if (found.Encryption == CydaNia.LanraLio.DiskEncryption.Software)
                     {
                         atLeastOneSEDisk = true;
                     }
-                    if (found.Encryption == CydaNia.LanraLio.DiskEncryption.DriveCrypt)
+                    if (found.Encryption == CydaNia.LanraLio.DiskEncryption.Hardware)
                     {
                         allHardwareEncryptionDisks = true;
                     }

@@ -130,7 +130,7 @@ namespace RecoveryUI
         private string GetEncryptionStatusString(CydaNia.LanraLio.DiskEncryptionStatus status)
         { 
 			double percent = ((double)status.EncryptedSize / (double)status.DiskSize);
-            if (status.Encrypting == CydaNia.EncryptionStatus.eSTATUS_SYSTEM_IS_ENCRYPTED
+            if (status.Encrypting == CydaNia.EncryptionStatus.Encrypted
                 ||
                 percent > 1)
             {
@@ -169,18 +169,18 @@ namespace RecoveryUI
             if (status == null)
                 return String.Empty;
             string strActionStatus = string.Empty;
-            if (status.Encrypting == CydaNia.EncryptionStatus.eSTATUS_SYSTEM_ORPHAN_SECONDARY_DISK)
+            if (status.Encrypting == CydaNia.EncryptionStatus.Orphan)
             {
                 strActionStatus = Resources.DiskSelection_DiskOwner_Orphan;
             }
             else if (CydaNia.LanraLio.DiskPropertyUtil.IsMineByDiskID(diskPropertyTmp.DiskID, _knownDiskList)
-                && status.Encrypting != CydaNia.EncryptionStatus.eSTATUS_USER_CANCEL)
+                && status.Encrypting != CydaNia.EncryptionStatus.None)
             {
-                if (diskPropertyTmp.Encryption == CydaNia.LanraLio.DiskEncryption.Available)
+                if (diskPropertyTmp.Encryption == CydaNia.LanraLio.DiskEncryption.Hardware)
                 {
                     strActionStatus = Resources.DiskProgress_UpdateDisk_Finished_encryption_ + "(100%)";
                 }
-                else if (diskPropertyTmp.Encryption == CydaNia.LanraLio.DiskEncryption.Unavailable)
+                else if (diskPropertyTmp.Encryption == CydaNia.LanraLio.DiskEncryption.Software)
                 {
                     strActionStatus = GetEncryptionStatusString(status);
                 }
@@ -266,7 +266,7 @@ namespace RecoveryUI
             CydaNia.LanraLio.DiskEncryptionStatus diskStatus = _disksEncryptionStatus[encryptingDiskIndex];
 
             if (CydaNia.LanraLio.DiskPropertyUtil.IsMineByDiskID(detectedDisk.DiskID, _knownDiskList)
-                && diskStatus.Encrypting != CydaNia.EncryptionStatus.eSTATUS_USER_CANCEL)
+                && diskStatus.Encrypting != CydaNia.EncryptionStatus.None)
             {
                 if (diskStatus.IsHardware || diskStatus.EncryptionMode == CydaNia.EncryptionMode.eODE_DISKWIPE)
                 {

@@ -296,8 +296,8 @@ namespace RecoveryUI
                         }
                         foreach (DiskProperty disk in detectDiskTable)
                         {
-                            if (disk.Role == DiskRole.CurrentSystem &&
-                                disk.ScratchSpace == DiskScratchSpace.Available)
+                            if (disk.Role == DiskRole.System &&
+                                disk.ScratchSpace == DiskScratchSpace.Full)
                             {
                                 log.Info(String.Format("System disk {0} is added into knowDiskTable.", disk.DiskName));
                                 knownDiskTable.Add(disk);
@@ -501,8 +501,8 @@ namespace RecoveryUI
         {
             foreach (CydaNia.LanraLio.DiskInfo disk in RecoveryUI.DiskStatus)
             {
-                if (disk.Type == CydaNia.LanraLio.DiskType.SoftwareDEVICE ||
-                        disk.Type == CydaNia.LanraLio.DiskType.SoftwareSYSTEM)
+                if (disk.Type == CydaNia.LanraLio.DiskType.FullSoftware ||
+                        disk.Type == CydaNia.LanraLio.DiskType.ShortSoftware)
                     return true;
             }
             return false;

@@ -76,7 +76,7 @@ namespace CydaNia.Authentication
 
 			//It has already been validated so just save the User changed here to write the stored DEK and then we're done
 			authenticationStatusObject.User.EncryptedDEK = Convert.FromBase64String(encryptedDEK.ToString());
-			if (authenticationStatusObject.User.GetUserType() == (int)UserRecord.UserTypeCode.Local)
+			if (authenticationStatusObject.User.GetUserType() == CydaNia.Credentials.UserType.User)
 			{
 				authenticationStatusObject.User.PasswordTimeout = DateTime.UtcNow.AddYears(100);
 			}

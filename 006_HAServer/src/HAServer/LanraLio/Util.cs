@@ -104,7 +104,7 @@ namespace LanraLio
             OneDisk.DiskSize = DiskSize(devicePath) * 512;
             OneDisk.EncryptedSize = OneDisk.DiskSize;
             OneDisk.StartingEncryptState = OneDisk.EncryptedSize;
-            OneDisk.Encrypting = CydaNia.EncryptionStatus.FinishedEncrypting;
+            OneDisk.Encrypting = CydaNia.EncryptionStatus.Encrypted;
             OneDisk.StartTime = DateTime.UtcNow;
             OneDisk.ReportTime = OneDisk.StartTime.AddSeconds(1);
             OneDisk.FIPSEnabled = true;
@@ -118,7 +118,7 @@ namespace LanraLio
             OneDisk.DiskSize = DiskSize(devicePath) * 512;
             OneDisk.EncryptedSize = 0;
             OneDisk.StartingEncryptState = OneDisk.EncryptedSize;
-            OneDisk.Encrypting = CydaNia.EncryptionStatus.NotFDEDisk;
+            OneDisk.Encrypting = CydaNia.EncryptionStatus.None;
             OneDisk.StartTime = DateTime.UtcNow;
             OneDisk.ReportTime = OneDisk.StartTime.AddSeconds(1);
             OneDisk.FIPSEnabled = false;
@@ -361,14 +361,14 @@ namespace LanraLio
                     {
                         if (!String.IsNullOrEmpty(SEDsSN[i]) && (String.Compare(aDiskProperty.SerialNumber, SEDsSN[i]) == 0))
                         {
-                            aDiskProperty.Type = CydaNia.LanraLio.DiskModel.SED;
+                            aDiskProperty.Type = CydaNia.LanraLio.DiskModel.Hardware;
                             bFoundData = true;
                             break;
                         }
                     }
                     if (!bFoundData)
                     {
-                        aDiskProperty.Type = CydaNia.LanraLio.DiskModel.Normal;
+                        aDiskProperty.Type = CydaNia.LanraLio.DiskModel.Software;
 
                     }
                     if (aDisk.Type == CydaNia.LanraLio.DiskType.FullSoftware ||
@@ -466,14 +466,14 @@ namespace LanraLio
                     {
                         if (!String.IsNullOrEmpty(SEDsSN[i]) && (String.Compare(aDiskProperty.SerialNumber, SEDsSN[i]) == 0))
                         {
-                            aDiskProperty.Type = CydaNia.LanraLio.DiskModel.SED;
+                            aDiskProperty.Type = CydaNia.LanraLio.DiskModel.Hardware;
                             bFoundData = true;
                             break;
                         }
                     }
                     if (!bFoundData)
                     {
-                        aDiskProperty.Type = CydaNia.LanraLio.DiskModel.Normal;
+                        aDiskProperty.Type = CydaNia.LanraLio.DiskModel.Software;
                     }
                     if (aDisk.Type == CydaNia.LanraLio.DiskType.FullSoftware || aDisk.Type == CydaNia.LanraLio.DiskType.ShortSoftware)
                     {

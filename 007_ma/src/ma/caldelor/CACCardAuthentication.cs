@@ -143,7 +143,7 @@ namespace CydaNia.Authentication
 
                         if (foundUser == null)
                         {
-                            DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, "SmartCardAuth: AuthenticateUser: User object is null");
+                            MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, "SmartCardAuth: AuthenticateUser: User object is null");
                             ServerComm.AuditLog.AddAudit(Msgfail);
                             return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.InvalidCredentials);
                         }
@@ -179,7 +179,7 @@ namespace CydaNia.Authentication
                         }
                         catch (Exception ex)
                         {
-                            DallaVia.WriteLine(DallaVia.LogLevel.General, ex.ToString());
+                            MATrace.WriteLine(MATrace.LogLevel.General, ex.ToString());
                             throw ex;
                         }
 
@@ -197,13 +197,13 @@ namespace CydaNia.Authentication
 
                         //Audit Log Success
                         base.SetSuccessfulLoginInfo(foundUser, Pwdtype);
-                        ServerComm.AuditLog.AddAudit(MsgSuccess, AuditSeverity.DebugSuccess, AuditCategory.System, foundUser.UserID, ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, "Successful SmartCard login.");
+                        ServerComm.AuditLog.AddAudit(Msgsuccess, AuditSeverity.DebugSuccess, AuditCategory.System, foundUser.UserID, ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, "Successful SmartCard login.");
                         return new AuthenticationStatus(true, AuthenticationStatus.AuthenticationStatusInfo.LoginSuccessful, retrievedDEK, foundUser, string.Empty,  new TMSecureString( pin), AuthenticationStatus.AuthenticationType.SmartCard);
                 }
                 // end of try block
                 catch (Exception ex)
                 {
-                    DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, ex.ToString());
+                    MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, ex.ToString());
                     throw ex;
                 }
                 finally
@@ -243,23 +243,23 @@ namespace CydaNia.Authentication
             {
                     if (string.IsNullOrEmpty(pin))
                     {
-                        ServerComm.AuditLog.AddAudit(Msgcfail, AuditSeverity.PreFail, AuditCategory.System, string.Empty, ServerComm.DeviceID, ServerComm.ApplicationName, "Empty pin, must provide a pin to change passcodes.");
-                        DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, "Empty pin, must provide a pin to change passcodes.");
+                        ServerComm.AuditLog.AddAudit(AuditMessage.Failed_To_Register_SmartCard, AuditSeverity.PreFail, AuditCategory.System, string.Empty, ServerComm.DeviceID, ServerComm.ApplicationName, "Empty pin, must provide a pin to change passcodes.");
+                        MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, "Empty pin, must provide a pin to change passcodes.");
                         return new PasscodeChangeStatus(false, PasscodeChangeStatus.PasscodeChangeStatusInfo.InvalidPasscodeEmpty);
                     }
 
                     if (string.IsNullOrEmpty(cardName))
                     {
-                        ServerComm.AuditLog.AddAudit(Msgcfail, AuditSeverity.PreFail, AuditCategory.System, string.Empty, ServerComm.DeviceID, ServerComm.ApplicationName, "Empty reader/card name, must provide a valid reader name and card name to change passcodes.");
-                        DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, "Empty reader/card name, must provide a valid reader name and card name to change passcodes.");
+                        ServerComm.AuditLog.AddAudit(AuditMessage.Failed_To_Register_SmartCard, AuditSeverity.PreFail, AuditCategory.System, string.Empty, ServerComm.DeviceID, ServerComm.ApplicationName, "Empty reader/card name, must provide a valid reader name and card name to change passcodes.");
+                        MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, "Empty reader/card name, must provide a valid reader name and card name to change passcodes.");
                         return new PasscodeChangeStatus(false, PasscodeChangeStatus.PasscodeChangeStatusInfo.PwdSecurityUnavailable);
                     }
 
                     if ((card.SlotList == null) || (card.SlotList.Count == 0)) 
                     {
-                        ServerComm.AuditLog.AddAudit(Msgcfail, AuditSeverity.PreFail, AuditCategory.System, string.Empty, ServerComm.DeviceID, ServerComm.ApplicationName, "Smartcard unavailable for this change passcode attempt.");
+                        ServerComm.AuditLog.AddAudit(AuditMessage.Failed_To_Register_SmartCard, AuditSeverity.PreFail, AuditCategory.System, string.Empty, ServerComm.DeviceID, ServerComm.ApplicationName, "Smartcard unavailable for this change passcode attempt.");
                         
-                        DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, "Smartcard unavailable for this change passcode attempt.");
+                        MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, "Smartcard unavailable for this change passcode attempt.");
                         return new PasscodeChangeStatus(false, PasscodeChangeStatus.PasscodeChangeStatusInfo.PwdSecurityUnavailable);
                     }
 
@@ -288,7 +288,7 @@ namespace CydaNia.Authentication
 
                                         if (!updateSuccess)
                                         {
-                                            ServerComm.AuditLog.AddAudit(Msgcfail, AuditSeverity.PreFail, AuditCategory.System, authStatus.User.UserID, ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, string.Empty);
+                                            ServerComm.AuditLog.AddAudit(AuditMessage.Failed_To_Register_SmartCard, AuditSeverity.PreFail, AuditCategory.System, authStatus.User.UserID, ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, string.Empty);
                                             return new PasscodeChangeStatus(false, PasscodeChangeStatus.PasscodeChangeStatusInfo.InvalidNewPasscode);
                                         }
                                     }
@@ -305,8 +305,8 @@ namespace CydaNia.Authentication
                         return new PasscodeChangeStatus(false, PasscodeChangeStatus.PasscodeChangeStatusInfo.InvalidPasscodeEmpty);
                     }
 
-                    ServerComm.AuditLog.AddAudit(Msgccd, AuditSeverity.Success, AuditCategory.Smartcard, authStatus.User.UserID, ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, "Registered SmartCard");
-                    ServerComm.AuditLog.AddAudit(Msgcad, AuditSeverity.PreFail, AuditCategory.Smartcard, authStatus.User.UserID, ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, "Authentication method set to SmartCard");
+                    ServerComm.AuditLog.AddAudit(AuditMessage.Registered_SmartCard, AuditSeverity.Success, AuditCategory.Smartcard, authStatus.User.UserID, ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, "Registered SmartCard");
+                    ServerComm.AuditLog.AddAudit(AuditMessage.Authentication_Method_Set_To_SmartCard, AuditSeverity.PreFail, AuditCategory.Smartcard, authStatus.User.UserID, ServerComm.DeviceID, ServerComm.ApplicationNameFriendly, "Authentication method set to SmartCard");
 
                     authStatus.User.EncryptedDEK = updatedEncryptedDek;
 

@@ -12,7 +12,7 @@ namespace CaldeLor
         /// <param name="severity"></param>
         /// <param name="message"></param>
         public override void Write(CydaNia.LogSeverity severity, string message) {
-            CydaNia.DallaVia.WriteLine(CydaNia.DallaVia.LogLevel.SmartCardModule, message);
+            CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.SmartCardModule, message);
         }
     }
 }

@@ -151,7 +151,7 @@ namespace CaldeLor
                     _slot = slot;
                     return _caccard.Open(slot);
                 } catch (Exception ex) {
-                    DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, String.Format("Open: Exception: {0}", ex));
+                    MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, String.Format("Open: Exception: {0}", ex));
                     //Nothing to do as this is returning the expected result of false.
                     return false;
                 }
@@ -185,10 +185,10 @@ namespace CaldeLor
                         return _caccard.DecryptusingKeyEncipherment(eData);                  
                     }
                 }
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, "Could not decrypt data. Card not present in reader.");
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, "Could not decrypt data. Card not present in reader.");
                 return null;
             } catch (Exception ex) {
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, String.Format( "Error decrypting data: {0}", ex ) );
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, String.Format( "Error decrypting data: {0}", ex ) );
                 return null;
             }
         }
@@ -208,10 +208,10 @@ namespace CaldeLor
                         return _caccard.EncryptusingKeyEncipherment(data);
                     }                    
                 }
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, "Could not encrypt data. Card not present in slot.");
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, "Could not encrypt data. Card not present in slot.");
                 return null;
             } catch (Exception ex) {
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, String.Format("Error Encrytping data: {0}", ex.ToString()));
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, String.Format("Error Encrytping data: {0}", ex.ToString()));
                 return null;
             }
         }
@@ -226,10 +226,10 @@ namespace CaldeLor
                 if (_caccard != null && _caccard.Connected) {
                    throw new NotSupportedException();
                 }
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, "Could not encrypt data. Card not present in slot.");
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, "Could not encrypt data. Card not present in slot.");
                 return null;
             } catch (Exception ex) {
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, String.Format("Error Signing data: {0}", ex));
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, String.Format("Error Signing data: {0}", ex));
                 return null;
             }
         }
@@ -243,7 +243,7 @@ namespace CaldeLor
                 throw new Exception("Card not connected.");
             }
             
-            byte[] cert = _caccard.GetKeyEnciphermentCert();
+            byte[] cert = _caccard.GetKeyEnciphermentCert().GetRawCertData();
                                     
             return new X509Certificate2(cert);
         }
@@ -260,7 +260,7 @@ namespace CaldeLor
                 ret = _caccard.GetLabel(slot);                                     
                 return ret;
             } catch (Exception ex) {
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, String.Format("GetLabel: Exception: {0}", ex));
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, String.Format("GetLabel: Exception: {0}", ex));
             }
             return String.Empty;
         }
@@ -277,7 +277,7 @@ namespace CaldeLor
                 ret = _caccard.GetLabel(slot);                    
                 return ret;
             } catch (Exception ex) {
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, String.Format("GetManufacturerID: Exception: {0}", ex));
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, String.Format("GetManufacturerID: Exception: {0}", ex));
             }
             return String.Empty;
         }
@@ -297,7 +297,7 @@ namespace CaldeLor
                 }
                 return ret;
             } catch (Exception ex) {
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, String.Format("GetCertDescription: Exception: {0}", ex));
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, String.Format("GetCertDescription: Exception: {0}", ex));
                 return GetName(slot);
             }
         }
@@ -314,7 +314,7 @@ namespace CaldeLor
                 ret = _caccard.GetLabel(slot);
                 return ret;
             }  catch (Exception ex) {
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, String.Format("GetName: Exception: {0}", ex));
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, String.Format("GetName: Exception: {0}", ex));
             }
             return String.Empty;
         }
@@ -331,7 +331,7 @@ namespace CaldeLor
                 ret = _caccard.GetSerialNumber(slot);              
                 return ret;
             } catch (Exception ex) {
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, String.Format("GetSerialNumber: Exception: {0}", ex));
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, String.Format("GetSerialNumber: Exception: {0}", ex));
             }
 
             return String.Empty;
@@ -341,8 +341,8 @@ namespace CaldeLor
         /// Logs the start and end of a slot scan.
         /// </summary>
         private void GetSlots() {
-            DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, " Get Slots: Start");
-            DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, " Get Slots: End");
+            MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, " Get Slots: Start");
+            MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, " Get Slots: End");
             
         }
 
@@ -360,7 +360,7 @@ namespace CaldeLor
                 //Automatically return false if not connected.
                 return false;
             } catch (Exception exc) {
-                DallaVia.WriteLine(DallaVia.LogLevel.SmartCardModule, exc.ToString());
+                MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, exc.ToString());
                 return false;
             }
         }

@@ -156,7 +156,7 @@ namespace LanraLio
 
                 if (Native.IsHardwareSupported(int.Parse(detectDiskTable[i].DiskIndex)))
                 {
-                    detectDiskTable[i].Type = DiskModel.EDrive;
+                    detectDiskTable[i].Type = DiskModel.Hardware;
                 }
                 else
                 {
@@ -167,16 +167,16 @@ namespace LanraLio
 
                 if (keyDiskType == Disks.DiskType.Software)
                 {
-                    detectDiskTable[i].Encryption = DiskEncryption.FDE;
+                    detectDiskTable[i].Encryption = DiskEncryption.Software;
                 }
 
                 else if (keyDiskType == Disks.DiskType.Hardware)
                 {
-                    detectDiskTable[i].Encryption = DiskEncryption.eDrive;
+                    detectDiskTable[i].Encryption = DiskEncryption.Hardware;
                 }
                 else if (keyDiskType == Disks.DiskType.Others)
                 {
-                    detectDiskTable[i].Encryption = DiskEncryption.Unknown;
+                    detectDiskTable[i].Encryption = DiskEncryption.None;
                 }
 
                 Disks.ScratchType keyPolicyStatus = Disks.GetScratchSpaceTypeByIndex((detectDiskTable[i].DiskIndex));
@@ -193,7 +193,7 @@ namespace LanraLio
 
                 else if (keyPolicyStatus == Disks.ScratchType.Unknown)
                 {
-                    detectDiskTable[i].ScratchSpace = DiskScratchSpace.Unknown;
+                    detectDiskTable[i].ScratchSpace = DiskScratchSpace.None;
                 }
 
 
@@ -201,7 +201,7 @@ namespace LanraLio
                 //      1.  is SE/FDE2012
                 //      2.  is Hardware encrypting
                 //      3.      no third part software installled on the hardware encry
-                if (detectDiskTable[i].Encryption == DiskEncryption.FDE)
+                if (detectDiskTable[i].Encryption == DiskEncryption.Software)
                 {
 
                     byte[] diskIDBuffer = new byte[36];
@@ -212,7 +212,7 @@ namespace LanraLio
                         detectDiskTable[i].DiskID = System.Text.Encoding.UTF8.GetString(diskIDBuffer);
                     }
                 }
-                else if (detectDiskTable[i].Encryption == DiskEncryption.eDrive)
+                else if (detectDiskTable[i].Encryption == DiskEncryption.Hardware)
                 {
                     byte[] diskIDBuffer = new byte[64];
                     if (!Native.Is3rdPartyInstalledOnDisk(int.Parse(detectDiskTable[i].DiskIndex)))

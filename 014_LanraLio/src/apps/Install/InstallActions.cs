@@ -782,10 +782,10 @@ namespace LanraLio
 
             for (int i = 0; i < _detectDiskTable.Count; i++)                            //add or update scan disk table
             {
-                if (_detectDiskTable[i].Role == DiskRole.SystemDisk)
+                if (_detectDiskTable[i].Role == DiskRole.System)
                 {
-                    _detectDiskTable[i].Encryption = DiskEncryption.Standard;      //update encryption
-                    _detectDiskTable[i].ScratchSpace = DiskScratchSpace.NeedToUse; //update scratch space                    
+                    _detectDiskTable[i].Encryption = DiskEncryption.Software;      //update encryption
+                    _detectDiskTable[i].ScratchSpace = DiskScratchSpace.Full; //update scratch space                    
                     break;
                 }
             }
@@ -862,7 +862,7 @@ namespace LanraLio
 
                 // Mark the hardware disk is hardware
                 aDisk.Encryption = DiskEncryption.Hardware;
-                aDisk.ScratchSpace = DiskScratchSpace.NeedToUse;
+                aDisk.ScratchSpace = DiskScratchSpace.Full;
                 _detectDiskTable = DiskPropertyUtil.SetDiskPropertyByDiskID(aDisk.DiskID, _detectDiskTable, aDisk);
 
                 _bHaveHardwareDisk = true;
@@ -921,8 +921,8 @@ namespace LanraLio
                 else if (status == 1)
                 {
                     // Mark it's a FDE Standard disk
-                    aDisk.Encryption = DiskEncryption.Standard;
-                    aDisk.ScratchSpace = DiskScratchSpace.NotNeedToUse; // doesn't have scratch space on Data Disk
+                    aDisk.Encryption = DiskEncryption.Software;
+                    aDisk.ScratchSpace = DiskScratchSpace.Short; // doesn't have scratch space on Data Disk
                     _detectDiskTable = DiskPropertyUtil.SetDiskPropertyByDiskID(aDisk.DiskID, _detectDiskTable, aDisk);
                     _bHaveSoftwareDisk = true;
                 }                
@@ -965,7 +965,7 @@ namespace LanraLio
 
                 // Mark it's a FDE Hardware disk
                 aDisk.Encryption = DiskEncryption.Hardware;
-                aDisk.ScratchSpace = DiskScratchSpace.NotNeedToUse;
+                aDisk.ScratchSpace = DiskScratchSpace.Short;
                 _detectDiskTable = DiskPropertyUtil.SetDiskPropertyByDiskID(aDisk.DiskID, _detectDiskTable, aDisk);
 
                 _bHaveHardwareDisk = true;
@@ -1002,12 +1002,12 @@ namespace LanraLio
                 // Important Note: Check System Disk before checking Data Disk, since System Disk is stricter than Data Disk.
                 switch (dssScratchSpace)
                 {
-                    case DiskScratchSpace.NeedToUse:
+                    case DiskScratchSpace.Full:
                         eCheckResult = (eMoveOrProvisionCheckResult)Native.CheckMoveProvissionSystemDisk(strDiskName);
                         ml.Debug(string.Format("CheckMoveProvissionSystemDisk() return [{0}]", eCheckResult));
                         break;
 
-                    case DiskScratchSpace.NotNeedToUse:
+                    case DiskScratchSpace.Short:
                         eCheckResult = (eMoveOrProvisionCheckResult)Native.CheckMoveProvissionDataDisk(strDiskName);
                         ml.Debug(string.Format("CheckMoveProvissionDataDisk() return [{0}]", eCheckResult));
                         if (eMoveOrProvisionCheckResult.NeedToCheckInFurther == eCheckResult)
@@ -1132,18 +1132,18 @@ namespace LanraLio
                     
                     if (aDisk != null && _diskIdentityList[i].DiskEncryptionKey != null && _diskIdentityList[i].DiskEncryptionKey.Length > 0)
                     {
-                        if (aDisk.Role == DiskRole.SystemDisk)                                                         // action to system disk
+                        if (aDisk.Role == DiskRole.System)                                                         // action to system disk
                         {
                             #region Install preboot to SYSTEM DISK
 
                             // PreBoot Step 1: Real Install preboot to disk
 
                             if (_bForceSoftware ||
-                                aDisk.Type == DiskModel.SOFITWARE)  // If the disk is a software disk, we need to Install or update preboot... might ConvertModuleIn
+                                aDisk.Type == DiskModel.Software)  // If the disk is a software disk, we need to Install or update preboot... might ConvertModuleIn
                             {
                                 retStatus = InstallSoftwarePreboot(bypassEnabled, aDisk.DiskID, DEK, IsEmulated, encryptionStatus, preboot, bootOption);
                             }
-                            else if (aDisk.Type == DiskModel.HARDWARE)   // Hardware Disk need Install or update preboot
+                            else if (aDisk.Type == DiskModel.Hardware)   // Hardware Disk need Install or update preboot
                             {
                                 if(isUEFI)
                                 {
@@ -1177,13 +1177,13 @@ namespace LanraLio
 
                             #endregion
                         }
-                        else if (aDisk.Role == DiskRole.DataDisk)   // HardwarePreBoot and DataDisk are merged
+                        else if (aDisk.Role == DiskRole.Data)   // HardwarePreBoot and DataDisk are merged
                         {
                             if (_bForceSoftware ||
-                                aDisk.Type == DiskModel.SOFITWARE)       // Software disk will also be provisioned first very time later on
+                                aDisk.Type == DiskModel.Software)       // Software disk will also be provisioned first very time later on
                             {
                                 // check here.
-                                if (!CanProvisionDisk(DiskScratchSpace.NA, aDisk.DiskName, aDisk.DiskIndex))
+                                if (!CanProvisionDisk(DiskScratchSpace.None, aDisk.DiskName, aDisk.DiskIndex))
                                 {
                                     MATrace.WriteLine(MATrace.LogLevel.Info, "Doesn't support this Disk[" + aDisk.DiskName + "]. Can't provision...");
                                 }
@@ -1192,7 +1192,7 @@ namespace LanraLio
                                     retStatus = ProvisionSoftwareDisk(enableFips, bypassEnabled, EncryptionAction, EncType, deviceID, _diskIdentityList[i].DiskEncryptionKey, aDisk, deviceGroupGUID, DEK);
                                 }
                             }
-                            else if (aDisk.Type == DiskModel.HARDWARE)// If we have a harware disk, we will wipeout first
+                            else if (aDisk.Type == DiskModel.Hardware)// If we have a harware disk, we will wipeout first
                             {
                                 retStatus = ProvisionHardwareDisk(deviceID, aDisk);
                             }

@@ -71,7 +71,9 @@ namespace CydaNia
             MA_TRACE_TIVOLI = 0x00000022,
             recoveryMedia = 0x00000023,
             BootAgent = 0x00000024,
-            DATrace = 0x00000025
+            DATrace = 0x00000025,
+            SmartCardModule = 0x00000026,
+            General = 0x00000027
         }
 
 		public static void WriteLine(LogLevel logLevel, string traceMessage) {

@@ -287,12 +287,12 @@ namespace RecoveryUI
                 logger.Debug(string.Format("dssScratchSpace = {0}, strDiskName = {1}, eCheckResult = {2}", dssScratchSpace, strDiskName, eCheckResult));
                 switch (dssScratchSpace)
                 {
-                    case DiskScratchSpace.SystemDiskScratchSpace:
+                    case DiskScratchSpace.Full:
                         eCheckResult = (eMoveOrProvisionCheckResult)NativeWindowsLib.CheckMoveProvissionSystemDisk(strDiskName);
                         logger.Debug(string.Format("CheckMoveProvissionSystemDisk() return [{0}]", eCheckResult));
                         break;
 
-                    case DiskScratchSpace.DataDiskScratchSpace:
+                    case DiskScratchSpace.Short:
                         eCheckResult = (eMoveOrProvisionCheckResult)NativeWindowsLib.CheckMoveProvissionDataDisk(strDiskName);
                         logger.Debug(string.Format("CheckMoveProvissionDataDisk() return [{0}]", eCheckResult));
                         if (eMoveOrProvisionCheckResult.NeedToCheckInFurther == eCheckResult)
@@ -926,19 +926,19 @@ namespace RecoveryUI
                                 logger.Error("Unable to pass FIPS test");
                             }
                             aDisk.Encryption = DiskEncryption.Software;
-                            aDisk.ScratchSpace = DiskScratchSpace.DataDiskScratchSpace;
+                            aDisk.ScratchSpace = DiskScratchSpace.Short;
                         }
                         else if (aDisk.Type == DiskModel.Hardware)
                         {
                             isSFSuccessfulProvisioned = this.ProvisionHardwareDisk(aDisk);
 
                             aDisk.Encryption = DiskEncryption.Hardware;
-                            aDisk.ScratchSpace = DiskScratchSpace.DataDiskScratchSpace;
+                            aDisk.ScratchSpace = DiskScratchSpace.Short;
                         }
 
                         if (isSFSuccessfulProvisioned)
                         {
-                            DisallowToSyncWithServer(DisableSyncReason.DISSYNC_REASON_PROVISION_DISK);
+                            DisallowToSyncWithServer(DisableSyncReason.Allow_to_enable_data_disk);
                             if (DiskEncryption.Software == aDisk.Encryption)
                             {
                                 aDisk.ErrorCode = 2002;

@@ -42,7 +42,7 @@ namespace CydaNia.LanraLio
             {
                 if (encryptionPolicy.Value)
                 {
-                    encryptDevice = EncryptionStatus.Encrypt;
+                    encryptDevice = EncryptionStatus.Encrypting;
                 }
             }
 

@@ -5,7 +5,6 @@ using Microsoft.Win32;
 using System.Data;
 using CydaNia;
 using CydaNia.LanraLio;
-using Microsoft.VisualBasic.Logging;
 
 namespace ZenroDex
 {

@@ -9,7 +9,6 @@ using CydaNia.LanraLio;
 using LanraLio;
 using Microsoft.Win32;
 using CydaNia.Audit;
-using CydaNia.NetworkLayer.ISC;
 using System.Net.NetworkInformation;
 
 namespace DrAService
@@ -67,6 +66,17 @@ namespace DrAService
         private const string SCRATCHSPACEDLL = "drsp.dll";
         private const ulong MB_IN_BYTES = 1048600;
         #endregion
+
+        /// <summary>
+        /// State of the preboot: drsp GetAutoRepairFlag() for a software system disk (CurrentlyFirstTry: the preboot is
+        /// on its first, unconfirmed start), the bypass state for a hardware one; sent as the "Preboot Status" attribute.
+        /// </summary>
+        public enum PrebootStatus
+        {
+            NotAuthorized = 0,
+            Authorized = 1,
+            CurrentlyFirstTry = 2,
+        }
 
         #region "members"        
         private List<DiskProperty> _knownDiskTable;
@@ -146,7 +156,7 @@ namespace DrAService
             MATrace.WriteLine(MATrace.LogLevel.eVERBOSE, "Number of Disks: " + _detectDiskTable.Count);
 
             int autoRepairFlag = GetAutoRepairFlag();
-            if (autoRepairFlag == (int)AutoRepairFlag.CurrentlyFirstTry)
+            if (autoRepairFlag == (int)PrebootStatus.CurrentlyFirstTry)
             {//Pre-repairing stage, unlock Hardware Encryption Data Disk, disable Encrypting
                 MATrace.WriteLine(MATrace.LogLevel.eVERBOSE, "[FullDiskEncryption] autoRepairFlag == CurrentlyFirstTry, disable encrypting. Unlock the Hardware Encryption Data Disk.");
 
@@ -293,7 +303,7 @@ namespace DrAService
                         _diskStatus[diskNumber].IsHardware = true;
                         _diskStatus[diskNumber].EncryptionMode = EncryptionType.Hardware;
                     }
-                    else if (knownDP.Encryption == DiskEncryption.OS)
+                    else if (knownDP.Encryption == DiskEncryption.Software)
                     {
                         _diskStatus[diskNumber].StartingEncryptState = 0;
                         _diskStatus[diskNumber].StartTime = DateTime.UtcNow;
@@ -321,7 +331,7 @@ namespace DrAService
                     return;
                 }
 
-                if (knownDP.Encryption != DiskEncryption.OS)
+                if (knownDP.Encryption != DiskEncryption.Software)
                 {
                     _diskStatus[diskNumber].DiskSize = diskInfo.TotalSize;
                     _diskStatus[diskNumber].DiskName = diskInfo.Name;
@@ -433,7 +443,7 @@ namespace DrAService
                             EncryptionType encTypePM = (EncryptionType)GetEncryptionType(diskNumber);
                             uint u32SubType = 0;
                             int forceFips = 0;
-                            if (knownDP.ScratchSpace == DiskScratchSpace.Large)
+                            if (knownDP.ScratchSpace == DiskScratchSpace.Full)
                             {
                                 forceFips = GetForceFipsFlag(diskNumber);
                             }
@@ -452,7 +462,7 @@ namespace DrAService
                                 u32SubType = (uint)forceFips;
                             }
 
-                            EncryptionType encTypeTagSet = _DrAService.SetEncKeySizeByPolicy(encTypePM, u32SubType);
+                            EncryptionType encTypeTagSet = _DrAService.SetEncKeySizeByPolicy(encTypePM, (int)u32SubType);
 
                             if (encTypeTagSet != encTypePM)
                             {

@@ -254,7 +254,7 @@ namespace EncryptionProcess
 		{ 
 			label7.Text = GetDrivesString(diskUpdate);
 
-			if (diskUpdate.Encrypting == EncryptionStatus.Orphaned)
+			if (diskUpdate.Encrypting == EncryptionStatus.Orphan)
 			{
 				UpdateChartPercentage(PERCENTAGE_UNENCRYPTED);
 			}
@@ -324,7 +324,7 @@ namespace EncryptionProcess
 				}
 				UpdateChartPercentage(encryptedAmount);
 
-				if (diskUpdate.Encrypting == EncryptionStatus.UnEncrypted ||
+				if (diskUpdate.Encrypting == EncryptionStatus.NotEncrypted ||
 					diskUpdate.Encrypting == EncryptionStatus.Encrypting ||
 					diskUpdate.Encrypting == EncryptionStatus.Encrypted)
 				{
@@ -402,26 +402,26 @@ namespace EncryptionProcess
 			String tmpstr;
 			switch (diskUpdate.Encrypting)
 			{
-				case EncryptionStatus.Others:
+				case EncryptionStatus.None:
 					tmpstr = Resources.DiskSelection_DiskOwner_Others;
 					break;
-				case EncryptionStatus.Orphaned:
+				case EncryptionStatus.Orphan:
 					tmpstr = Resources.DiskSelection_DiskOwner_Orphan;
 					break;
 				case EncryptionStatus.Decrypting:
 					tmpstr = Resources.DiskProgress_UpdateDisk_Decrypting;
 					break;
-				case EncryptionStatus.DoneDecrypting:
+				case EncryptionStatus.Decrypted:
 					tmpstr = Resources.DiskProgress_UpdateDisk_Finished_decryption_;
 					break;
 				case EncryptionStatus.Encrypted:
 					tmpstr = Resources.DiskProgress_UpdateDisk_Finished_encryption_;
 					break;
-				case EncryptionStatus.DoneByPolicy:
+				case EncryptionStatus.TakeNoAction:
 					tmpstr = Resources.DiskProgress_UpdateDisk_Disabled_by_policy_;
 					break;
 				case EncryptionStatus.Encrypting:
-				case EncryptionStatus.UnEncrypted:
+				case EncryptionStatus.NotEncrypted:
 				default:
 					tmpstr = Resources.DiskProgress_UpdateDisk_Encrypting;
 					break;						

@@ -1,0 +1,60 @@
+namespace CydaNia
+{
+    /// <summary>
+    /// Cipher of a disk (DiskEncryptionStatus.EncryptionMode). The service's disk library (GetEncryptionType/SetEncryptionType)
+    /// and the scratch-space library (ScratchEncryptionType) hand it over as this int value; a negative value is Unknown.
+    /// </summary>
+    public enum EncryptionType
+    {
+        Unknown = -1,
+        AES_CBC_128 = 0,
+        AES_CBC_192 = 1,
+        AES_CBC_256 = 2,
+        AES_ECB_128 = 3,
+        AES_ECB_192 = 4,
+        AES_ECB_256 = 5,
+        AES_XTS_128 = 6,
+        AES_XTS_192 = 7,
+        AES_XTS_256 = 8,
+        Hardware = 9,
+        SoftAesFips = 10,
+        SoftAesFipsSha256 = 11,
+        SoftAesFipsSha384 = 12,
+        AES_128 = 13,
+        AES_192 = 14,
+        AES_256 = 15,
+        AES_128_ECB = 16,
+        AES_192_ECB = 17,
+        AES_256_ECB = 18,
+        AES_128_XTS = 19,
+        AES_192_XTS = 20,
+        AES_256_XTS = 21,
+        AES128 = 22,
+        AES256 = 23,
+        AES256_CBC = 24,
+        AES128_KEY_BASE = 25,
+        AES256_KEY_BASE = 26,
+        AES256_CBC_KEY_BASE = 27,
+        DiskKey_AES_128 = 28,
+        DiskKey_AES_256 = 29,
+        DiskKey_AES_256_CBC = 30,
+        Deprecated_DES_168 = 31,
+        Deprecated_DES_168_PWD_BASE = 32,
+        Deprecated_DES_168_KEY_BASE = 33,
+        AES_FIPS_128 = 34,
+        AES_FIPS_256 = 35,
+        AES_FIPS_256_ECB_FeedbackByTpm = 36,
+        AES_FIPS_XTS_256 = 37,
+        AES_LRW_128 = 38,
+        AES_LRW_256 = 39,
+        AesKeySize128WithIVModePriority = 40,
+        AesKeySize192WithIVModePriority = 41,
+        AesKeySize256WithIVModePriority = 42,
+        AesKeySize128WithOpenPriority = 43,
+        AesKeySize192WithOpenPriority = 44,
+        AesKeySize256WithOpenPriority = 45,
+        AesKeySize128WithConservationPriority = 46,
+        AesKeySize192WithConservationPriority = 47,
+        AesKeySize256WithConservationPriority = 48
+    }
+}
