@@ -97,15 +97,23 @@ namespace FDE.Tests
 
             User user = serverComm.GetUser("carol");
             Assert.Equal(UserType.Administrator, user.GetUserType());
-            Assert.True(user.CheckTableSpecialValue(OpenDek(user, "Second2!")));
-            Assert.Throws<System.Security.Cryptography.CryptographicException>(() => OpenDek(user, "First1!"));
+            Assert.True(Opens(user, "Second2!"));
+            Assert.False(Opens(user, "First1!"));
         }
 
-        private static AesKey OpenDek(User user, string password)
+        // As Authentication does it: the password opens the DEK, the DEK opens the user's special value.
+        private static bool Opens(User user, string password)
         {
-            byte[] hash = new byte[32];
-            CydaNia.Cryptography.Cryptography.Sha256(Encoding.UTF8.GetBytes(user.UserID + password), hash);
-            return new AesKey(CydaNia.Cryptography.Cryptography.AesDecryptPadded(user.EncryptedDEK, new AesKey(hash)));
+            try
+            {
+                byte[] hash = new byte[32];
+                CydaNia.Cryptography.Cryptography.Sha256(Encoding.UTF8.GetBytes(user.UserID + password), hash);
+                return user.CheckTableSpecialValue(new AesKey(CydaNia.Cryptography.Cryptography.AesDecryptPadded(user.EncryptedDEK, new AesKey(hash))));
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
     }
 }

@@ -3,11 +3,13 @@ namespace LanraLio
     using System;
     using System.Diagnostics;
     using System.IO;
+    using Microsoft.Win32;
 
     /// <summary>
     /// Power settings FDE changes on a device with a self-encrypting drive: standby (S3) would leave the drive
     /// locked on resume, so standby is turned off with powercfg; the power scheme in use before is exported first
-    /// (PowerSetting.pow beside the program) so that uninstall can import it again.
+    /// (PowerSetting.pow beside the program, its path kept in the registry value SavePowerSettingWhenInstall)
+    /// so that uninstall can import it again.
     /// </summary>
     public static class PowerSettings
     {
@@ -28,6 +30,11 @@ namespace LanraLio
                 File.Delete(savedScheme);
             }
             RunPowerCfg("/export \"" + savedScheme + "\" SCHEME_CURRENT");
+
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CydaNia.ProductInfo.VELNENOR_REG_SUB_KEY_ROOT))
+            {
+                key.SetValue(CydaNia.ProductInfo.VELNENOR_REG_SAVE_POWERSETTING_WHEN_INSTALL, savedScheme);
+            }
         }
 
         private static int RunPowerCfg(string arguments)
