@@ -8,6 +8,8 @@
 
 #include <stddef.h>
 
+#pragma GCC visibility push(hidden)
+
 #define DEV_MAX_DISKS 16
 
 /* Return codes of the service's disk library (DrAService.eDLLReturnCode) */
@@ -92,5 +94,7 @@ int dev_set_key(const dev_disk *d, const char *key, const char *base64, int leng
 void dev_wide(const void *utf16, char *out, size_t size);
 void dev_guid(const unsigned char *bytes, char *out, size_t size);
 int dev_base64(const char *in, int length, unsigned char *out, int size);
+
+#pragma GCC visibility pop
 
 #endif

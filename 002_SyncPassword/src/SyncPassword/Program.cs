@@ -27,6 +27,7 @@ namespace SyncPassword
         {
             string assemblyName = args.Name.Substring(0, args.Name.IndexOf(","));
             assemblyName += ".dll";
+            if (ResourceAccess.ResourceByteStream(assemblyName) == null) return null;
             Assembly tmp = Assembly.Load(ResourceAccess.ResourceByteStream(assemblyName));
             return tmp;
         }

@@ -2,6 +2,8 @@ using System;
 using System.Reflection;
 using CydaNia;
 using CydaNia.Credentials;
+using Authentication = CydaNia.Authentication;
+using Credentials = CydaNia.Credentials;
 
 namespace SyncPassword
 {

@@ -3296,9 +3296,9 @@ namespace DrAService
 
             try
             {
-                Microsoft.Win32.RegistryKey keyForAllowToSync = TMCommon.NativeRegistry.NativeOpenSubKey(
-                    Microsoft.Win32.Registry.LocalMachine, allowToSyncKey, TMCommon.NativeRegistry.RegWow64Options.None,
-                    TMCommon.NativeRegistry.RegOption.CreateIfDoesNotExist);
+                Microsoft.Win32.RegistryKey keyForAllowToSync = XLib.IO.NativeRegistry.NativeOpenSubKey(
+                    Microsoft.Win32.Registry.LocalMachine, allowToSyncKey, XLib.IO.NativeRegistry.RegWow64Options.None,
+                    XLib.IO.NativeRegistry.RegOption.Create);
                 if (keyForAllowToSync != null)
                 {
                     TMCommon.MATrace.WriteLine(String.Format("[DisallowToSyncWithServer] Disallow syncing with server until user reboots. Set REG key : {0}", allowToSyncKey));

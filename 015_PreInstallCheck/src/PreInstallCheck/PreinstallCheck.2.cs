@@ -7,6 +7,7 @@ namespace PreInstallCheck
   using System.Management;
   using System.Text;
   using CydaNia;
+  using PreInstallCheck.Checks;
 
   /// <summary>
   /// Checks that the system is in a state where we can install.

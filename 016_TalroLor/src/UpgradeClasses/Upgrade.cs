@@ -10,11 +10,9 @@ using System.Net.NetworkInformation;
 using Microsoft.Win32;
 using LanraLio;
 using LanraLioInstall.Properties;
-using IxveNix.ComponentCheck;
 using IxveNix.Status;
 using IxveNix.UI;
 using XLib.IO;
-using XLib.DALServer;
 using CydaNia;
 
 
@@ -63,6 +61,19 @@ namespace IxveNix.UpgradeClasses
              CreateHardlink=16,
              FailIfNotTrackable=32
         }    
+
+        // FDEUpgrade!GetEncryptionType of the boot disk: 1 and 0 are the legacy AES-CBC (Upgrade_6_0_0 tests 1 || 0)
+        public enum EncryptionType
+        {
+            AES_CBC_OLD = 0,
+            AES_CBC = 1
+        }
+
+        // FDEUpgrade!PreUpgradeCheck result: 0 is OK
+        public enum UpgradeCheckStatus
+        {
+            kUG_OK = 0
+        }
 
 
         private static readonly string CrashControlKey = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\CrashControl";
@@ -392,7 +403,7 @@ namespace IxveNix.UpgradeClasses
 
             processStartInfo.Arguments = @"/i " + "\"" + PathtoMsiFile + "\"" + " /norestart /quiet /qn /l*v " + "\"" + Path.Combine(GetUpgradeLogPath(), Path.GetFileName(PathtoMsiFile) + ".log") + "\""; ;
             processStartInfo.CreateNoWindow = true;
-            processStartInfo.FileName = systemDirectory + @"\msiexec.exe";
+            processStartInfo.FileName = Path.Combine(systemDirectory, "msiexec.exe");
             processStartInfo.ErrorDialog = false;
             process.StartInfo = processStartInfo;
             process.Start();
@@ -438,7 +449,7 @@ namespace IxveNix.UpgradeClasses
 
             return new Status.Status(true);
         }
-        protected Status.Status UninstallOldTMFIPS(bool b64Bit)
+        protected Status.Status UninstallOldDALRERIO(bool b64Bit)
         {
             bool bHasTMFIPS = false;
             string TMFIPSUninstallString = "";

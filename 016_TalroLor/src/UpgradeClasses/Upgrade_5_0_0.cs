@@ -8,12 +8,9 @@ using System.Security.Principal;
 using System.Text;
 using System.Threading;
 using LanraLio;
-using FDEInstall;
-using FDEUpgrade.UI;
 using Microsoft.Win32;
 using CydaNia;
 using CydaNia.Actions;
-using RegMgr;
 using IxveNix.Status;
 using IxveNix.UI;
 

@@ -46,7 +46,10 @@ namespace LanraLioInstall
             libName += ".dll";
 
             // extracting and loading the required library
-            Assembly uxTheme = Assembly.Load(LanraLioInstall.ResourceAccess.ResourceByteStream(libName));
+            byte[] rawAssembly = LanraLioInstall.ResourceAccess.ResourceByteStream(libName);
+            if (rawAssembly == null)
+                return null;
+            Assembly uxTheme = Assembly.Load(rawAssembly);
 
             // returning the library to let .net know that we loaded the required libary
             return uxTheme;

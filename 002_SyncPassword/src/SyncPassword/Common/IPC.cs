@@ -44,7 +44,7 @@ namespace CydaNia.LanraLio
                 if (null == channel)
                 {
                     channel = new IpcClientChannel();                    
-                    ChannelServices.RegisterChannel(channel, true);
+                    ChannelServices.RegisterChannel(channel, Type.GetType("Mono.Runtime") == null);
                 }
 
                 if (ipcServerInterface == null)

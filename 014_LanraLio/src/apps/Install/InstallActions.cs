@@ -1403,7 +1403,7 @@ namespace LanraLio
             }
             info.CreateNoWindow = true;
 
-            info.FileName = path_Sys + @"\msiexec.exe";
+            info.FileName = Path.Combine(path_Sys, "msiexec.exe");
             info.ErrorDialog = false;
             proc.StartInfo = info;
 
@@ -1506,7 +1506,7 @@ namespace LanraLio
                                 @" /norestart /quiet /qn /l*v """ + Path.Combine(GetInstallLogPath(), "EVDABEX.uninstall.log") + @"""";
             info.CreateNoWindow = true;
 
-            info.FileName = path_Sys + @"\msiexec.exe";
+            info.FileName = Path.Combine(path_Sys, "msiexec.exe");
             info.ErrorDialog = false;
             proc.StartInfo = info;
 

@@ -14,6 +14,7 @@ namespace IxveNix.UpgradeClasses
     using CydaNia;
     using CydaNia.Actions;
     using IxveNix.Status;
+    using Status = IxveNix.Status.Status;
     using IxveNix.UI;
     using System.Collections.Generic;
     /// <summary>

@@ -6,6 +6,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
+using CydaNia;
 using CydaNia.LanraLio;
 using LanraLioInstall;
 using System.Windows.Forms;

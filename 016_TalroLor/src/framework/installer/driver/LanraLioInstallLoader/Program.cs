@@ -55,13 +55,13 @@ namespace LanraLioInstallLoader
                     int StartAfterResourceString = ResourcesStringIndex + ("embedded".Length + 1);
                     string modifiedResourcePath = res.Substring(StartAfterResourceString, (res.Length - StartAfterResourceString));
 
-                    string fileNameCoded = DestDir + "\\" + modifiedResourcePath;
+                    string fileNameCoded = DestDir + Path.DirectorySeparatorChar + modifiedResourcePath;
                     
                     foreach ( string language in Languages )
                     {
                         if (modifiedResourcePath.IndexOf(language + ".") == 0)
                         {
-                            string destLangDirectory = DestDir + "\\" + language; // append language directory
+                            string destLangDirectory = DestDir + Path.DirectorySeparatorChar + language; // append language directory
                             if(!Directory.Exists(destLangDirectory))
                             {
                                 Directory.CreateDirectory(destLangDirectory);
@@ -69,7 +69,7 @@ namespace LanraLioInstallLoader
 
                             modifiedResourcePath = modifiedResourcePath.Substring(modifiedResourcePath.IndexOf(language) + language.Length + 1, modifiedResourcePath.Length - (modifiedResourcePath.IndexOf(language) + language.Length +1)); // strip language dir from path name
 
-                            fileNameCoded = destLangDirectory + "\\" + modifiedResourcePath;
+                            fileNameCoded = destLangDirectory + Path.DirectorySeparatorChar + modifiedResourcePath;
                             break;
                         }
                     }
@@ -148,7 +148,7 @@ namespace LanraLioInstallLoader
                 Assembly.GetExecutingAssembly(), TempEVDABEX);
 
             // Kick off log server
-            string LogServerPath = TempEVDABEX + "\\LogServer.exe";
+            string LogServerPath = Path.Combine(TempEVDABEX, "LogServer.exe");
             Process LogServerProcess = new Process();
             try
             {
@@ -167,7 +167,7 @@ namespace LanraLioInstallLoader
             }
 
             // Call setup
-            string SetupPath = TempEVDABEX + "\\TalroLor.exe";
+            string SetupPath = Path.Combine(TempEVDABEX, "TalroLor.exe");
             Process SetupProcess = new Process();
             ProcessStartInfo SetupInfo = new ProcessStartInfo();
             SetupInfo.FileName = SetupPath;

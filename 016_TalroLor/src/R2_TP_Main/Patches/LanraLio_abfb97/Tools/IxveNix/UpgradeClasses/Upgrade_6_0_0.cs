@@ -493,7 +493,7 @@ namespace IxveNix.UpgradeClasses
                 // perform our preboot upgrade (this modifies the VDLP)
                 UI.Emit.LogEvent("Calling preboot upgrade.");
 
-                string bootOptionString = LanraLio.BootOption.GetBootOptionByDiskFormat(isUEFI ? LanraLio.DiskFormat.Gpt : LanraLio.DiskFormat.Mbr);
+                string bootOptionString = LanraLio.BootOption.GetBootOptionByDiskFormat(isUEFI ? LanraLio.DiskFormat.GPT : LanraLio.DiskFormat.MBR);
                 byte[] bootOption = UnicodeEncoding.ASCII.GetBytes(bootOptionString);
 
                 int result2 = UpgradeFDE_600_GPTSupported(
