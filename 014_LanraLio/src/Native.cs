@@ -325,5 +325,23 @@ namespace LanraLio
 
         [DllImport(SOFTWAREINSTALLDLL, CharSet = CharSet.Unicode, SetLastError = false)]
         public static extern int InstallUEFISEDBootVars();
+
+        // Errors of provisioning a disk that the disk's ErrorCode keeps (the service shows such a disk as
+        // CachedEncryptionError instead of encrypting it).
+        public enum ENUM_SCRATCH_SPACE_ACTION_ERROR_CODE
+        {
+            LACK_SCRRACH_SPACE_ERROR = -401,
+        }
+
+        public enum ENUM_SUBFUNCTION_ERROR
+        {
+            SUBFUNCTION_ERROR_DISK_BUSY = -501,
+        }
+
+        public enum ENUM_PARTITION_ERROR
+        {
+            ERROR_PARTITION_STATE = -601,
+            ERROR_NO_PREBOOT_SPACE = -602,
+        }
     }
 }

@@ -4,7 +4,6 @@ using System.Resources;
 using System.Security.AccessControl;
 using System.Security.Principal;
 
-using Server;
 using PreInstallCheck;
 using Microsoft.Win32;
 using System.ServiceProcess;

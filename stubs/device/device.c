@@ -8,7 +8,10 @@
  *                      index device serial size-in-bytes system(1/0) kind(hdd|sed|rst) model [key=value ...]
  *                    the model has underscores for spaces; the optional keys seed the disk's state the first
  *                    time the disk is used: gpt=1 scratch=full|short status=N percent=P type=N startlba=N
- *                    owner=fde|fde50|drivetrust|thirdparty (an SED's locking) uninstall=1 fips=1
+ *                    owner=fde|fde50|drivetrust|thirdparty (an SED's locking) uninstall=1 fips=1; other
+ *                    key=value pairs are copied into the state as they are (e.g. groupguid=, deviceid=, bypass=).
+ *                    Disks are numbered 0, 1, ... (index); the one with system 1 is the system (boot) disk, and
+ *                    a GPT system disk stands for a UEFI machine. Delete disk<N>/ to seed a disk again.
  *   disk<N>/state    the state of disk N (key=value): scratch, status (CydaNia.EncryptionStatus), type
  *                    (CydaNia.EncryptionType), encrypted (bytes), keys, flags
  *   disk<N>/files/   the files of disk N's scratch space (ServerData, DiskID, locale, ...)
@@ -329,7 +332,7 @@ static void disk_path(const dev_disk *d, char *out, size_t n)
         for (char *t = strtok_r(seeds, " \t", &save); f && t; t = strtok_r(NULL, " \t", &save))
         {
             if (strncmp(t, "percent=", 8) == 0)
-                encrypted = d->size / 100 * strtoull(t + 8, NULL, 10);
+                encrypted = atoi(t + 8) >= 100 ? d->size : d->size / 100 * strtoull(t + 8, NULL, 10);
             else if (strncmp(t, "scratch=", 8) == 0)
                 snprintf(scratch, sizeof scratch, "%s", t + 8);
             else if (strncmp(t, "owner=", 6) == 0)
@@ -598,7 +601,7 @@ int dev_sed_login(const dev_disk *d)
 /* one block of encryption (or decryption): moves the encrypted part of the disk one step */
 unsigned long long dev_step(const dev_disk *d, int decrypt)
 {
-    unsigned long long step = d->size / STEPS ? d->size / STEPS : 1;
+    unsigned long long step = (d->size + STEPS - 1) / STEPS;
     dev_lock();
     unsigned long long done = (unsigned long long)disk_get(d, "encrypted", 0);
     if (decrypt)
@@ -651,6 +654,47 @@ int dev_write_preboot(const char *kind, const char *finalFile, const char **imag
     dev_event("%s preboot written: %ld bytes from %s%s%s", kind, total, list, finalFile ? " to " : "",
               finalFile ? finalFile : "");
     return (int)total;
+}
+
+/* installs a software preboot (kind software or uefi) on the system disk and gives the disk its full scratch
+   space with the settings the installer handed to FDEInstall before (the "install" file): 1 done, 0 failed */
+int dev_install_preboot(const char *kind, const char **images, int count, const char *finalFile,
+                        const unsigned char *key, unsigned int keyLength, int bypass,
+                        const unsigned char *bootOption, unsigned int bootOptionLength)
+{
+    dev_disk d;
+    char diskId[128] = "", option[256] = "";
+    if (dev_system_disk(&d) != 0 || disk_owned(&d) || dev_write_preboot(kind, finalFile, images, count) < 0)
+        return 0;
+    dev_lock();
+    disk_sets(&d, "scratch", "full");
+    disk_set(&d, "status", dev_get("install", "status", ST_TAKENOACTION));
+    disk_set(&d, "type", dev_get("install", "type", -1));
+    disk_set(&d, "fips", dev_get("install", "fips", 0));
+    disk_set(&d, "numlock", dev_get("install", "numlock", 1));
+    disk_set(&d, "debug", dev_get("install", "debug", 0));
+    disk_set(&d, "framebuffer", dev_get("install", "framebuffer", 0));
+    disk_set(&d, "unattended", dev_get("install", "unattended", 0));
+    disk_set(&d, "bypass", (bypass & 0xff) ? 1 : 0);
+    disk_set(&d, "encrypted", 0);
+    disk_set(&d, "killed", 0);
+    if (bootOption && bootOptionLength < sizeof option)
+    {
+        memcpy(option, bootOption, bootOptionLength);
+        disk_sets(&d, "bootoption", option);
+    }
+    int ok = dev_set_key(&d, "dek", (const char *)key, (int)keyLength) == DEV_OK;
+    if (ok && dev_gets("install", "diskid", diskId, sizeof diskId) && diskId[0])
+        ok = dt_write(&d, "DiskID", diskId, (int)strlen(diskId)) > 0;
+    dev_unlock();
+    if (!ok)
+    {
+        dev_unprovision(&d);
+        dev_remove("preboot");
+        return 0;
+    }
+    dev_event("%s preboot installed on disk %d", kind, d.index);
+    return 1;
 }
 
 /* ---- marshaling helpers ---- */

@@ -89,6 +89,9 @@ int dev_sed_login(const dev_disk *d);
 unsigned long long dev_step(const dev_disk *d, int decrypt);
 int dev_write_preboot(const char *kind, const char *finalFile, const char **images, int count);
 int dev_set_key(const dev_disk *d, const char *key, const char *base64, int length);
+int dev_install_preboot(const char *kind, const char **images, int count, const char *finalFile,
+                        const unsigned char *key, unsigned int keyLength, int bypass,
+                        const unsigned char *bootOption, unsigned int bootOptionLength);
 
 /* marshaling helpers */
 void dev_wide(const void *utf16, char *out, size_t size);

@@ -5,7 +5,8 @@
  *
  * It works on the stand-in disks of ../device (the folder $FDE_DEVICE_DIR): an SED is a disk of kind "sed";
  * its locking owner (none, fde = this product, fde50, drivetrust, thirdparty) is in its state. Disks are
- * named by serial number. Return codes: 1 success / authenticated, 0 failure / not installed.
+ * named by serial number. Return codes: 1 success / authenticated, 0 failure / not installed (the serial
+ * number lists: 0 done, -1 buffer too small).
  */
 #include "device.h"
 
@@ -52,12 +53,12 @@ int IsHardwareEnabled(const char *diskSN)
     return owner[0] && strcmp(owner, "none") != 0;
 }
 
-/* the serial numbers of the SEDs (only the enabled ones), each ending with a 0 byte, in the buffer:
-   their number, or -1 when the buffer is too small (byteUsed then tells the size needed) */
+/* the serial numbers of the SEDs (only the enabled ones), each ending with a 0 byte, in the buffer (as
+   006 SEDUtil reads them): 0 done, -1 when the buffer is too small (byteUsed then tells the size needed) */
 static int serials(unsigned char *buf, int length, int *byteUsed, int enabledOnly)
 {
     dev_disk all[DEV_MAX_DISKS];
-    int n = dev_disks(all, DEV_MAX_DISKS), count = 0, used = 0;
+    int n = dev_disks(all, DEV_MAX_DISKS), used = 0;
     for (int i = 0; i < n; i++)
     {
         if (!dev_is_sed(&all[i]) || (enabledOnly && !IsHardwareEnabled(all[i].serial)))
@@ -66,11 +67,10 @@ static int serials(unsigned char *buf, int length, int *byteUsed, int enabledOnl
         if (buf && used + size <= length)
             memcpy(buf + used, all[i].serial, size);
         used += size;
-        count++;
     }
     if (byteUsed)
         *byteUsed = used;
-    return used > length ? -1 : count;
+    return used > length ? -1 : 0;
 }
 
 int SerialNumberOfDriveTrustDrives(unsigned char *buf, int length, int *byteUsed)

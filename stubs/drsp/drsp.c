@@ -79,6 +79,14 @@ void DeviceShutdown(const unsigned char *guid)
 }
 
 int FindPrimaryDisk(void) { return system_index(); }
+
+/* the disks are numbered 0 to this less one */
+int FindNumberOfDisks(void)
+{
+    dev_disk all[DEV_MAX_DISKS];
+    int n = dev_disks(all, DEV_MAX_DISKS);
+    return n < 0 ? 0 : n;
+}
 int GetAutoRepairFlag(void) { return (int)dev_get("device", "autorepair", 1); }   /* PrebootStatus: 1 Authorized */
 int GetActiveScratchFlag(void) { return (int)dev_get("device", "activescratch", 0); }
 int SetActiveScratchFlag(int flag) { dev_set("device", "activescratch", flag); return DEV_OK; }
@@ -502,45 +510,15 @@ int WipeShortScratchSpace(int disk)   /* 1 wiped, 0 no short scratch space */
 
 /* ---- preboot ---- */
 
-/* installs the software preboot on the system disk with the settings FDEInstall took (the "install" file):
-   1 done, 0 failed (LPTStr strings arrive as UTF-8 under Mono) */
+/* installs the software preboot on the system disk with the settings FDEInstall took: 1 done, 0 failed
+   (its LPTStr strings arrive as UTF-8 under Mono) */
 int InstallSoftwarePreboot(const char *prebootImageFile, const char *stage2Image, const char *mbrImage,
                            const char *finalPrebootFile, const unsigned char *key, unsigned int keyLength,
                            int enableBypass, const unsigned char *bootOption, unsigned int bootOptionLength)
 {
-    dev_disk d;
-    char diskId[128] = "", option[256] = "";
     const char *images[3] = { mbrImage, stage2Image, prebootImageFile };
-    if (dev_system_disk(&d) != 0 || disk_owned(&d) || dev_write_preboot("software", finalPrebootFile, images, 3) < 0)
-        return 0;
-    dev_lock();
-    disk_sets(&d, "scratch", "full");
-    disk_set(&d, "status", dev_get("install", "status", ST_TAKENOACTION));
-    disk_set(&d, "type", dev_get("install", "type", -1));
-    disk_set(&d, "fips", dev_get("install", "fips", 0));
-    disk_set(&d, "numlock", dev_get("install", "numlock", 1));
-    disk_set(&d, "debug", dev_get("install", "debug", 0));
-    disk_set(&d, "framebuffer", dev_get("install", "framebuffer", 0));
-    disk_set(&d, "unattended", dev_get("install", "unattended", 0));
-    disk_set(&d, "bypass", (enableBypass & 0xff) ? 1 : 0);
-    disk_set(&d, "encrypted", 0);
-    disk_set(&d, "killed", 0);
-    if (bootOption && bootOptionLength < sizeof option)
-    {
-        memcpy(option, bootOption, bootOptionLength);
-        disk_sets(&d, "bootoption", option);
-    }
-    int ok = dev_set_key(&d, "dek", (const char *)key, (int)keyLength) == DEV_OK;
-    if (ok && dev_gets("install", "diskid", diskId, sizeof diskId) && diskId[0])
-        ok = dt_write(&d, "DiskID", diskId, (int)strlen(diskId)) > 0;
-    dev_unlock();
-    if (!ok)
-    {
-        dev_unprovision(&d);
-        return 0;
-    }
-    dev_event("software preboot installed on disk %d", d.index);
-    return 1;
+    return dev_install_preboot("software", images, 3, finalPrebootFile, key, keyLength, enableBypass,
+                               bootOption, bootOptionLength);
 }
 
 int UnInstallPreboot(const unsigned char *magicBytes)

@@ -109,6 +109,7 @@ namespace SyncPassword
         private void TimerEvent_LogonAttempsExceeded(Object myObject, EventArgs myEventArgs)
         {
             Timer_LogonAttempsExceeded.Stop();
+            this.Enabled = true; // Mono ignores Close() on a disabled form
             this.Close();
         }
 

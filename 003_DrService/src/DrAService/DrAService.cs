@@ -3503,7 +3503,7 @@ namespace DrAService
             {
                 CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.LOG_LEVEL_CRITICAL, "Stopping the service");
                 CydaNia.MATrace.WriteLine(MATrace.LogLevel.LOG_LEVEL_CRITICAL, "Stop watching the change event of TimeZoneInfo");
-                WMIWatcher.Stop();
+                if (WMIWatcher != null) WMIWatcher.Stop();
 
                 if (_updateAttributes != null && _updateAttributes.IsAlive)
                 {

@@ -14,6 +14,8 @@ namespace LanraLio
     public static class PowerSettings
     {
         private const string SavedPowerSchemeFile = "PowerSetting.pow";
+        private const string FastStartupKey = @"SYSTEM\CurrentControlSet\Control\Session Manager\Power";
+        private const string FastStartupValue = "HiberbootEnabled";
 
         public static void DisableStandby()
         {
@@ -34,6 +36,43 @@ namespace LanraLio
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CydaNia.ProductInfo.VELNENOR_REG_SUB_KEY_ROOT))
             {
                 key.SetValue(CydaNia.ProductInfo.VELNENOR_REG_SAVE_POWERSETTING_WHEN_INSTALL, savedScheme);
+            }
+        }
+
+        /// <summary>
+        /// Turns off Windows fast startup (a hybrid shutdown would skip the preboot); true when it was on.
+        /// </summary>
+        public static bool DisableFastStartup()
+        {
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(FastStartupKey, true))
+            {
+                if (key == null || Convert.ToInt32(key.GetValue(FastStartupValue, 0)) == 0)
+                {
+                    return false;
+                }
+                key.SetValue(FastStartupValue, 0, RegistryValueKind.DWord);
+                CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.Info, "Fast startup disabled");
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Gives back the standby that SavePowerSetting/DisableStandby took: imports the saved power scheme.
+        /// </summary>
+        public static void DelSleepStopper()
+        {
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CydaNia.ProductInfo.VELNENOR_REG_SUB_KEY_ROOT, true))
+            {
+                string savedScheme = key == null ? null : key.GetValue(CydaNia.ProductInfo.VELNENOR_REG_SAVE_POWERSETTING_WHEN_INSTALL) as string;
+                if (string.IsNullOrEmpty(savedScheme))
+                {
+                    return;
+                }
+                if (File.Exists(savedScheme))
+                {
+                    RunPowerCfg("/import \"" + savedScheme + "\"");
+                }
+                key.DeleteValue(CydaNia.ProductInfo.VELNENOR_REG_SAVE_POWERSETTING_WHEN_INSTALL, false);
             }
         }
 

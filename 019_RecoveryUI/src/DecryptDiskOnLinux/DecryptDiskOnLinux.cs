@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using RecoveryUI.Disk;
-using RecoveryUI.MALogToWL;
 using System.IO;
 using System.Management;
 using System.Text;
 using System.Threading;
 using FADataType = CydaNia.LanraLio.DDriveARenamed;
-using ScratchSpaceLib = CydaNia.LanraLio.ScratchSpaceWrapper;
 using CydaNia;
 using CydaNia.UI.CrossOS;
 using CydaNia.Disk;

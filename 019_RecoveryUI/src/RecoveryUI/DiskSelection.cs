@@ -268,7 +268,7 @@ namespace RecoveryUI
             if (CydaNia.LanraLio.DiskPropertyUtil.IsMineByDiskID(detectedDisk.DiskID, _knownDiskList)
                 && diskStatus.Encrypting != CydaNia.EncryptionStatus.None)
             {
-                if (diskStatus.IsHardware || diskStatus.EncryptionMode == CydaNia.EncryptionMode.eODE_DISKWIPE)
+                if (diskStatus.IsHardware)
                 {
                     diskProgress.OnlyShowDiskCaption(diskStatus);
                 }

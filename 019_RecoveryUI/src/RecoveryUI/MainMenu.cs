@@ -7,20 +7,12 @@ using System.Threading;
 using System.Windows.Forms;
 using CydaNia;
 using CydaNia.Authentication;
-using CydaNia.Client;
 using CydaNia.Credentials;
 using CydaNia.LanraLio;
-using CydaNia.Installation;
-using CydaNia.Network;
-using CydaNia.PBA;
 using CydaNia.Policy;
 using CydaNia.UI;
 using CydaNia.UI.CrossOS;
-using Server;
-using RenveVio.MAUI;
-using maui;
 using LoginUI;
-using ScratchspaceLib;
 namespace RecoveryUI
 {
     /// <summary>
@@ -654,6 +646,7 @@ namespace RecoveryUI
 
             switch (newLayoutInfo.ButtonSet)
             {
+                case OptionPageBase.ActiveInfo.MainMenuButtonSet.Image: case OptionPageBase.ActiveInfo.MainMenuButtonSet.ONLY_BACK: case OptionPageBase.ActiveInfo.MainMenuButtonSet.Cancel: case OptionPageBase.ActiveInfo.MainMenuButtonSet.decrypt_cancle:
                 case OptionPageBase.ActiveInfo.MainMenuButtonSet.One:
                     panelButtonCollection1.BringToFront();
                     panelButtonCollection1.Visible = true;

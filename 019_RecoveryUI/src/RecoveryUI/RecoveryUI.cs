@@ -7,12 +7,10 @@ using System.Management;
 
 using CydaNia.UI.CrossOS;
 using CydaNia;
-using CydaNia.Network;
 using CydaNia.Authentication;
 using CydaNia.Cryptography;
 using CydaNia.LanraLio;
 using CydaNia.Disk;
-using CydaNia.EULA;
 using NetworkControl;
 
 namespace RecoveryUI

@@ -53,6 +53,7 @@ namespace RecoveryUI
             this.dataGridViewLogs.ReadOnly = true;
             this.dataGridViewLogs.RowHeadersVisible = false;
             this.dataGridViewLogs.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            this.dataGridViewLogs.DataBindingComplete += new System.Windows.Forms.DataGridViewBindingCompleteEventHandler(this.OnLogsBound);
             // 
             // ViewLogs
             // 
@@ -127,6 +128,11 @@ namespace RecoveryUI
                 }
             }
             dataGridViewLogs.DataSource = view;
+        }
+
+        private void OnLogsBound(object sender, DataGridViewBindingCompleteEventArgs e)
+        {
+            dataGridViewLogs.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
         }
 
         private void onCloseClick(object sender, EventArgs e)

@@ -531,7 +531,7 @@ namespace FDEForBitlocker
                 props["authorizedGroup"] = GetLocalizedBuiltinUsersGroupName();
                 props["exclusiveAddressUse"] = "false";
                 _channel = new IpcServerChannel(props, null);
-                ChannelServices.RegisterChannel(_channel, true);
+                ChannelServices.RegisterChannel(_channel, Type.GetType("Mono.Runtime") == null);
                 RemotingConfiguration.RegisterWellKnownServiceType(typeof(ServerMethods), "EvtaTixMethods", WellKnownObjectMode.Singleton);
             }
             catch (Exception ex)

@@ -1514,7 +1514,7 @@ namespace LanraLio
             proc.WaitForExit();
 
             var errorVal = proc.ExitCode;
-            return errorVal != 0 ? new InstallFailed(Resources.InstallActions_InstallMsi_Unable_to_install_MSI_) : (new InstallSucessful());
+            return errorVal != 0 ? (InstallStatus)new InstallFailed(Resources.InstallActions_InstallMsi_Unable_to_install_MSI_) : (new InstallSucessful());
         }
 
     	/// <summary>

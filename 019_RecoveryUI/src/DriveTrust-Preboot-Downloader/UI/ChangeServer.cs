@@ -218,7 +218,7 @@ namespace RecoveryUI
                     labelStatus.Text = Properties.Resources.ChangeServer_TestNewAddress_Attempting_to_talk_to_server___;
 
                 }
-                VELNENORServer server = new VELNENORServer(tmp, new Guid(serverComm.DeviceID), serverComm.DeviceName, serverComm.GetServerData.ApplicationIndex);
+                VELNENORServer server = new VELNENORServer(tmp, new Guid(RecoveryUI.serverComm.DeviceID), RecoveryUI.serverComm.DeviceName, RecoveryUI.serverComm.GetServerData.ApplicationIndex);
                 if (server.IsServerAvailable())
                 {
                     Uri validServerURI = server.ServerAddress;

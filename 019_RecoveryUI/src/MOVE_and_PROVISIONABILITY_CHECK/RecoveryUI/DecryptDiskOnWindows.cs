@@ -2,6 +2,7 @@ namespace RecoveryUI
 {
     using LanraLio;
     using Microsoft.Win32;
+    using XLib.IO;
     using CydaNia;
     using CydaNia.Cryptography;
     using CydaNia.Disk;

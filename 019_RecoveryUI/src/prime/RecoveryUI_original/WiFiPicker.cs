@@ -7,7 +7,7 @@ namespace LoginUI.wifi
 	using System.Drawing;
 	using System.Threading;
 	using System.Windows.Forms;
-	using WiFi;
+	using global::WiFi;
 
 	public class WiFiPicker : WiFiControl
 	{

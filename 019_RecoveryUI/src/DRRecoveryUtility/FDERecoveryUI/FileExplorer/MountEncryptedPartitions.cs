@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Utility.Cryptography;
 using System.IO;
 using System.Management;
 using System.Text;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using Resources = RecoveryUI.Properties.Resources;
-using Bootstrap = RecoveryUI.Properties.Bootstrap;
 using CydaNia.UI.CrossOS;
 using CydaNia.Policy;
 

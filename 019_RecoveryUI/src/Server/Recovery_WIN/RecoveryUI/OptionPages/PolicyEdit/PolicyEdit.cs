@@ -479,7 +479,7 @@ namespace RecoveryUI
                     else if (c is PolicyBool)
                     {
                         PolicyBool a = (PolicyBool)c;
-                        PolicyCollection[a.policy.Index] = a.policy;
+                        PolicyCollection[a.Policy.Index] = a.Policy;
                     }
                 }
 
@@ -489,10 +489,10 @@ namespace RecoveryUI
         override public ActiveInfo GetActiveInfo()
         {
             return new ActiveInfo(ActiveInfo.MainMenuButtonSet.ONLY_BACK,
-                                new ActiveInfo.ButtonInfo(RecoveryUI.Properties.Resources.MainMenu_Button_Save, onSave, null),
+                                new ActiveInfo.ButtonInfo(global::RecoveryUI.Properties.Resources.MainMenu_Button_Save, onSave, null),
                                 new ActiveInfo.ButtonInfo(),
                                 new ActiveInfo.ButtonInfo(),
-                                new ActiveInfo.ButtonInfo(RecoveryUI.Properties.Resources.MainMenu_Button_Cancel, onCancel, null));
+                                new ActiveInfo.ButtonInfo(global::RecoveryUI.Properties.Resources.MainMenu_Button_Cancel, onCancel, null));
         }
    
 
