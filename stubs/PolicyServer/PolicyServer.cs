@@ -331,6 +331,7 @@ namespace PolicyServerStandIn
             Set(enterprise, 5010, "5", "LANRALIO_FAILEDATTEMPTSALLOWED", "Number");
             Set(enterprise, 4002, "5", "FILEENCRYPTION_FAILEDATTEMPTSALLOWED", "Number");
             Set(enterprise, 90102, "5", "KEYARMOR_FAILEDATTEMPTSALLOWED", "Number");
+            Set(enterprise, 30102, "false", "RequirePasswordComplexity", "Boolean");
         }
     }
 

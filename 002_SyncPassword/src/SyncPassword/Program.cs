@@ -32,27 +32,6 @@ namespace SyncPassword
             return tmp;
         }
 
-        private static FileStream instanceLock;
-
-        // Mono: a named mutex is not seen by other processes; a lock on a file named after it is (held until the process exits).
-        private static bool InstanceLockTaken(string name)
-        {
-            if (Type.GetType("Mono.Runtime") == null)
-            {
-                return true;
-            }
-            try
-            {
-                instanceLock = new FileStream(Path.Combine(Path.GetTempPath(), name.Replace('\\', '.')), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-                instanceLock.Lock(0, 1);
-                return true;
-            }
-            catch (IOException)
-            {
-                return false;
-            }
-        }
-
         private static void RunProgram(string[] args)
         {
             AppDomain domain = AppDomain.CurrentDomain;
@@ -92,7 +71,7 @@ namespace SyncPassword
                 {
                     try
                     {
-                        if (!mutexIsCreated || !InstanceLockTaken(mutextName))
+                        if (!mutexIsCreated)
                         {
                             singleInstance = false;
                         }

@@ -2274,6 +2274,7 @@ namespace DrAService
                         }
                     }
 
+                    ZenroDex.ServerData.ScratchAvailable = scratchData != null;
                     if (scratchData != null)
                     {
                         ZenroDex.DisableSyncReason disableReason;
@@ -2352,6 +2353,7 @@ namespace DrAService
                                 ZenroDex.ServerData.UserName = _serverComm.LastLoggedinUser();
                                 ZenroDex.ServerData.ComputerName = System.Environment.MachineName;
                                 ZenroDex.ServerData.OS = ci.OSFullName;
+                                ZenroDex.ServerData.TotalPhysicalMemory = ci.TotalPhysicalMemory.ToString();
 
                             }
                             catch (Exception e)

@@ -263,7 +263,7 @@ namespace LanraLio
             Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
             string assemblyLocation = assembly.Location;
             string ExeFolder = Path.GetDirectoryName(assemblyLocation);
-            string Exe = ExeFolder + "\\LogServer.exe";
+            string Exe = Path.Combine(ExeFolder, "LogServer.exe");
             //START logserver and pass process id to it.
             Process log = new Process();
             System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo();

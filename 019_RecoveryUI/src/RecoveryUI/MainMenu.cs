@@ -761,7 +761,7 @@ namespace RecoveryUI
             }
             catch (Exception)
             {
-                networkControl1.AllConfigs = null;
+                networkControl1.AllConfigs = new NetworkControl.LinuxNetworking().GenerateDefaultConfig();
             }
 
             SwitchToOption(networkControl1, netSetupToolStripMenuItem);

@@ -14,6 +14,8 @@ using CydaNia;
 using FDESetup;
 using FDESetup.Properties;
 using FDEForBitlocker;
+using FDEForBitlocker.Install;
+using LanraLioInstall;
 using System.Runtime.InteropServices;
 
 namespace FDESetup

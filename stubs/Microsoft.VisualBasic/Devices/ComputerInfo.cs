@@ -1,6 +1,7 @@
 // Stand-in for Microsoft.VisualBasic.Devices.ComputerInfo (.NET Framework's Microsoft.VisualBasic.dll, absent from
-// Mono on Debian). Only OSFullName, which the FDE services report to their clients: the full name of the running
-// operating system, read from /etc/os-release where it exists, else the runtime's OS version string.
+// Mono on Debian). Only what the FDE services report to their clients: OSFullName, the full name of the running
+// operating system (/etc/os-release, else the runtime's OS version string), and TotalPhysicalMemory, the bytes of
+// memory the machine has (MemTotal of /proc/meminfo).
 using System;
 using System.IO;
 
@@ -9,6 +10,7 @@ namespace Microsoft.VisualBasic.Devices
     public class ComputerInfo
     {
         private const string OsReleaseFile = "/etc/os-release";
+        private const string MemInfoFile = "/proc/meminfo";
 
         public string OSFullName
         {
@@ -34,6 +36,22 @@ namespace Microsoft.VisualBasic.Devices
                 {
                 }
                 return Environment.OSVersion.ToString();
+            }
+        }
+
+        public ulong TotalPhysicalMemory
+        {
+            get
+            {
+                foreach (string line in File.ReadAllLines(MemInfoFile))
+                {
+                    if (line.StartsWith("MemTotal:", StringComparison.Ordinal))
+                    {
+                        // "MemTotal:       16384000 kB"
+                        return ulong.Parse(line.Substring("MemTotal:".Length).Trim().Split(' ')[0]) * 1024;
+                    }
+                }
+                return 0;
             }
         }
     }

@@ -4,8 +4,10 @@ namespace FDEForBitlocker.Install
     {
         protected bool Sucessful;
         protected string Reason;
+        protected int Code;
         public bool IsSucessful { get { return Sucessful; } }
         public string Message { get { return Reason; } }
+        public int ErrorCode { get { return Code; } }
     }
     public class InstallFailed : InstallStatus
     {
@@ -13,6 +15,11 @@ namespace FDEForBitlocker.Install
         {
             Sucessful = false;
             Reason = reason;
+        }
+        public InstallFailed(string reason, int errorCode)
+            : this(reason)
+        {
+            Code = errorCode;
         }
     }
     public class InstallSucessful : InstallStatus

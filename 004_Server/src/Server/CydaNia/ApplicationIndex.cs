@@ -14,7 +14,6 @@ namespace CydaNia
     LanraLioRecovery = 7,
     SubApp = 8,
     VELNENOR200 = 9,
-    ApplicationDE = 10,
     ApplicationCENitro = 11
   }
 }

@@ -818,7 +818,7 @@ namespace RecoveryUI
             logger.Debug("Start to provision disks to server");
 
             ServerInstall serverInstallObj = new ServerInstall();
-            InstallStatus resultStatus = serverInstallObj.InstallDisks(RecoveryUI.serverComm.ServerAddress,
+            CydaNia.Install.InstallStatus resultStatus = serverInstallObj.InstallDisks(RecoveryUI.serverComm.ServerAddress,
                 RecoveryUI.serverComm.GetServerData,
                 recoverySymmetricKey,
                 toServerDiskList);

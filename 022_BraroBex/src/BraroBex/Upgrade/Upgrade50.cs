@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using FDESetup.Properties;
 using CydaNia;
+using LanraLioInstall;
 using Microsoft.Win32;
 using System.Windows.Forms;
 

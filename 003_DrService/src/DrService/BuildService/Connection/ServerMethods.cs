@@ -149,6 +149,7 @@ namespace ZenroDex
             get { return (ServerData.EnableDiskEncryption); }
             set
             {
+                ServerData.EnableDiskEncryption = value;
                 DrAService.ProvisionDisk _disk = new DrAService.ProvisionDisk(value);
                 _disk.Provision();
             }

@@ -15,7 +15,7 @@ namespace CydaNia.LanraLio
             CydaNia.Policy.PolicyValueBool encryptDevice = null;
             try
             {
-                if (serverComm.GetServerData.ApplicationIndex == CydaNia.ApplicationIndex.ApplicationDE)
+                if (serverComm.GetServerData.ApplicationIndex == CydaNia.ApplicationIndex.FDE)
                 {
                     encryptDevice = ((CydaNia.Policy.PolicyValueBool)serverComm.GetPolicy(CydaNia.Policy.PolicyIndex.TM_FDE_ENCRYPTDEVICE));
                 }

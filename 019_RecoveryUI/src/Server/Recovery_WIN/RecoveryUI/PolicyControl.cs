@@ -69,7 +69,6 @@ namespace RecoveryUI
             labelName.AutoEllipsis = true;
             editor.Location = new System.Drawing.Point(245, 14);
             editor.Size = new System.Drawing.Size(250, editorHeight);
-            editor.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             linkDescription.AutoSize = true;
             linkDescription.Location = new System.Drawing.Point(8, 16 + Math.Max(30, editorHeight));
             linkDescription.Text = "Description";

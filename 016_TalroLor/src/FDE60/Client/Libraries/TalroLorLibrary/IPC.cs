@@ -39,7 +39,7 @@ namespace CydaNia.LanraLio
                 if (channel == null)
                 {
                     channel = new IpcClientChannel();
-                    ChannelServices.RegisterChannel(channel, true);
+                    ChannelServices.RegisterChannel(channel, Type.GetType("Mono.Runtime") == null);
                 }
                 if (ipcServerInterface == null)
                 {

@@ -1,0 +1,12 @@
+#!/bin/sh
+# Stand-in for /bin/UnsetPartitions.sh of the Linux recovery environment: removes the mappings and mounts MountEncryptedDisk.sh made ($FDE_DEVICE_DIR/mounts).
+# It works on the stand-in disks of stubs/device: the disks file in $FDE_DEVICE_DIR (default /tmp/fde-device),
+# one disk a line: index device serial size system(1/0) kind(hdd|sed|rst) model [key=value ...].
+DIR="${FDE_DEVICE_DIR:-/tmp/fde-device}"
+disks() {
+    if [ -f "$DIR/disks" ]; then grep -v '^#' "$DIR/disks" | grep -v '^[[:space:]]*$'
+    else echo "0 sda STANDIN-0001 64424509440 1 hdd Stand-in_Disk_60GB"; fi
+}
+[ -f "$DIR/mounts" ] || exit 0
+awk '$5 != "-" { print $5 }' "$DIR/mounts" | while read -r path; do rmdir "$path" 2>/dev/null; done
+rm -f "$DIR/mounts"
