@@ -72,6 +72,7 @@ namespace FDE.Tests
             Dictionary<string, string> env = new Dictionary<string, string>();
             env["FDE_DEVICE_DIR"] = Device;
             env["FDE_WIN32_ROOT"] = Path.Combine(Device, "win32");
+            env["MONO_REGISTRY_PATH"] = Path.Combine(Device, "registry");
             Service = Run("mono-service", string.Format("--no-daemon -l:\"{0}\" -d:\"{1}\" -m:DrAService \"{2}\"",
                 LockFile, Bin, Path.Combine(Bin, "DrAService.exe")), env);
 

@@ -118,11 +118,18 @@ namespace RecoveryUI
                 bool isUnalloacted = false;
                 for (int i = 0; i < ProvisionDiskList.Count; i++)
                 {
+                    try
+                    {
                     if (this.IsOneSelectedDiskUnallocated(ProvisionDiskList[i].DiskIndex))
                     {
                         logger.Error(string.Format("Disk[{0}], SerialNumber({1}) and Model({2}) is without any partition.", ProvisionDiskList[i].DiskIndex, (String.IsNullOrEmpty(ProvisionDiskList[i].SerialNumber))?(String.Empty):(ProvisionDiskList[i].SerialNumber), (String.IsNullOrEmpty(ProvisionDiskList[i].Model))?(String.Empty):(ProvisionDiskList[i].Model)));
                         ProvisionDiskList[i].ErrorCode = (int)MainMenu.RecoveryConsoleExitCode.ERROR_DISK_IS_UNALLOCATED;
                         isUnalloacted = true;
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.Debug("Handling IsOneSelectedDiskUnallocated (" + i + "), index (" + ProvisionDiskList[i].DiskIndex + ") encountered exception:" + ex.ToString());
                     }
                 }
                 logger.Debug("IsProvisionDiskListUnallocated retern code: " + isUnalloacted);
