@@ -9,7 +9,7 @@ namespace CydaNia.Util
         private static bool ValidAddress(string policyserverURI)
         {
             if ((!policyserverURI.Trim().StartsWith("http:", StringComparison.InvariantCulture)) ||
-                (!policyserverURI.Trim().EndsWith("/tmeeservice", StringComparison.InvariantCulture)))
+                (!policyserverURI.Trim().EndsWith("/velnenorservice", StringComparison.InvariantCulture)))
             {
                 // The server address is not valid for 6.0 client
                 return false;
@@ -48,7 +48,7 @@ namespace CydaNia.Util
                         policyserverURI = "http://" + policyserverURI;
                     }
 
-                    if (!policyserverURI.EndsWith("/tmeeservice", StringComparison.InvariantCulture))
+                    if (!policyserverURI.EndsWith("/velnenorservice", StringComparison.InvariantCulture))
                     {
                         policyserverURI = policyserverURI + "/VELNENORService";
                     }

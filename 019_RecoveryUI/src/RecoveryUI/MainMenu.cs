@@ -97,7 +97,7 @@ namespace RecoveryUI
                     switch (status.Reason)
                     {
                         case AuthenticationStatus.AuthenticationStatusInfo.CannonicalPassword:
-                        case AuthenticationStatus.AuthenticationStatusInfo.InvalidCredentials:
+                        case AuthenticationStatus.AuthenticationStatusInfo.InvalidPasscode:
                         case AuthenticationStatus.AuthenticationStatusInfo.NotPermittedToLogon:
                             fixedLoginControl1.DisplayMessage(Properties.Resources.MainMenu_fixedLogin_Invalid_username_password_, true);
                             break;
