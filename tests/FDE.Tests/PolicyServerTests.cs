@@ -26,6 +26,51 @@ namespace FDE.Tests
         }
 
         [Fact]
+        public void SyncRaisesItsStepsInOrderBringsThePoliciesAndAPendingKill()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "policyserver-" + Guid.NewGuid().ToString("N"));
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Assert.True(RunStandIn(string.Format("add-user \"{0}\" Acme alice S3cret!", data)).WaitForExit(60000));
+            Process server = RunStandIn(string.Format("serve \"{0}\" {1}", data, port));
+            try
+            {
+                CydaNia.Install.InstallStatus enrolled = null;
+                for (int i = 0; i < 60 && (enrolled == null || !enrolled.Success); i++, Thread.Sleep(500))
+                {
+                    enrolled = new CydaNia.Install.ServerInstall().Install("alice", new TMSecureString("S3cret!"), "Acme", "127.0.0.1:" + port, ApplicationIndex.FDE);
+                }
+                Assert.True(enrolled.Success, enrolled.Reason());
+                Assert.True(RunStandIn(string.Format("order \"{0}\" {1} kill", data, enrolled.GetServerData.DeviceID)).WaitForExit(60000));
+
+                ServerCommunications serverComm = new ServerCommunications(ApplicationIndex.FDE, enrolled.GetServerData, false);
+                StringBuilder steps = new StringBuilder();
+                ManualResetEvent done = new ManualResetEvent(false);
+                serverComm.ServerSyncProgressConnected += () => steps.Append("Connected ");
+                serverComm.ServerSyncProgressPAF += () => steps.Append("PAF ");
+                serverComm.ServerSyncProgressPolices += () => steps.Append("Polices ");
+                serverComm.DeviceKillRequest += () => steps.Append("Kill ");
+                serverComm.ServerSyncProgressFailed += () => { steps.Append("Failed "); done.Set(); };
+                serverComm.ServerSyncComplete += () => { steps.Append("Complete"); done.Set(); };
+
+                serverComm.ForcePolicySync();
+
+                Assert.True(done.WaitOne(60000));
+                Assert.Equal("Connected PAF Polices Kill Complete", steps.ToString());
+                Assert.NotNull(serverComm.GetPolicy("LANRALIO_FAILEDATTEMPTSALLOWED"));
+                Assert.True(serverComm.ServerHasKilledDevice());
+            }
+            finally
+            {
+                server.Kill();
+                server.WaitForExit();
+                Directory.Delete(data, true);
+            }
+        }
+
+        [Fact]
         public void SignInOnTheServerNeedsTheRightPassword()
         {
             string data = Path.Combine(Path.GetTempPath(), "policyserver-" + Guid.NewGuid().ToString("N"));

@@ -101,6 +101,24 @@ namespace FDE.Tests
             Assert.False(Opens(user, "First1!"));
         }
 
+        [Fact]
+        public void PasscodeShorterThanThePolicyIsRejectedByTheChangeChecks()
+        {
+            ServerCommunicationsData data = new ServerCommunicationsData();
+            int minimum = (int)PolicyIndex.COMMON_MINIMUMLENGTH_ALL_USER_PASSWORD;
+            data.PolicyCollection[minimum] = IntPolicy(minimum, "COMMON_MINIMUMLENGTH_ALL_USER_PASSWORD", 8);
+            ServerCommunications serverComm = new ServerCommunications(ApplicationIndex.FDE, data, false);
+            PasscodeChangeStatus added;
+            serverComm.AddNewUser("dave", UserType.User, new TMSecureString("Initial1"), DateTime.UtcNow.AddDays(30),
+                AuthTypes.FixedPassword, new AesKey(AES_KEY_SIZE.BITS256), out added, null);
+
+            PasscodeChangeStatus tooShort = new FixedPassword(serverComm).IsSimpleFixedPasscodeValid("dave", new TMSecureString("Ab1!"));
+
+            Assert.False(tooShort.Success);
+            Assert.Equal(PasscodeChangeStatus.PasscodeChangeStatusInfo.MinimumLengthPolicyViolation, tooShort.Reason);
+            Assert.True(new FixedPassword(serverComm).IsSimpleFixedPasscodeValid("dave", new TMSecureString("Longer12")).Success);
+        }
+
         // As Authentication does it: the password opens the DEK, the DEK opens the user's special value.
         private static bool Opens(User user, string password)
         {
