@@ -12,8 +12,9 @@
 //
 // Usage (mono PolicyServer.exe ...):
 //   serve <data> <port>                                    answer on 127.0.0.1:<port>
-//   add-user <data> <enterprise> <userId> <password> [admin] [domain]
-//                                                          add a user, or set his password (creates the enterprise)
+//   add-user <data> <enterprise> <userId> <password> [admin|user] [domain]
+//                                                          add a user, or set his password (creates the enterprise);
+//                                                          with a domain and not admin, a domain user
 //   order <data> <deviceId> kill|lock|reset|cancel         queue an order for a device (cancel clears them all)
 //   set-policy <data> <enterprise> <policyIndex> <value> [<policyName> <dataType>]
 //                                                          change a policy (name and type when it is new)
@@ -106,8 +107,10 @@ namespace PolicyServerStandIn
 
         public static UserEntry FindUser(EnterpriseRecord enterprise, string userId, string domain)
         {
-            return enterprise.Users.Find(u => string.Equals(u.UserId, userId, StringComparison.OrdinalIgnoreCase) &&
-                                              string.Equals(u.Domain ?? string.Empty, domain ?? string.Empty, StringComparison.OrdinalIgnoreCase));
+            List<UserEntry> same = enterprise.Users.FindAll(u => string.Equals(u.UserId, userId, StringComparison.OrdinalIgnoreCase));
+            UserEntry user = same.Find(u => string.Equals(u.Domain ?? string.Empty, domain ?? string.Empty, StringComparison.OrdinalIgnoreCase));
+            // Named without a domain (the client keeps its last user as the user ID alone): the one user of that ID.
+            return user == null && string.IsNullOrEmpty(domain) && same.Count == 1 ? same[0] : user;
         }
     }
 
@@ -690,7 +693,7 @@ namespace PolicyServerStandIn
         private static int Usage()
         {
             Console.Error.WriteLine("usage: PolicyServer.exe serve <data> <port>");
-            Console.Error.WriteLine("       PolicyServer.exe add-user <data> <enterprise> <userId> <password> [admin] [domain]");
+            Console.Error.WriteLine("       PolicyServer.exe add-user <data> <enterprise> <userId> <password> [admin|user] [domain]");
             Console.Error.WriteLine("       PolicyServer.exe order <data> <deviceId> kill|lock|reset|cancel");
             Console.Error.WriteLine("       PolicyServer.exe set-policy <data> <enterprise> <policyIndex> <value> [<policyName> <dataType>]");
             Console.Error.WriteLine("       PolicyServer.exe unattended-boot <data> <deviceId> <times> <days>");
@@ -795,7 +798,7 @@ namespace PolicyServerStandIn
                 user.LastLogin = XmlConvert.ToString(DateTime.UtcNow.AddYears(-30), XmlDateTimeSerializationMode.Utc);
                 enterprise.Users.Add(user);
             }
-            user.UserType = admin ? 1 : 0;
+            user.UserType = admin ? 1 : string.IsNullOrEmpty(user.Domain) ? 0 : 4; // Administrator, User, Domain (CydaNia.Credentials.UserType)
             user.PasswordHash = Keys.PasswordHash(user.UserId, password);
             user.ModTimeStamp = Keys.Now();
             return 0;

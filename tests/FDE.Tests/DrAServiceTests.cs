@@ -26,6 +26,7 @@ namespace FDE.Tests
     public class DrAServiceFixture : IDisposable
     {
         public const string User = "alice";
+        public const string Domain = "corp";
         public const string Password = "S3cret!";
         public const int EncryptUsedSpacePolicy = 19160;
 
@@ -46,7 +47,10 @@ namespace FDE.Tests
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            PolicyServer(string.Format("add-user \"{0}\" Acme {1} {2}", Data, User, Password));
+            // A domain user, and the policies of domain sign-in: the service offers him the password sync.
+            PolicyServer(string.Format("add-user \"{0}\" Acme {1} {2} user {3}", Data, User, Password, Domain));
+            PolicyServer(string.Format("set-policy \"{0}\" Acme 5002 true LANRALIO_NETWORKLOGIN Boolean", Data));
+            PolicyServer(string.Format("set-policy \"{0}\" Acme 5050 true LANRALIO_DOMAINAUTHENTICATION Boolean", Data));
             PolicyServer(string.Format("set-policy \"{0}\" Acme 19145 true TM_FDE_ENCRYPTDEVICE Boolean", Data));
             PolicyServer(string.Format("set-policy \"{0}\" Acme {1} true TM_FDE_ENCRYPTION_ONLYUSEDSPACE Boolean", Data, EncryptUsedSpacePolicy));
             _server = Run("mono", string.Format("\"{0}\" serve \"{1}\" {2}", Path.Combine(Bin, "PolicyServer.exe"), Data, Port), null);
@@ -57,7 +61,7 @@ namespace FDE.Tests
             CydaNia.Install.InstallStatus enrolled = null;
             for (int i = 0; i < 60 && (enrolled == null || enrolled.GetResponseCode == (int)ResponseCode.ServerIsNotAvailable); i++, Thread.Sleep(500))
             {
-                enrolled = new CydaNia.Install.ServerInstall().Install(User, new TMSecureString(Password), "Acme",
+                enrolled = new CydaNia.Install.ServerInstall().Install(Domain + "\\" + User, new TMSecureString(Password), "Acme",
                     "127.0.0.1:" + Port, ApplicationIndex.FDE);
             }
             Assert.True(enrolled.Success, enrolled.Reason());
@@ -200,7 +204,7 @@ namespace FDE.Tests
         public void Job5_PasswordSyncRequestedOverIpcChangesThePasswordOnTheServer()
         {
             Assert.True(DrAServiceFixture.WaitFor(() => _f.Ipc.DeviceID == _f.DeviceId, 120));
-            _f.Ipc.PasswordSyncAvaliable = true;
+            Assert.True(DrAServiceFixture.WaitFor(() => _f.Ipc.PasswordSyncAvaliable, 60), "the service does not offer the password sync");
             _f.Ipc.PasswordSyncRequestStatus = null;
             _f.Ipc.PasswordSyncRequestCurrentPassword = new TMSecureString(DrAServiceFixture.Password);
             _f.Ipc.PasswordSyncRequestNewPassword = new TMSecureString("N3wSecret!");
@@ -209,8 +213,9 @@ namespace FDE.Tests
             var server = new CydaNia.VELNENORServer.VELNENORServer(CydaNia.Util.ServerAddressUtil.FixURL("127.0.0.1:" + _f.Port),
                 new Guid(_f.DeviceId), "box", ApplicationIndex.FDE);
             ResponseCode code;
-            Assert.NotNull(server.AuthenticateUserOnDevice(DrAServiceFixture.User, new TMSecureString("N3wSecret!"), null, out code));
-            Assert.Null(server.AuthenticateUserOnDevice(DrAServiceFixture.User, new TMSecureString(DrAServiceFixture.Password), null, out code));
+            string user = DrAServiceFixture.Domain + "\\" + DrAServiceFixture.User;
+            Assert.NotNull(server.AuthenticateUserOnDevice(user, new TMSecureString("N3wSecret!"), null, out code));
+            Assert.Null(server.AuthenticateUserOnDevice(user, new TMSecureString(DrAServiceFixture.Password), null, out code));
         }
 
         [Fact]

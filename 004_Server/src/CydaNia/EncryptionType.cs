@@ -55,6 +55,7 @@ namespace CydaNia
         AesKeySize256WithOpenPriority = 45,
         AesKeySize128WithConservationPriority = 46,
         AesKeySize192WithConservationPriority = 47,
-        AesKeySize256WithConservationPriority = 48
+        AesKeySize256WithConservationPriority = 48,
+        eODE_DISKWIPE = 49
     }
 }

@@ -268,7 +268,7 @@ namespace RecoveryUI
             if (CydaNia.LanraLio.DiskPropertyUtil.IsMineByDiskID(detectedDisk.DiskID, _knownDiskList)
                 && diskStatus.Encrypting != CydaNia.EncryptionStatus.None)
             {
-                if (diskStatus.IsHardware)
+                if (diskStatus.IsHardware || diskStatus.EncryptionMode == CydaNia.EncryptionType.eODE_DISKWIPE)
                 {
                     diskProgress.OnlyShowDiskCaption(diskStatus);
                 }
