@@ -226,6 +226,9 @@ namespace CydaNia.Credentials
 					case "3":
 					case "Authenticator":
 						return UserType.Authenticator;
+					case "4":
+					case "Domain":
+						return UserType.Domain;
 					default:
 						throw new ApplicationException("User Credentials Invalid User Type.");
 				}
