@@ -2,7 +2,8 @@
 // their process id. The product's trace (CydaNia.MATrace) sends each line to the named pipe "TMFDELOG_NamedPipe"
 // (one connection a line). This one takes those lines and appends them to FDE.log in the product's log folder
 // (<CommonApplicationData>/AlmeZo/Full Disk Encryption, or the folder given with FDE_LOG_DIR) until the process it
-// was started for has ended.
+// was started for has ended: the one whose id it is given, else the one that started it (the FDE service, which stops
+// the real log server with a named event that does not exist here).
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -19,7 +20,11 @@ namespace LogServer
         {
             Process owner = null;
             int pid;
-            if (args.Length > 0 && int.TryParse(args[0], out pid))
+            if (args.Length == 0 && int.TryParse(File.ReadAllText("/proc/self/stat").Split(')')[1].Trim().Split(' ')[1], out pid))
+            {
+                owner = Process.GetProcessById(pid);
+            }
+            else if (args.Length > 0 && int.TryParse(args[0], out pid))
             {
                 try
                 {
