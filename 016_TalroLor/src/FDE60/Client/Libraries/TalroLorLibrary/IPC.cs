@@ -9,7 +9,7 @@ using ZenroDex;
 
 namespace CydaNia.LanraLio
 {
-    class IPC
+    public class IPC
     {
         public static IServerMethods ipcServerInterface;
         private static IpcClientChannel channel;
