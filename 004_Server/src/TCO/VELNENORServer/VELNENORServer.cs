@@ -364,19 +364,26 @@ namespace CydaNia.VELNENORServer
 
         public bool InstallClientDeviceOnServer(string deviceName, string enterpise, AesKey dek, string userId, TMSecureString password)
         {
+            int responseCode;
+            return InstallClientDevice(NewInstallClientDevice(deviceName, enterpise, DeviceId, dek, userId, password), out responseCode) != null;
+        }
+
+        /// <summary>
+        /// The request that installs a device (deviceId, with its DEK) in an enterprise for a user (user ID or "domain\user").
+        /// </summary>
+        internal static InstallClientDevice NewInstallClientDevice(string deviceName, string enterprise, string deviceId, AesKey dek, string userId, TMSecureString password)
+        {
             UserIdentity userInfo = User.SplitUserIdDomain(userId);
 
             InstallClientDevice device = new InstallClientDevice();
             device.DeviceName = deviceName;
-            device.EnterpriseName = enterpise;
-            device.DeviceID = DeviceId;
+            device.EnterpriseName = enterprise;
+            device.DeviceID = deviceId;
             device.DeviceEncryptionKey = dek.Key;
             device.UserID = userInfo.UserId;
             device.Domain = userInfo.UserDomain;
             device.Password = password == null ? string.Empty : password.ToString();
-
-            int responseCode;
-            return InstallClientDevice(device, out responseCode) != null;
+            return device;
         }
 
         public DevicePolicyResponse GetDevicePolices(string lastSyncTime)

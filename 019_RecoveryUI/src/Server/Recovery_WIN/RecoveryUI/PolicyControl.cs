@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using CydaNia.Policy;
+using CydaNia.UI.CrossOS;
 
 namespace RecoveryUI
 {
@@ -54,11 +55,14 @@ namespace RecoveryUI
         }
 
         /// <summary>
-        /// Lays out the common parts of a widget: the group box, the name on the left, the editor on the right
-        /// and the description link under the editor.
+        /// Lays out the common parts of a widget: a group box with the policy's name on the left, the editor on the right
+        /// and, under the editor, the link that shows the policy's description.
         /// </summary>
-        protected void InitLayout(GroupBox groupBox, Label labelName, Control editor, LinkLabel linkDescription, int editorHeight)
+        protected void InitLayout(PolicyValue policy, Control editor, int editorHeight)
         {
+            GroupBox groupBox = new GroupBox();
+            Label labelName = new Label();
+            LinkLabel linkDescription = new LinkLabel();
             this.SuspendLayout();
             groupBox.Dock = DockStyle.Fill;
             groupBox.Controls.Add(labelName);
@@ -72,14 +76,11 @@ namespace RecoveryUI
             linkDescription.AutoSize = true;
             linkDescription.Location = new System.Drawing.Point(8, 16 + Math.Max(30, editorHeight));
             linkDescription.Text = "Description";
-            linkDescription.LinkClicked += new LinkLabelLinkClickedEventHandler(this.OnDescriptionClicked);
+            linkDescription.LinkClicked += (sender, e) => MAMessageBox.Show(GetPolicyDesc(policy));
             this.Controls.Add(groupBox);
             this.Size = new System.Drawing.Size(520, 40 + Math.Max(30, editorHeight) + 6);
             this.ResumeLayout(false);
-        }
-
-        protected virtual void OnDescriptionClicked(object sender, LinkLabelLinkClickedEventArgs e)
-        {
+            InitControls(policy, groupBox, labelName);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using CydaNia.UI.CrossOS;
 using CydaNia.Policy;
 
 namespace RecoveryUI
@@ -13,10 +12,7 @@ namespace RecoveryUI
     public class PolicyMultiChoice : PolicyControl
     {
         private PolicyValueString _policy;
-        private GroupBox groupBox1;
-        private Label labelPolicyName;
         private ComboBox editor;
-        private LinkLabel linkLabel1;
 
         /// <summary>
         /// The policy with the value shown in this widget.
@@ -37,25 +33,16 @@ namespace RecoveryUI
                 throw new ArgumentNullException();
             _policy = policy;
 
-            this.groupBox1 = new GroupBox();
-            this.labelPolicyName = new Label();
             this.editor = new ComboBox();
-            this.linkLabel1 = new LinkLabel();
-            InitLayout(groupBox1, labelPolicyName, editor, linkLabel1, 21);
+            InitLayout(policy, editor, 21);
             editor.DropDownStyle = ComboBoxStyle.DropDownList;
             editor.Items.AddRange(GetPolicyChoices(policy));
             if (!String.IsNullOrEmpty(policy.Value) && !editor.Items.Contains(policy.Value))
                 editor.Items.Add(policy.Value);
             editor.SelectedItem = policy.Value;
-            InitControls(policy, groupBox1, labelPolicyName);
 
             //disable context menu of this control
             LoginUI.FormControlSetting.DisableAllTextboxContextmenu(this);
-        }
-
-        protected override void OnDescriptionClicked(object sender, LinkLabelLinkClickedEventArgs e)
-        {
-            MAMessageBox.Show(GetPolicyDesc(_policy));
         }
     }
 }

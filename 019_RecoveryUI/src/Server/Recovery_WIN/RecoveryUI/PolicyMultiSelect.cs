@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using CydaNia.UI.CrossOS;
 using CydaNia.Policy;
 
 namespace RecoveryUI
@@ -13,10 +12,7 @@ namespace RecoveryUI
     public class PolicyMultiSelect : PolicyControl
     {
         private PolicyValueMultipleSelect _policy;
-        private GroupBox groupBox1;
-        private Label labelPolicyName;
         private CheckedListBox editor;
-        private LinkLabel linkLabel1;
 
         /// <summary>
         /// The policy with the value shown in this widget.
@@ -39,11 +35,8 @@ namespace RecoveryUI
                 throw new ArgumentNullException();
             _policy = policy;
 
-            this.groupBox1 = new GroupBox();
-            this.labelPolicyName = new Label();
             this.editor = new CheckedListBox();
-            this.linkLabel1 = new LinkLabel();
-            InitLayout(groupBox1, labelPolicyName, editor, linkLabel1, 64);
+            InitLayout(policy, editor, 64);
             editor.CheckOnClick = true;
             editor.Items.AddRange(GetPolicyChoices(policy));
             if (policy.Value != null)
@@ -55,15 +48,9 @@ namespace RecoveryUI
                     editor.SetItemChecked(editor.Items.IndexOf(selected), true);
                 }
             }
-            InitControls(policy, groupBox1, labelPolicyName);
 
             //disable context menu of this control
             LoginUI.FormControlSetting.DisableAllTextboxContextmenu(this);
-        }
-
-        protected override void OnDescriptionClicked(object sender, LinkLabelLinkClickedEventArgs e)
-        {
-            MAMessageBox.Show(GetPolicyDesc(_policy));
         }
     }
 }

@@ -7,7 +7,6 @@ using CydaNia.Cryptography;
 using CydaNia.Data.Types.CommonFramework;
 using CydaNia.Policy;
 using CydaNia.VELNENORServer.Internal;
-using UserIdentity = LanraLio.UserIdentity;
 using User = CydaNia.Credentials.User;
 
 namespace CydaNia.Install
@@ -191,16 +190,7 @@ namespace CydaNia.Install
                 return new InstallStatus(false, MessageOlderServer, (int)ResponseCode.UnableInstallToLegacyPS, serverData, null, null);
             }
 
-            UserIdentity userInfo = User.SplitUserIdDomain(username);
-            InstallClientDevice device = new InstallClientDevice();
-            device.DeviceName = deviceName;
-            device.EnterpriseName = enterprise;
-            device.DeviceID = deviceId;
-            device.DeviceEncryptionKey = dek.Key;
-            device.UserID = userInfo.UserId;
-            device.Domain = userInfo.UserDomain;
-            device.Password = passcode == null ? string.Empty : passcode.ToString();
-
+            InstallClientDevice device = VELNENORServer.VELNENORServer.NewInstallClientDevice(deviceName, enterprise, deviceId, dek, username, passcode);
             int responseCode;
             InstallDeviceResult result = server.InstallClientDevice(device, out responseCode);
             if (result == null)
@@ -257,8 +247,8 @@ namespace CydaNia.Install
             ServerCommunications.SetSystemInfo(serverData, "ServerURL", serverAddress.ToString());
             ServerCommunications.SetSystemInfo(serverData, "LastSync", now);
             ServerCommunications.SetSystemInfo(serverData, "ModTimeStamp", now);
-            ServerCommunications.SetSystemInfo(serverData, "LastUser", userInfo.UserId);
-            ServerCommunications.SetSystemInfo(serverData, "DomainName", string.IsNullOrEmpty(userInfo.UserDomain) ? result.DomainName : userInfo.UserDomain);
+            ServerCommunications.SetSystemInfo(serverData, "LastUser", device.UserID);
+            ServerCommunications.SetSystemInfo(serverData, "DomainName", string.IsNullOrEmpty(device.Domain) ? result.DomainName : device.Domain);
 
             AuthenticationStatus authenticationStatus = null;
             if (!TMSecureString.IsNullOrEmpty(passcode))
