@@ -13,6 +13,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using CydaNia;
 using CydaNia.Data.Types.CommonFramework;
+using CydaNia.LanraLio;
+using CydaNia.VELNENORServer.Internal;
 using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
@@ -55,9 +57,11 @@ namespace FDE.Tests
             PolicyServer(string.Format("set-policy \"{0}\" Acme {1} true TM_FDE_ENCRYPTION_ONLYUSEDSPACE Boolean", Data, EncryptUsedSpacePolicy));
             _server = Run("mono", string.Format("\"{0}\" serve \"{1}\" {2}", Path.Combine(Bin, "PolicyServer.exe"), Data, Port), null);
 
-            // An enrolled device: a system disk with a full scratch space that holds the device's server data.
+            // An enrolled device: a system disk with a full scratch space that holds the device's server data and its
+            // disk ID, as the installer writes them; and a plain data disk.
             Directory.CreateDirectory(Path.Combine(Device, "disk0", "files"));
-            File.WriteAllText(Path.Combine(Device, "disks"), "0 sda STANDIN-0001 64424509440 1 hdd Stand-in_Disk_60GB scratch=full\n");
+            File.WriteAllText(Path.Combine(Device, "disks"), "0 sda STANDIN-0001 64424509440 1 hdd Stand-in_Disk_60GB scratch=full\n"
+                + "1 sdb STANDIN-0002 32212254720 0 hdd Data_Disk partitions=1\n");
             CydaNia.Install.InstallStatus enrolled = null;
             for (int i = 0; i < 60 && (enrolled == null || enrolled.GetResponseCode == (int)ResponseCode.ServerIsNotAvailable); i++, Thread.Sleep(500))
             {
@@ -66,11 +70,14 @@ namespace FDE.Tests
             }
             Assert.True(enrolled.Success, enrolled.Reason());
             DeviceId = enrolled.GetServerData.DeviceID;
+            RequestDiskStatus disks = new CydaNia.Disk.Disk().RequestDisks("127.0.0.1:" + Port, null, enrolled.GetServerData,
+                new List<DiskIdentity> { new DiskIdentity { DiskSN = "STANDIN-0001", DiskModel = "Stand-in Disk 60GB", DiskID = "system" } }, false);
+            File.WriteAllText(Path.Combine(Device, "disk0", "files", "DiskID"), disks.GetDiskList[0].DiskID);
             using (FileStream scratch = File.Create(Path.Combine(Device, "disk0", "files", "ServerData")))
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.AssemblyFormat = FormatterAssemblyStyle.Simple;
-                bf.Serialize(scratch, enrolled.GetServerData);
+                bf.Serialize(scratch, disks.GetServerData);
             }
 
             Dictionary<string, string> env = new Dictionary<string, string>();
@@ -189,6 +196,18 @@ namespace FDE.Tests
                 !((CydaNia.Policy.PolicyValueBool)_f.Ipc.ScratchSpace.PolicyCollection[DrAServiceFixture.EncryptUsedSpacePolicy]).Value, 60),
                 "the policy change did not reach the scratch space");
             Assert.False(_f.Ipc.SyncFailed);
+        }
+
+        [Fact]
+        public void Job3_EncryptDevicePolicyEncryptsTheSystemDiskAndListsBothDisks()
+        {
+            Assert.True(DrAServiceFixture.WaitFor(() => _f.Ipc.DisksStatus[0].Encrypting == EncryptionStatus.Encrypting, 120), "the system disk does not encrypt");
+            Assert.True(DrAServiceFixture.WaitFor(() => _f.Ipc.DisksStatus[0].Encrypting == EncryptionStatus.Encrypted, 60), "the system disk was not encrypted");
+            DiskEncryptionStatus[] disks = _f.Ipc.DisksStatus;
+            Assert.Equal(disks[0].DiskSize, disks[0].EncryptedSize);
+            Assert.Equal(@"\\.\PHYSICALDRIVE1", disks[1].DiskName);
+            Assert.Equal(EncryptionStatus.None, disks[1].Encrypting);
+            Assert.Equal("C:", disks[0].DriveInfomation[0].PartitionDriveLetter);
         }
 
         [Fact]

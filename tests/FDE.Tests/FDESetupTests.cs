@@ -175,6 +175,12 @@ namespace FDE.Tests
                 Assert.Equal(LinuxExitCode(FDEExitCode.InstallTempUnwritableError), machine.Setup(install + "S3cret!", out output, Path.Combine(machine.Folder, "none")));
                 Assert.Equal(LinuxExitCode(FDEExitCode.InvalidCommandLine), machine.Setup("/username=alice /password=S3cret!", out output));
                 Assert.False(Directory.Exists(machine.ProductFolder));
+                // the TPM check: a machine whose TPM is off
+                Directory.CreateDirectory(machine.Devices);
+                File.WriteAllText(Path.Combine(machine.Devices, "tpm"), "enabled=0\n");
+                Assert.Equal(LinuxExitCode(FDEExitCode.TPMCheckFailed), machine.Setup(install + "S3cret!", out output));
+                Assert.Contains("No enabled TPM", output);
+                File.Delete(Path.Combine(machine.Devices, "tpm"));
 
                 Assert.Equal(0, machine.Setup(install + "S3cret!", out output));
                 Assert.Equal(LinuxExitCode(FDEExitCode.AlreadyInstalled), machine.Setup("stopifinstalled=yes", out output));

@@ -104,13 +104,20 @@ namespace FDE.Tests
                 {
                     string install = "/host=127.0.0.1:" + port + " /enterprise=Acme /username=admin /password=";
 
+                    // two disks of the same serial number and model fail a pre-install check
+                    string disks = Path.Combine(machine.Dir, "device", "disks");
+                    File.WriteAllText(disks, "0 sda SN-1 64424509440 1 hdd Disk\n1 sdb SN-1 64424509440 0 hdd Disk partitions=1\n");
                     Assert.Equal(Code(FDEExitCode.PrecheckChecksOrPreparationsFailed), machine.Run("TalroLor.exe", install + "secret"));
-                    Assert.True(File.Exists(Path.Combine(machine.Dir, "PreInstallCheckReport.txt")));
+                    Assert.Matches(@"Duplicated HDD\s+Description:[^\n]*\s+Status:\s+Fail", File.ReadAllText(Path.Combine(machine.Dir, "PreInstallCheckReport.txt")));
+                    File.Delete(disks);
 
-                    Assert.Equal(Code(FDEExitCode.InvalidUsernameOrPassword), machine.Run("TalroLor.exe", install + "wrong /skipprecheck"));
+                    Assert.Equal(Code(FDEExitCode.InvalidUsernameOrPassword), machine.Run("TalroLor.exe", install + "wrong"));
                     Assert.Null(machine.InstalledVersion);
 
-                    Assert.Equal(0, machine.Run("TalroLor.exe", install + "secret /skipprecheck"));
+                    // the checks pass on a plain machine: the system disk gets the preboot and the scratch space
+                    Assert.Equal(0, machine.Run("TalroLor.exe", install + "secret"));
+                    Assert.True(File.Exists(Path.Combine(machine.Dir, "device", "disk0", "files", "ServerData")));
+                    Assert.True(File.Exists(Path.Combine(machine.Dir, "device", "preboot")));
                     Assert.Contains("Install Complete", machine.Output);
                     Assert.True(File.Exists(Path.Combine(machine.Dir, "AlmeZo/Full Disk Encryption/EVDABEX.exe")));
                     Assert.Contains("DisplayVersion", machine.InstalledVersion);

@@ -39,7 +39,8 @@ namespace FDE.Tests
         {
             // The scratch space of the device is the system disk of the device stand-in in DeviceDir.
             Directory.CreateDirectory(DeviceDir);
-            File.WriteAllText(Path.Combine(DeviceDir, "disks"), "0 sda STANDIN-0001 64424509440 1 hdd Stand-in_Disk_60GB scratch=full\n");
+            File.WriteAllText(Path.Combine(DeviceDir, "disks"), "0 sda STANDIN-0001 64424509440 1 hdd Stand-in_Disk_60GB scratch=full\n"
+                + "1 sdb STANDIN-0002 32212254720 0 hdd New_Disk\n2 sdc STANDIN-0003 32212254720 0 hdd Data_Disk partitions=1\n");
             Environment.SetEnvironmentVariable("FDE_DEVICE_DIR", DeviceDir);
 
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -205,7 +206,11 @@ namespace FDE.Tests
                 Assert.Equal("Others", grid.Rows[1].Cells[2].Value);
 
                 Type handlerType = typeof(RecoveryUI.MainMenu).Assembly.GetType("RecoveryUI.DecryptDiskOnWindows");
-                Activator.CreateInstance(handlerType, page, new MenuStrip(), action);
+                object handler = Activator.CreateInstance(handlerType, page, new MenuStrip(), action);
+                // a disk without any partition is not provisioned (WMI: Win32_DiskDrive.Partitions)
+                MethodInfo unallocated = handlerType.GetMethod("IsOneSelectedDiskUnallocated", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.True((bool)unallocated.Invoke(handler, new object[] { "1" }));
+                Assert.False((bool)unallocated.Invoke(handler, new object[] { "2" }));
                 ComboBox pages = Find<ComboBox>(page);
                 Assert.Equal(3, pages.Items.Count);
                 pages.SelectedIndex = 2;
@@ -296,13 +301,17 @@ namespace FDE.Tests
             Assert.Equal("High", last["Severity"]);
         }
 
-        // Job 15: network settings typed into the network page are what its Save hands over, and shown again.
+        // Job 15: network settings typed into the network page are what its Save hands over, and shown again; the
+        // adapter is this machine's first eth, as the ifconfig stand-in first on the console's PATH prints it.
         [Fact]
         public void NetworkSettingsAreSavedAndReloaded()
         {
             _fixture.Session();
             RecoveryUI.networkControl page = new RecoveryUI.networkControl();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(_fixture.Bin, "recovery-scripts") + ":" + path);
             page.AllConfigs = new NetworkControl.LinuxNetworking().GenerateDefaultConfig();
+            Environment.SetEnvironmentVariable("PATH", path);
             NetworkControl.NetworkConfig[] saved = null;
             page.Save += () => saved = page.AllConfigs;
 
@@ -312,6 +321,9 @@ namespace FDE.Tests
             page.GetActiveInfo().ButtonInfoSet[0].ClickEventHandler(null, EventArgs.Empty);
 
             Assert.Equal(new[] { IPAddress.Parse("10.0.0.53"), IPAddress.Parse("10.0.0.54") }, saved[0].IPv4DNS.ToArray());
+            string[] eths = Directory.GetFileSystemEntries("/sys/class/net", "eth?");
+            Array.Sort(eths);
+            Assert.Equal(eths.Length == 0 ? "" : File.ReadAllText(eths[0] + "/address").Trim().ToUpper(), saved[0].MAC);
             RecoveryUI.networkControl reopened = new RecoveryUI.networkControl();
             reopened.AllConfigs = saved;
             Assert.Equal("10.0.0.53", Find<TextBox>(reopened, "textBoxIPv4DHCPDns1").Text);
@@ -349,6 +361,10 @@ namespace FDE.Tests
             Assert.True(moved.Success, moved.error.ToString());
             Assert.Equal("Globex", moved.serverData.Enterprise);
             Assert.True(SignIn(new ServerCommunications(ApplicationIndex.Bitmap, moved.serverData, false), "bob", "B0bPass!").Success());
+
+            // the device (one ID for this machine) goes back to Acme for the other tests
+            Assert.True(ServerCommunications.ChangeEnterprise(RecoveryConsoleFixture.User, new TMSecureString(RecoveryConsoleFixture.Password), address, "Acme",
+                new ServerCommunications(ApplicationIndex.Bitmap, moved.serverData, false), auth.DEK, disks).Success);
         }
 
         // Rule: the known disks that count are the connected ones, with the details of the detected disk.

@@ -86,6 +86,14 @@ namespace LanraLioInstall
             List<DiskProperty> knownDiskTable = new List<DiskProperty>();
             Disks.InitializeDiskTable(out detectDiskTable, ref knownDiskTable);
 
+            // register the disks with the server (the system disk as "system"): each gets its ID and key, kept in the server data
+            detectDiskTable = detectDiskTable ?? new List<DiskProperty>();
+            List<CydaNia.VELNENORServer.Internal.DiskIdentity> disks = detectDiskTable.ConvertAll(disk => new CydaNia.VELNENORServer.Internal.DiskIdentity
+                { DiskSN = disk.SerialNumber, DiskModel = disk.Model, DiskID = disk.Role == DiskRole.System ? "system" : string.Empty });
+            RequestDiskStatus disksStatus = new CydaNia.Disk.Disk().RequestDisks(_host, null, serverStatus.GetServerData, disks, false);
+            for (int i = 0; i < disksStatus.GetDiskList.Count && i < detectDiskTable.Count; i++)
+                detectDiskTable[i].DiskID = disksStatus.GetDiskList[i].DiskID;
+
             InstallMenu menu = new InstallMenu();
             menu._ui = _ui;
 
@@ -93,9 +101,9 @@ namespace LanraLioInstall
             InstallActions actions = new InstallActions();
             actions.Form = menu;
             actions.AppIndex = ApplicationIndex.FDE;
-            actions.ScratchSpace = serverStatus.GetServerData;
-            actions.DetectDiskTable = detectDiskTable ?? new List<DiskProperty>();
-            actions.DiskIdentityList = serverStatus.GetDiskList;
+            actions.ScratchSpace = disksStatus.GetServerData;
+            actions.DetectDiskTable = detectDiskTable;
+            actions.DiskIdentityList = disksStatus.GetDiskList;
             actions.TempDir = tempDir;
             actions.Numlock = _numlock;
             actions.EnabledFips = _enableFips;

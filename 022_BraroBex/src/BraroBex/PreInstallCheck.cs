@@ -108,13 +108,10 @@ namespace FDESetup
         {
             try
             {
-                string systemDrive = Environment.GetEnvironmentVariable("SystemDrive");
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"root\CIMV2\Security\MicrosoftVolumeEncryption", "SELECT * FROM Win32_EncryptableVolume");
-                foreach (ManagementObject volume in searcher.Get())
-                {
-                    if (string.Compare((string)volume["DriveLetter"], systemDrive, StringComparison.OrdinalIgnoreCase) == 0)
-                        return CheckResult.Pass;
-                }
+                // the system drive is the operating-system volume (VolumeType 0)
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"root\CIMV2\Security\MicrosoftVolumeEncryption", "SELECT * FROM Win32_EncryptableVolume WHERE VolumeType = 0");
+                if (searcher.Get().Count > 0)
+                    return CheckResult.Pass;
                 return CheckResult.Fail;
             }
             catch (Exception e)
