@@ -41,7 +41,12 @@ namespace FDE.Tests
 
             public void Order(string order)
             {
-                Process admin = Run("mono", string.Format("\"{0}\" order \"{1}\" {2} {3}", Path.Combine(Bin, "PolicyServer.exe"), Path.Combine(Folder, "server"), DeviceId, order));
+                Admin("order", DeviceId + " " + order);
+            }
+
+            public void Admin(string command, string arguments)
+            {
+                Process admin = Run("mono", string.Format("\"{0}\" {1} \"{2}\" {3}", Path.Combine(Bin, "PolicyServer.exe"), command, Path.Combine(Folder, "server"), arguments));
                 Assert.True(admin.WaitForExit(60000));
                 Assert.Equal(0, admin.ExitCode);
             }
@@ -107,7 +112,7 @@ namespace FDE.Tests
                 }
                 Assert.True(enrolled.Success);
                 device.DeviceId = enrolled.GetServerData.DeviceID;
-                enrolled.GetServerData.OtherItems["RecoveryKey"] = "111111-222222-333333-444444-555555-666666-777777-888888";
+                enrolled.GetServerData.OtherItems["RecoveryKey"] = "111111-222222-333333-444444-555555-666666-000011-000022";
                 byte[] scratchSpace = (byte[])typeof(FdeForBitlockerService).GetMethod("SerlizeServerData", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { enrolled.GetServerData });
                 File.WriteAllBytes(Path.Combine(device.Folder, "service", "scratchspace.bin"), scratchSpace);
 
@@ -191,6 +196,33 @@ namespace FDE.Tests
                 Process.Start("kill", device.Service.Id.ToString()).WaitForExit();
                 Assert.True(device.Service.WaitForExit(60000));
                 Assert.True(File.GetLastWriteTimeUtc(scratchSpace) > written);
+            });
+        }
+
+        // The encrypt-device policy on, the service protects and encrypts C: (the WMI stand-in's volume) over the next
+        // status polls; off, it decrypts it.
+        [Fact]
+        public void ServiceEncryptsTheSystemVolumeByPolicyAndDecryptsItWhenThePolicyIsOff()
+        {
+            WithService(device =>
+            {
+                IServerMethods service = (IServerMethods)EvtaTixIpc.GetField("ipcServerInterface").GetValue(null);
+                foreach (bool encrypt in new[] { true, false })
+                {
+                    device.Admin("set-policy", "Acme 19145 " + (encrypt ? "true" : "false") + " TM_FDE_ENCRYPTDEVICE Boolean");
+                    Assert.False(SyncFailed(service));
+                    ConversionStatus done = encrypt ? ConversionStatus.FullyEncrypted : ConversionStatus.FullyDecrypted;
+                    bool between = false;
+                    for (int i = 0; i < 120 && service.DisksStatus[0].Status != done; i++)
+                    {
+                        between |= service.DisksStatus[0].EncryptionPercentage % 100 != 0;
+                        Thread.Sleep(500);
+                    }
+                    Assert.Equal("C:", service.DisksStatus[0].DriveLetter);
+                    Assert.Equal(done, service.DisksStatus[0].Status);
+                    Assert.Equal(encrypt ? 100u : 0u, service.DisksStatus[0].EncryptionPercentage);
+                    Assert.True(between);
+                }
             });
         }
 

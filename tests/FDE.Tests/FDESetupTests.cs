@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.Serialization;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using CydaNia;
@@ -77,13 +78,18 @@ namespace FDE.Tests
                 start.EnvironmentVariables["MONO_TRACE_LISTENER"] = "Console.Out";
                 start.EnvironmentVariables["PATH"] = Bin + ":" + Environment.GetEnvironmentVariable("PATH");
                 start.EnvironmentVariables["LD_LIBRARY_PATH"] = Bin;
+                start.EnvironmentVariables["MONO_PATH"] = Bin;
                 start.EnvironmentVariables["FDE_DEVICE_DIR"] = Devices;
                 start.EnvironmentVariables["FDE_WIN32_ROOT"] = Path.Combine(Folder, "win32");
                 start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Folder, "registry");
                 start.EnvironmentVariables["TMPDIR"] = temp ?? Path.Combine(Folder, "tmp");
                 Process setup = Process.Start(start);
-                output = setup.StandardOutput.ReadToEnd();
+                StringBuilder read = new StringBuilder();
+                setup.OutputDataReceived += (sender, e) => { lock (read) read.AppendLine(e.Data); };
+                setup.BeginOutputReadLine();
                 Assert.True(setup.WaitForExit(120000));
+                Thread.Sleep(1000);   // its last lines: the tray program it starts keeps its output open
+                lock (read) output = read.ToString();
                 return setup.ExitCode;
             }
 
@@ -118,6 +124,14 @@ namespace FDE.Tests
                 }
             }
 
+            // whether a process of this machine runs with the text in its command line
+            public bool Runs(string text)
+            {
+                Process pgrep = Process.Start("pgrep", "-f \"" + Folder + ".*" + text + "\"");
+                pgrep.WaitForExit();
+                return pgrep.ExitCode == 0;
+            }
+
             public void Dispose()
             {
                 _display.Kill();
@@ -127,6 +141,7 @@ namespace FDE.Tests
                     _server.Kill();
                     _server.WaitForExit();
                 }
+                Process.Start("pkill", "-f " + Folder).WaitForExit();   // the service and the tray program the setup started
                 Directory.Delete(Folder, true);
             }
         }
@@ -202,13 +217,20 @@ namespace FDE.Tests
                 tray.DefineDynamicModule("EvtaTix", "TMFDEForBitLocker.exe");
                 tray.Save("TMFDEForBitLocker.exe");
                 byte[] tray50 = File.ReadAllBytes(Path.Combine(machine.ProductFolder, "TMFDEForBitLocker.exe"));
+                // its device, registered with the server: the scratch space in the product folder
+                machine.StartServer();
+                ServerCommunicationsData data = new CydaNia.Install.ServerInstall().Install("alice", new TMSecureString("S3cret!"), "Acme", machine.Host, ApplicationIndex.FDEForBitlocker).GetServerData;
+                MethodInfo serialize = Assembly.Load("FdeForBitlockerService").GetType("FDEForBitlocker.FdeForBitlockerService").GetMethod("SerlizeServerData", BindingFlags.NonPublic | BindingFlags.Static);
+                File.WriteAllBytes(Path.Combine(machine.ProductFolder, "scratchspace.bin"), (byte[])serialize.Invoke(null, new object[] { data }));
 
-                // the quiet upgrade ends by starting the service through the service manager, which Mono does not have
+                // the quiet upgrade ends by starting the service and the tray program
                 string output;
-                machine.Setup("/quiet", out output);
+                Assert.Equal(0, machine.Setup("/quiet", out output));
                 Assert.Contains("Upgrade: 0", output);
                 Assert.NotEqual(tray50, File.ReadAllBytes(Path.Combine(machine.ProductFolder, "TMFDEForBitLocker.exe")));
-                Assert.True(File.Exists(Path.Combine(machine.ProductFolder, "FdeForBitlockerService.exe")));
+                Thread.Sleep(5000);
+                Assert.True(machine.Runs("FDEForBitlockerService.lock"), output);
+                Assert.True(machine.Runs("TMFDEForBitLocker.exe"), output);
             }
         }
     }

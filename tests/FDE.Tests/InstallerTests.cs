@@ -32,18 +32,10 @@ namespace FDE.Tests
             {
                 program = "\"" + Path.Combine(Bin, program) + "\"";
                 string command = "mono " + program + " " + arguments;
-                ProcessStartInfo start = x ? new ProcessStartInfo("xvfb-run", "-a " + command) : new ProcessStartInfo("mono", program + " " + arguments);
-                start.UseShellExecute = false;
+                ProcessStartInfo start = Prepare(x ? new ProcessStartInfo("xvfb-run", "-a " + command) : new ProcessStartInfo("mono", program + " " + arguments));
                 start.RedirectStandardOutput = true;
                 start.RedirectStandardError = true;
                 start.WorkingDirectory = Dir;
-                start.EnvironmentVariables["FDE_DEVICE_DIR"] = Path.Combine(Dir, "device");
-                start.EnvironmentVariables["FDE_WIN32_ROOT"] = Path.Combine(Dir, "win32");
-                start.EnvironmentVariables["FDE_LOG_DIR"] = Path.Combine(Dir, "log");
-                start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Dir, "registry");
-                start.EnvironmentVariables["MONO_PATH"] = Bin;
-                start.EnvironmentVariables["TMPDIR"] = Dir;
-                start.EnvironmentVariables["PATH"] = Bin + ":" + Environment.GetEnvironmentVariable("PATH");
                 using (Process p = Process.Start(start))
                 {
                     string err = p.StandardError.ReadToEndAsync().Result;
@@ -51,6 +43,36 @@ namespace FDE.Tests
                     Assert.True(p.WaitForExit(180000), Output);
                     return p.ExitCode;
                 }
+            }
+
+            // Starts the installed DrAService by hand as the README does, with the lock file the service manager's
+            // stand-in reads; returns its process id.
+            public int StartDrAService()
+            {
+                string lockFile = Path.Combine(Dir, "device/services/DrAService.lock");
+                ProcessStartInfo start = Prepare(new ProcessStartInfo("mono-service", "-d:. -l:" + lockFile + " -m:DrAService DrAService.exe"));
+                start.WorkingDirectory = Path.Combine(Dir, "AlmeZo/Full Disk Encryption");
+                Process.Start(start).WaitForExit();
+                // started: mono-service takes SIGTERM (its stop) once OnStart has returned
+                Assert.True(DrAServiceFixture.WaitFor(() =>
+                {
+                    string status = File.ReadAllText("/proc/" + File.ReadAllText(lockFile).Trim() + "/status");
+                    return (Convert.ToUInt64(status.Substring(status.IndexOf("SigCgt:") + 7, 17).Trim(), 16) & 0x4000) != 0;
+                }, 60));
+                return int.Parse(File.ReadAllText(lockFile));
+            }
+
+            private ProcessStartInfo Prepare(ProcessStartInfo start)
+            {
+                start.UseShellExecute = false;
+                start.EnvironmentVariables["FDE_DEVICE_DIR"] = Path.Combine(Dir, "device");
+                start.EnvironmentVariables["FDE_WIN32_ROOT"] = Path.Combine(Dir, "win32");
+                start.EnvironmentVariables["FDE_LOG_DIR"] = Path.Combine(Dir, "log");
+                start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Dir, "registry");
+                start.EnvironmentVariables["MONO_PATH"] = Bin;
+                start.EnvironmentVariables["TMPDIR"] = Dir;
+                start.EnvironmentVariables["PATH"] = Bin + ":" + Environment.GetEnvironmentVariable("PATH");
+                return start;
             }
 
             public string InstalledVersion
@@ -92,12 +114,14 @@ namespace FDE.Tests
         }
 
         // Jobs 18 and 19: a fresh install (pre-install checks, device registered, MSI and parts installed), its failures
-        // (a failed check, a wrong password), then the same setup again takes the upgrade path of the installed version.
+        // (a failed check, a wrong password), then the same setup again takes the upgrade path of the installed version,
+        // which stops the running service, as the custom action's uninstall does (job 21).
         [Fact]
         public void InstallRegistersTheDevice_AndRunAgainUpgrades()
         {
             Machine machine = new Machine();
             int port;
+            string services = "";
             using (Process server = PolicyServer(Path.Combine(machine.Dir, "ps"), out port))
             {
                 try
@@ -125,10 +149,23 @@ namespace FDE.Tests
 
                     // installed now: only the upgrade path knows /stopifinstalled=yes
                     Assert.Equal(Code(FDEExitCode.AlreadyInstalled), machine.Run("TalroLor.exe", "/stopifinstalled=yes"));
+
+                    // with DrAService running, the upgrade class of the installed version stops it (Upgrade_Preboot: the
+                    // restart it asks for starts the service again); job 21: the uninstall of the custom action stops it too
+                    string lockFile = Path.Combine(machine.Dir, "device/services/DrAService.lock");
+                    services += machine.StartDrAService() + " ";
+                    Assert.Equal(0, machine.Run("TalroLor.exe", "/quiet"));
+                    Assert.Contains("restart your computer", machine.Output);
+                    Assert.False(File.Exists(lockFile));
+                    services += machine.StartDrAService() + " ";
+                    machine.Run("/usr/lib/mono/4.5/installutil.exe", "/u \"AlmeZo/Full Disk Encryption/DRInstall.dll\"", false);
+                    Assert.Contains("OnAfterUninstall", machine.Output);
+                    Assert.False(File.Exists(lockFile));
                 }
                 finally
                 {
                     server.Kill();
+                    Process.Start("kill", "-9 " + services).WaitForExit();   // the service's process outlives OnStop
                 }
             }
         }
