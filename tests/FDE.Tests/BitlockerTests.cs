@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using CydaNia;
@@ -175,6 +176,14 @@ namespace FDE.Tests
                 Assert.NotNull(service.DisksStatus);
 
                 Assert.False(SyncFailed(service));
+                // Its attributes reach the server, its version the release's.
+                string stored = Path.Combine(device.Folder, "server", "policyserver.xml");
+                Regex version = new Regex(@"BitLocker Version</AttributeName>\s*<AttributeValue>5\.5\.0\.0<");
+                for (int i = 0; i < 120 && !version.IsMatch(File.ReadAllText(stored)); i++)
+                {
+                    Thread.Sleep(500);
+                }
+                Assert.Matches(version, File.ReadAllText(stored));
                 device.StopServer();
                 Assert.True(SyncFailed(service));
                 device.StartServer();

@@ -150,7 +150,8 @@ namespace FDE.Tests
             Assert.Equal("example.test", new LanraLio.LanraLioScratchSpace().ServerData.OtherItems["SearchDomain"]);
         }
 
-        // Job 9: the sign-in panel of the main menu refuses a wrong password and lets the right one in.
+        // Job 9: the sign-in panel of the main menu refuses a wrong password and lets the right one in; the menu is
+        // offered only after it.
         [Fact]
         public void SignInRefusesAWrongPasswordAndOpensTheDiskPage()
         {
@@ -167,11 +168,13 @@ namespace FDE.Tests
                 fixedLogin.Invoke(menu, null);
                 Assert.Null(RecoveryUI.RecoveryUI.authStatus);
                 Assert.True(Field<Panel>(menu, "panelLogin").Visible);
+                Assert.False(Field<Panel>(menu, "panelMenu").Visible);
 
                 login.TextboxFixedPassword.Text = RecoveryConsoleFixture.Password;
                 fixedLogin.Invoke(menu, null);
                 Assert.Equal(RecoveryConsoleFixture.User, RecoveryUI.RecoveryUI.authStatus.User.UserID);
                 Assert.False(Field<Panel>(menu, "panelLogin").Visible);
+                Assert.True(Field<Panel>(menu, "panelMenu").Visible);
                 Assert.True(Field<RecoveryUI.DiskSelection>(menu, "diskSelection").Visible);
             }
         }
