@@ -10,6 +10,7 @@ namespace FDEForBitlocker
     public class BitLockerVolume
     {
         private const uint OperatingSystemVolume = 0;
+        private const uint FVE_E_PROTECTOR_EXISTS = 0x80310031;
         private readonly ManagementObject _volume;
 
         public BitLockerVolume(ManagementObject volume, string driveLetter, long volumeSize)
@@ -40,7 +41,7 @@ namespace FDEForBitlocker
         {
             if (Convert.ToUInt32(_volume["VolumeType"]) == OperatingSystemVolume)
             {
-                Invoke("ProtectKeyWithTPM", null);
+                Invoke("ProtectKeyWithTPM", null, FVE_E_PROTECTOR_EXISTS);
             }
             Invoke("ProtectKeyWithNumericalPassword", parameters => parameters["NumericalPassword"] = recoveryKey);
             Invoke("Encrypt", null);
@@ -51,7 +52,7 @@ namespace FDEForBitlocker
             Invoke("Decrypt", null);
         }
 
-        private ManagementBaseObject Invoke(string method, Action<ManagementBaseObject> setParameters)
+        private ManagementBaseObject Invoke(string method, Action<ManagementBaseObject> setParameters, uint accepted = 0)
         {
             var parameters = _volume.GetMethodParameters(method);
             if (setParameters != null)
@@ -60,9 +61,10 @@ namespace FDEForBitlocker
             }
             var result = _volume.InvokeMethod(method, parameters, null);
             var returnValue = (uint)result["ReturnValue"];
-            if (returnValue != 0)
+            if (returnValue != 0 && returnValue != accepted)
             {
                 MATrace.WriteLine(MATrace.LogLevel.Log, string.Format("{0} {1}: 0x{2:X8}", DriveLetter, method, returnValue));
+                throw new InvalidOperationException(string.Format("{0} {1}: 0x{2:X8}", DriveLetter, method, returnValue));
             }
             return result;
         }

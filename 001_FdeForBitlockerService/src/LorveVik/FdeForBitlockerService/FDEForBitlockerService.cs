@@ -394,7 +394,14 @@ namespace FDEForBitlocker
                                     }
 
                                 }
-                                vol.EnableBitlocker((string)((Dictionary<string, object>)_serverComm.GetServerData.OtherItems)["RecoveryKey"]);
+                                try
+                                {
+                                    vol.EnableBitlocker((string)((Dictionary<string, object>)_serverComm.GetServerData.OtherItems)["RecoveryKey"]);
+                                }
+                                catch (InvalidOperationException)
+                                {
+                                    MATrace.WriteLine(MATrace.LogLevel.Log, "Encryption not started " + vol.DriveLetter);
+                                }
                             }
                             else if (!bPolicyEnc.Value &&
                                 vol.EncryptionStatus.Status != ConversionStatus.FullyDecrypted &&
