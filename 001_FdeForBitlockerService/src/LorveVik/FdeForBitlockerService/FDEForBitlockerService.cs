@@ -349,6 +349,8 @@ namespace FDEForBitlocker
             {
                 return;
             }
+            try
+            {
             if (!skipEnc)
             {
                 var bvoldisk0changed = _bitlocker.Rescan();
@@ -420,7 +422,11 @@ namespace FDEForBitlocker
                     }
                 }
             }
-            mutex.ReleaseMutex();
+            }
+            finally
+            {
+                mutex.ReleaseMutex();
+            }
         }
 
         private void EnactPolices()
