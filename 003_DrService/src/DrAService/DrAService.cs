@@ -435,7 +435,7 @@ namespace DrAService
                 _syncThread.IsBackground = false;
                 _syncThread.Start();
 
-                while (!_bMoveDiskDone)
+                while (!_bMoveDiskDone && _syncThread.IsAlive)
                     Thread.Sleep(200);
 
                 ZenroDex.ServerData.DetectedDiskList = _detectDiskTable;
@@ -678,7 +678,7 @@ namespace DrAService
                 return resultStatus;
             }
 
-            _serverComm = new TMCommon.ServerCommunications(this.localAppIndex, status.GetServerData, false);
+            _serverComm = new TMCommon.ServerCommunications(this.localAppIndex, resultStatus.GetServerData, false);
             _serverComm.DeviceName = Environment.MachineName;
             _serverComm.ServerSyncComplete +=
                 new TMCommon.ServerCommunications.PolicyServerUpdateDelegate(WriteScratchSpace);
@@ -970,7 +970,7 @@ namespace DrAService
                                 if (_detectDiskTable[i].Encryption == TMCommon.LanraLio.DiskEncryption.Hardware)
                                     driverHasKey = true;
                                 else
-                                    driverHasKey = DrAService.IsKeySetForDisk(i);
+                                    driverHasKey = DrAService.IsKeySetForDisk(Convert.ToInt32(_detectDiskTable[i].DiskIndex));
 
                                 if (!driverHasKey)
                                 {
@@ -1540,9 +1540,12 @@ namespace DrAService
                             }
                         }
 
-                        if (ZenroDex.ServerData.notifyList == null)
-                            ZenroDex.ServerData.notifyList = new List<TMCommon.LanraLio.NotifyPopup>();
-                        ZenroDex.ServerData.notifyList.Add(new TMCommon.LanraLio.NotifyPopup(modifyDiskTable.ErrorCode, 1, new List<string>() { modifyDiskTable.Caption }));
+                        if (modifyDiskTable != null)
+                        {
+                            if (ZenroDex.ServerData.notifyList == null)
+                                ZenroDex.ServerData.notifyList = new List<TMCommon.LanraLio.NotifyPopup>();
+                            ZenroDex.ServerData.notifyList.Add(new TMCommon.LanraLio.NotifyPopup(modifyDiskTable.ErrorCode, 1, new List<string>() { modifyDiskTable.Caption }));
+                        }
                     }
                     _scratchspace.ServerData = _serverComm.GetServerData;
                     malog.Debug("_knownDiskTable count=" + _knownDiskTable.Count +
@@ -2326,7 +2329,7 @@ namespace DrAService
                                 }
                                 this.ManipulateKnownDiskTableWhenItIsEmpty();
                                 bool bAllow = AllowToSyncWithServer(out disableReason);
-                                _serverComm = new TMCommon.ServerCommunications(this.localAppIndex, scratchData, bAllow);
+                                _serverComm = new TMCommon.ServerCommunications(this.localAppIndex, _serverComm.GetServerData, bAllow);
                             }
 
                             _serverComm.ServerSyncComplete += new TMCommon.ServerCommunications.PolicyServerUpdateDelegate(WriteScratchSpace);
