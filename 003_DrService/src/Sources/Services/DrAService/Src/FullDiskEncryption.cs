@@ -755,6 +755,11 @@ namespace DrAService
                 }
             }
 
+            if (retInfo.Name == null)
+            {
+                throw new InvalidOperationException("Win32_DiskDrive does not list disk " + disk);
+            }
+
             return retInfo;
 
         }
@@ -821,7 +826,7 @@ namespace DrAService
             for (int i = 0; i < _knownDiskTable.Count; i++)
             {
                 int knownIndex = Convert.ToInt32(_knownDiskTable[i].DiskIndex);
-                if (_diskStatus[knownIndex].ErrorCode == 0)
+                if (knownIndex >= 0 && knownIndex < _diskStatus.Length && _diskStatus[knownIndex].ErrorCode == 0)
                 { 
                     try
                     {
