@@ -43,7 +43,8 @@ namespace CydaNia.Util
                 }
                 else
                 {
-                    if (!policyserverURI.StartsWith("http:", StringComparison.InvariantCulture))
+                    if (!policyserverURI.StartsWith("http:", StringComparison.InvariantCulture) &&
+                        !policyserverURI.StartsWith("https:", StringComparison.InvariantCulture))
                     {
                         policyserverURI = "http://" + policyserverURI;
                     }
