@@ -149,7 +149,13 @@ namespace CydaNia.CydaNiaServer
                         MATrace.WriteLine(MATrace.LogLevel.Engineering, "GetServerVersion: EmbeddedMethod returned null with GUID2Mismatch: " + MAClient.ErrorStr);
                         MaClient = null; // close it.
                         MaClient = new MAClient(ServerAddress.ToString(), DeviceId, DeviceName, this);
-                        return GetServerVersion();
+                        attributes["DeviceID"] = MaClient.DeviceID;
+                        dataFromEmbeddedMethod = MaClient.EmbeddedMethod("GetPolicyServerVersion", MaClient.UserID, attributes);
+                        if (dataFromEmbeddedMethod != null)
+                        {
+                            return new Version(DeserializeVersion(dataFromEmbeddedMethod).WindowsServiceVersion);
+                        }
+                        return null;
                     }
                     MATrace.WriteLine(MATrace.LogLevel.Engineering, "GetServerVersion: EmbeddedMethod returned null withou GUID2: " + MAClient.ErrorStr);
                 }
