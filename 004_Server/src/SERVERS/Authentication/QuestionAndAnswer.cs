@@ -289,6 +289,7 @@ namespace CydaNia.Authentication
                 {
                     rows = answerSet.Tables[0].Select(String.Format("UserID = '{0}'", EscapeFilterValue(id.UserId)));
                 }
+                bool[] correctA = new bool[rows.Length];
                 for (int i = 0; i < questions.Length; i++)
                 {
                     for (int j = 0; j < rows.Length; j++)
@@ -298,12 +299,13 @@ namespace CydaNia.Authentication
                             string answerTest = answers[i].ToLowerInvariant().Trim();
                             string answerHash = Convert.ToBase64String(CreateKey(answerTest));
 
-                            if (!(answerHash != (string)rows[j]["Response"]))
+                            if (!correctA[j] && !(answerHash != (string)rows[j]["Response"]))
                             {
                                 encryptedDEKs = (string)rows[j]["DEK"];
                                 correctResponses++;
 
                                 validateAnswer = answerTest; // this value will be the key to get the DEK
+                                correctA[j] = true;
                                 break;
                             }
                         }
