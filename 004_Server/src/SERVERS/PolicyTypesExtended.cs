@@ -525,7 +525,7 @@ namespace CydaNia.Policy
 				}
 			}
 
-			if(_value == null && policyValue["PolicyValue"] != null)
+			if(_value == null && policyValue["PolicyValue"] != null && !(policyValue["PolicyValue"] is DBNull))
 			{
 				_value = System.Text.Encoding.Unicode.GetBytes((string)policyValue["PolicyValue"]);
 			}
