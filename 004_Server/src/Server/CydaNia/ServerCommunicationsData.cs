@@ -102,7 +102,7 @@ namespace CydaNia
         for (int i = 0; i < local.Length; i++)
         {
           local[i] = new LegalNotice();
-          local[i].DisplayTimes = LegalNotice.DisplayTime.Startup;
+          local[i].DisplayTimes = LegalNotice.DisplayTime.Install;
           local[i].DisplayNotice = InstallLegalNotices[i];
         }
 
