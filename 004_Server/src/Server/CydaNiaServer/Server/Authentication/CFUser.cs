@@ -426,7 +426,7 @@ namespace CydaNia.Credentials
 		{
 			lock (user.paf)
 			{
-				DataRow pafRow = user.paf.Tables[0].Select(GetSearchString(user._username, user._domain))[0];
+				DataRow pafRow = user.PafRow;
 				userTable.Rows.Remove(pafRow);
 			}
 		}
@@ -456,7 +456,8 @@ namespace CydaNia.Credentials
 					}
 					else if (rows.Length > 1)
 					{
-						return paf.Tables[0].Select(GetSearchString(_username, _domain))[0];
+						DataRow[] local = paf.Tables[0].Select(GetSearchString(_username, _domain));
+						return local.Length > 0 ? local[0] : rows[0];
 					}
 
 					return null;
