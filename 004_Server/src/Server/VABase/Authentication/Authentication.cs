@@ -608,6 +608,7 @@ namespace CydaNia.Authentication
             var hash = new byte[32];
             Cryptography.Cryptography.Sha256(baseEnc, hash);
             string enc = Convert.ToBase64String(hash, 0, hash.Length);
+            bool alreadyUsed = AlreadyUsed(userIdObj, passcode, previousPasscodeData);
 
             foreach (DataRow row in previousPasscodeData.Tables[0].Rows)
             {
@@ -627,7 +628,8 @@ namespace CydaNia.Authentication
             nr["Index"] = "1";
             previousPasscodeData.Tables[0].Rows.Add(nr);
             previousPasscodeData.AcceptChanges();
-            if (!AlreadyUsed(userIdObj, passcode, previousPasscodeData))
+            AlreadyUsed(userIdObj, passcode, previousPasscodeData); // trims the history to its retention policy
+            if (!alreadyUsed)
             {
                 ServerComm.GetServerData.Add(previousPasscodeData);
                 return true;
