@@ -113,8 +113,9 @@ namespace CydaNia.Authentication
 
         public PasscodeChangeStatus ChangePasscode(AuthenticationStatus authenticationStatusObject, X509Certificate2 newCert)
         {
+            byte[] encryptedDEK = EncryptViaCertificate(newCert, authenticationStatusObject.DEK.Key);
 
-            if (ServerComm.ConnectToServer())
+            if (encryptedDEK != null && ServerComm.ConnectToServer())
             {
                 if (!UpdateServerPassword(authenticationStatusObject.User.UserID,
                                  authenticationStatusObject.Passcode,
@@ -124,7 +125,7 @@ namespace CydaNia.Authentication
                     return new PasscodeChangeStatus(false, PasscodeChangeStatus.PasscodeChangeStatusInfo.ServerDenidedNewPassword);
                 }
             }
-            else
+            else if (encryptedDEK != null)
             {
                 Policy.PolicyValueBool allowOffline = (Policy.PolicyValueBool)ServerComm.GetPolicy(Policy.PolicyIndex.COMMON_ALLOWOFFLINEPASSWORDCHANGE_ALL_USER_PASSWORD);
                 if (allowOffline != null && allowOffline.Value == false)
@@ -134,7 +135,6 @@ namespace CydaNia.Authentication
 
             }
 
-            byte[] encryptedDEK = EncryptViaCertificate(newCert, authenticationStatusObject.DEK.Key);
             if (encryptedDEK != null)
             {
                 PasscodeChangeStatus retVal = new PasscodeChangeStatus(true);
