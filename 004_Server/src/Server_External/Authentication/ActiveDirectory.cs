@@ -112,6 +112,10 @@ namespace CydaNia.Authentication
                             if (!string.IsNullOrEmpty(wmuser.Domain))
                                 id.UserDomain = wmuser.Domain;
                         }
+                        else
+                        {
+                            return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.InvalidUsername);
+                        }
 
                         var status = new AuthenticationStatus(true, AuthenticationStatus.AuthenticationStatusInfo.ValidCredentials, null, wmuser, id.UserDomain, passcode, AuthType);
                         var userid = new UserIdentity(status.User.UserID, status.User.Domain);
