@@ -223,6 +223,7 @@ namespace CydaNia
 								byte[] nextBlock = this.GetEnterprisePolicyFileBlock(fileIndex, blockOffset, this.blockSize);
 								if (nextBlock == null || nextBlock.Length == 0)
 								{
+									if (blockOffset < fileSize) return false;
 									break;
 								}
 								sr.Write(nextBlock);									
@@ -270,6 +271,7 @@ namespace CydaNia
 								byte[] nextBlock = this.GetGroupPolicyFileBlock(fileIndex, blockOffset, this.blockSize);
 								if (nextBlock == null || nextBlock.Length == 0)
 								{
+									if (blockOffset < fileSize) return false;
 									break;
 								}
 								sr.Write(nextBlock);									
