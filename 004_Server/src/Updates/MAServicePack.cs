@@ -166,7 +166,7 @@ namespace CydaNia
 					if (System.IO.Directory.Exists(path) == false)
 					{
 						errorStr = "PathNotFound";
-						return true;
+						return false;
 					}
 
 					blockCounter = 0;
@@ -220,7 +220,9 @@ namespace CydaNia
 						byte[] nextBlock = Convert.FromBase64String(ds.Tables[0].Rows[0]["Block"].ToString());
 						writerFS.Write(nextBlock);
 
+						errorStr = string.Empty;
 						RetrieveFileThread();
+						return errorStr.Length == 0;
 					}
 				}
 				catch (Exception ex)
@@ -230,6 +232,7 @@ namespace CydaNia
 					{
 						UploadFailed(errorStr);
 					}
+					return false;
 				}
 				finally
 				{
@@ -248,7 +251,7 @@ namespace CydaNia
 						writerFS = null;
 					}
 				}
-				return true;
+				return false;
 			}
 			catch (Exception ex)
 			{
