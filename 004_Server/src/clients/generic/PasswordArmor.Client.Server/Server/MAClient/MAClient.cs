@@ -450,6 +450,7 @@ namespace CydaNia
 					if ( returnedIncomingString == "Fail" )
 					{
 						error_str = Encoding.ASCII.GetString( data1 );
+						return false;
 					}
 					else
 					{
