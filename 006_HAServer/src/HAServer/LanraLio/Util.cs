@@ -178,7 +178,12 @@ namespace LanraLio
                             for (Int32 j = 0; j < SEDs.Count; j++)
                             {
                                 CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.Message, "k = " + j + ", SEDs[" + j + "]=" + SEDs[j]);
-                                SEDs[j] = ExecuteShellScriptInLinux("/bin/getDiskNameBySN.sh", SEDs[j]);
+                                String strDiskName = ExecuteShellScriptInLinux("/bin/getDiskNameBySN.sh", SEDs[j]);
+                                if (String.IsNullOrEmpty(strDiskName))
+                                {
+                                    strDiskName = ExecuteShellScriptInLinux("/bin/getNVMEDiskNameBySN.sh", SEDs[j]);
+                                }
+                                SEDs[j] = strDiskName;
                                 CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.Message, "SEDs[" + j + "]=" + SEDs[j]);
                             }
                         }
