@@ -698,6 +698,7 @@ namespace CydaNia
 		public X509Certificate GetCertKeyEnciphermentCert()
 		{
 			X509Certificate[] certificates = GetCerts();
+            if (certificates == null) return null;
             var col = new X509CertificateCollection(certificates);
             var cert2Col = new X509Certificate2Collection();
             foreach ( X509Certificate cert in col )
@@ -803,7 +804,7 @@ namespace CydaNia
 				CKA.type = (int) AttributeTypes.CKA_CLASS;
 				CKA.pValue = Marshal.AllocHGlobal( Marshal.SizeOf( typeof ( int ) ) );
 				var tempPtr = new IntPtr( (int) objectClasses );
-				Marshal.WriteIntPtr(CKA.pValue, 0, tempPtr);
+				Marshal.WriteInt32(CKA.pValue, 0, tempPtr.ToInt32());
 				CKA.ulValueLen = 4;
 				int rv = C_FindObjectsInit( _mHSession, ref CKA, 1 );
 				if( rv != 0 )
@@ -1162,7 +1163,7 @@ namespace CydaNia
 				bool bGot = GetFirstCertificatePosition( ObjectClasses.CKO_PRIVATE_KEY );
 				if( bGot )
 				{
-					int HKey = _mHObject[ 2 ]; // private key
+					int HKey = _mHObject[ _cardCerts.IndexOf( pkcsCertificate ) ]; // private key
 					int ulPayloadDataLen = 0;
 					// CKM_RSA_PKCS Decrypt
 					var CKM = new CK_MECHANISM();
