@@ -43,12 +43,14 @@ namespace CydaNia
 		public CACCard(int slot)
 		{
 			_logWriter = new NullLogWriter();
+			_slot = slot;
 			Initialize();
 		}
 
 		public CACCard(int slot, ILogWriter lw)
 		{
 			_logWriter = lw ?? new NullLogWriter();
+			_slot = slot;
 			Initialize();
 		}		
 
@@ -112,11 +114,13 @@ namespace CydaNia
 		{
 			try
 			{
+				var wasConnected = _connected;
 				if(!_connected && !Open(slot))
 					return string.Empty;
 
 				var cert = _pkcs.GetCert(0);
-				Close();
+				if(!wasConnected)
+					Close();
 				return cert.Subject;
 			}
 			catch (Exception e)
