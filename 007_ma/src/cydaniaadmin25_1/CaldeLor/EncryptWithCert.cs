@@ -40,24 +40,24 @@ namespace CydaNia
 			{
 				byte[] publicKeyInfo = Certificate.GetPublicKey();
 
-				int lengthModulus = publicKeyInfo[ 5 ] - 2 + 1;
+				int pos = 1;
+				ReadDerLength( publicKeyInfo, ref pos );
+				pos ++;
+				int lengthModulus = ReadDerLength( publicKeyInfo, ref pos );
+				if( publicKeyInfo[ pos ] == 0 )
+				{
+					pos ++;
+					lengthModulus --;
+				}
 				byte[] modulus = new byte[ lengthModulus ];
-				int publicKeyPosition = ( publicKeyInfo[ 5 ] - 1 ) - 1;
-				int k = 0;
     
-				for( ; k <= publicKeyPosition; k ++ )
-				{
-					modulus[ k ] = publicKeyInfo[ 7 + k ];
-				}
+				Array.Copy( publicKeyInfo, pos, modulus, 0, lengthModulus );
+				pos += lengthModulus + 1;
     
-				int lengthPublicExponent = publicKeyInfo[ 7 + k + 1 ] - 1 + 1;
+				int lengthPublicExponent = ReadDerLength( publicKeyInfo, ref pos );
 				byte[] publicExponent = new byte[ lengthPublicExponent ];
-				int l = publicKeyInfo[ 7 + k + 1 ] - 1;
     
-				for( int m = 0; m <= l; m ++ )
-				{
-					publicExponent[ m ] = publicKeyInfo[ 7 + k + 1 + 1 + m ];
-				}
+				Array.Copy( publicKeyInfo, pos, publicExponent, 0, lengthPublicExponent );
     
 				RSAParameters.Modulus           = modulus;
 				RSAParameters.Exponent          = publicExponent;
@@ -66,6 +66,21 @@ namespace CydaNia
 			{
 			}
 			return RSAParameters;
+		}
+
+		private static int ReadDerLength(byte[] data, ref int pos)
+		{
+			int length = data[ pos ++ ];
+			if( length > 0x7F )
+			{
+				int count = length & 0x7F;
+				length = 0;
+				for( int i = 0; i < count; i ++ )
+				{
+					length = ( length << 8 ) | data[ pos ++ ];
+				}
+			}
+			return length;
 		}
 		#endregion
 	}
