@@ -80,7 +80,8 @@ namespace CydaNia.Authentication
         /// <returns>Authentication Status</returns>
         public override AuthenticationStatus AuthenticateUser(String username, TMSecureString passcode)
         {
-            return AuthenticateUser(card.GetName(card.SlotList[0]), card.GetName(card.SlotList[0]), "SCUser", passcode.ToString());
+            string name = (card.SlotList == null || card.SlotList.Count == 0) ? string.Empty : card.GetName(card.SlotList[0]);
+            return AuthenticateUser(name, name, username, passcode.ToString());
         }
 
 
