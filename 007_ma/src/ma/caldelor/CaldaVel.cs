@@ -47,13 +47,14 @@ namespace CaldeLor
         /// Default constructor.
         /// </summary>
         public CaldaVel() {
+            System.Threading.Interlocked.Increment(ref _instanceCount);
             if (_caccard == null) {
                 logger = new CACCardLog();
                 _caccard = new CACCard(logger);
-                _caccard.OnCardInserted += new CACCard.CardInsertedEventHandler(this.CACOnCardInserted);
-                _caccard.OnLoggedOut += new CACCard.LoggedOutEventHandler(this.CACOnLoggedOut);
-                _caccard.OnCardRemoved += new CACCard.CardInsertedEventHandler(this.CACOnCardRemoved);
             }
+            _caccard.OnCardInserted += new CACCard.CardInsertedEventHandler(this.CACOnCardInserted);
+            _caccard.OnLoggedOut += new CACCard.LoggedOutEventHandler(this.CACOnLoggedOut);
+            _caccard.OnCardRemoved += new CACCard.CardInsertedEventHandler(this.CACOnCardRemoved);
         }
 
         /// <summary>
@@ -88,7 +89,7 @@ namespace CaldeLor
         /// </summary>
         ~CaldaVel() {
             try {
-                if (_caccard != null && _caccard.Connected) {
+                if (System.Threading.Interlocked.Decrement(ref _instanceCount) == 0 && _caccard != null && _caccard.Connected) {
                     _caccard.Close();
                 }
             } catch {
@@ -430,6 +431,11 @@ namespace CaldeLor
         /// Instance  of the CACCard object.
         /// </summary>
         private static CACCard _caccard;
+
+        /// <summary>
+        /// Number of live wrapper instances sharing the card.
+        /// </summary>
+        private static int _instanceCount;
 
         /// <summary>
         /// Log object
