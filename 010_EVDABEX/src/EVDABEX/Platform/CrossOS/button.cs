@@ -112,7 +112,10 @@ namespace CydaNia.UI.CrossOS
 
 		private void myKeyPress(object sender, KeyPressEventArgs e)
 		{
-			OnClicked(null, null);
+			if (e.KeyChar == '\r')
+			{
+				OnClicked(null, null);
+			}
 		}
 
 		private void onFocusEnter(object sender, EventArgs e)
