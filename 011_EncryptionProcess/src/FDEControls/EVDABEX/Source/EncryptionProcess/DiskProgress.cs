@@ -237,6 +237,10 @@ namespace EncryptionProcess
         private ulong _encryptedSizeInBytes;
         private void UpdateChartPercentage(double encryptedPercentage)
         {
+            if (double.IsNaN(encryptedPercentage))
+            {
+                encryptedPercentage = 0;
+            }
             if (encryptedPercentage > 1)
             {
                 encryptedPercentage = 1;
