@@ -75,7 +75,7 @@ namespace CydaNia.Security.Cryptography
 
         public string DisplayChallenge
         {
-            get { return GetHexString(this.challengeBuffer); }
+            get { return Encoding.ASCII.GetString(this.challengeBuffer); }
         }
 
         public byte[] Response
