@@ -35,14 +35,18 @@ namespace CydaNia.Security.Cryptography
                 Fips.Des_Set_Key(contextPointer, keyBuffer, (uint)keyBuffer.Length);
 
                 // Allocate memory for plain text.
-                plainTextPointer = Marshal.AllocHGlobal(plainTextBuffer.Length);
-                Marshal.Copy(plainTextBuffer, 0, plainTextPointer, plainTextBuffer.Length);
+                int paddedLength = (plainTextBuffer.Length + 7) / 8 * 8;
+                byte[] paddedBuffer = new byte[paddedLength];
+                Array.Copy(plainTextBuffer, paddedBuffer, plainTextBuffer.Length);
+                plainTextPointer = Marshal.AllocHGlobal(paddedLength);
+                Marshal.Copy(paddedBuffer, 0, plainTextPointer, paddedLength);
 
                 // Allocate memory for encrypted text.
-                encryptedPointer = Marshal.AllocHGlobal(plainTextBuffer.Length); 
-                // Generate encrypted text.
-                Fips.Des_Encrypt(contextPointer, plainTextPointer, encryptedPointer);
-                encryptedBuffer = new byte[plainTextBuffer.Length];
+                encryptedPointer = Marshal.AllocHGlobal(paddedLength); 
+                // Generate encrypted text, one 8-byte block at a time.
+                for (int offset = 0; offset < paddedLength; offset += 8)
+                    Fips.Des_Encrypt(contextPointer, new IntPtr(plainTextPointer.ToInt64() + offset), new IntPtr(encryptedPointer.ToInt64() + offset));
+                encryptedBuffer = new byte[paddedLength];
                 Marshal.Copy(encryptedPointer, encryptedBuffer, 0, encryptedBuffer.Length);
             }
             catch (KeySetException exception)
