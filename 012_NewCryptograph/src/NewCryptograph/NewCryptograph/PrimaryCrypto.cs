@@ -64,7 +64,7 @@ namespace CydaNia.Security.Cryptography
 
             StringBuilder builder = new StringBuilder(guid.Length * 2);
             for (int i = 0; i < guid.Length; i++)
-                builder.Append(guid[i].ToString("X"));
+                builder.Append(guid[i].ToString("X2"));
 
             return builder.ToString();
         }   
