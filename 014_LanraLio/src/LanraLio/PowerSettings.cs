@@ -3,6 +3,7 @@ namespace LanraLio
     using System;
     using System.Diagnostics;
     using System.IO;
+    using System.Text.RegularExpressions;
     using Microsoft.Win32;
 
     /// <summary>
@@ -70,9 +71,31 @@ namespace LanraLio
                 }
                 if (File.Exists(savedScheme))
                 {
-                    RunPowerCfg("/import \"" + savedScheme + "\"");
+                    string importedScheme = ImportPowerScheme(savedScheme);
+                    if (importedScheme != null)
+                    {
+                        RunPowerCfg("/setactive " + importedScheme);
+                    }
                 }
                 key.DeleteValue(CydaNia.ProductInfo.VELNENOR_REG_SAVE_POWERSETTING_WHEN_INSTALL, false);
+            }
+        }
+
+        private static string ImportPowerScheme(string file)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo();
+            psi.FileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "powercfg.exe");
+            psi.Arguments = "/import \"" + file + "\"";
+            psi.UseShellExecute = false;
+            psi.CreateNoWindow = true;
+            psi.RedirectStandardOutput = true;
+            using (Process p = Process.Start(psi))
+            {
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.Info, "powercfg " + psi.Arguments + " returned " + p.ExitCode);
+                Match m = Regex.Match(output, @"[0-9a-fA-F]{8}-(?:[0-9a-fA-F]{4}-){3}[0-9a-fA-F]{12}");
+                return p.ExitCode == 0 && m.Success ? m.Value : null;
             }
         }
 
