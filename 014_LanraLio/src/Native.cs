@@ -100,7 +100,7 @@ namespace LanraLio
 
         [DllImport(SCRATCHSPACEDLL, CharSet = CharSet.Ansi, SetLastError = false)]
         public static extern int UnInstallPreboot(
-            [Out][MarshalAs(UnmanagedType.LPArray, SizeConst = 4, ArraySubType = UnmanagedType.I8)]byte[] magic);
+            [Out][MarshalAs(UnmanagedType.LPArray, SizeConst = 4, ArraySubType = UnmanagedType.U1)]byte[] magic);
 
         [DllImport(SCRATCHSPACEDLL, CharSet = CharSet.Ansi, SetLastError = false)]
         public static extern int setIsHardwareRegistry(
