@@ -1,6 +1,6 @@
 // Part of the WMI stand-in (see Management.cs): the namespaces and the instances of their classes, built anew for
 // each query from the current state. root\cimv2 answers for the disks of the device stand-in (the "disks" file in
-// $FDE_DEVICE_DIR, else /tmp/fde-device: Win32_DiskDrive, Win32_DiskPartition, Win32_LogicalDisk and
+// $FDE_DEVICE_DIR, else /tmp/fde-device: Win32_DiskDrive, Win32_DiskPartition, Win32_LogicalDisk, Win32_Volume and
 // CIM_LogicalDiskBasedOnPartition) and for this machine as Linux shows it (/proc, /sys, its network interfaces), with
 // the Windows version of the Windows stand-in (GetVersionEx of kernel32, libwin32.so).
 //
@@ -62,6 +62,8 @@ namespace System.Management
                 case "win32_diskdrive": return Disks().Select(d => d.Drive);
                 case "win32_diskpartition": return Disks().SelectMany(d => d.Partitions).Select(p => p.Partition);
                 case "win32_logicaldisk": return Disks().SelectMany(d => d.Partitions).Where(p => p.Letter != null).Select(p => p.LogicalDisk);
+                case "win32_volume": return Disks().SelectMany(d => d.Partitions).Select(p => Instance("Win32_Volume", "DriveLetter", p.Letter,
+                    "DeviceID", string.Format(@"\\?\Volume{{{0}}}\", new Guid((int)(uint)p.Partition["DiskIndex"], (short)(uint)p.Partition["Index"], 0, new byte[8]))));
                 case "cim_logicaldiskbasedonpartition": return Disks().SelectMany(d => d.Partitions).Where(p => p.Letter != null).Select(p => p.Link);
                 case "win32_operatingsystem": return new[] { OperatingSystem() };
                 case "win32_computersystem": return new[] { ComputerSystem() };

@@ -67,6 +67,19 @@ namespace PreInstallCheck.Checks
             return _result;
           }
         }
+        using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT DeviceID FROM Win32_Volume WHERE DriveLetter IS NULL"))
+        {
+          foreach (ManagementObject volume in searcher.Get())
+          {
+            string root = volume["DeviceID"] as string;
+            if (root != null && System.IO.File.Exists(System.IO.Path.Combine(root, @"EFI\AlmeZo\Preboot.efi")))
+            {
+              Reason = Properties.Resource.UEFI_Boot_Exist_reason_;
+              _result = CheckResult.Fail;
+              return _result;
+            }
+          }
+        }
         _result = CheckResult.Pass;
         return _result;
       }
