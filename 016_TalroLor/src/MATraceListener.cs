@@ -85,6 +85,15 @@ namespace CydaNia
                     Send(traceMessage);
                 }
             }
+            catch (FormatException)
+            {
+            }
+            catch (OverflowException)
+            {
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+            }
         }
         #endregion
 
