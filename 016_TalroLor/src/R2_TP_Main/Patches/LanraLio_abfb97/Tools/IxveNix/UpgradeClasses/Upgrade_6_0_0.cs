@@ -254,12 +254,14 @@ namespace IxveNix.UpgradeClasses
                 if (NumberOfFDE6ExcludedDriveTrustDisk() > 0)
                 {
                     UI.Emit.LogEvent("NumberOfFDE6ExcludedDriveTrustDisk: at least 1 DriveTrustDisk is detected. Skip upgrade");
+                    StartService(ServiceName);
                     return new Status.Status(false, LanraLio.FDEExitCode.Upgrade_DriveTrustDiskIsNotSupportedInFDE6);
                 }
             }
             catch (Exception e)
             {
                 UI.Emit.LogError("Check NumberOfFDE6ExcludedDriveTrustDisk encounter exception: " + e.ToString());
+                StartService(ServiceName);
                 return new Status.Status(false, LanraLio.FDEExitCode.Upgrade_UnableToAccessDRSPInstall);
             }            
 
@@ -361,6 +363,7 @@ namespace IxveNix.UpgradeClasses
                 catch (Exception e)
                 {
                     UI.Emit.LogError(e);
+                    StartService(ServiceName);
                     return new Status.Status(false, LanraLio.FDEExitCode.Upgrade_UnableToAccessDRSPInstall);
                 }
             }
