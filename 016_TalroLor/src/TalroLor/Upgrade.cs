@@ -109,6 +109,7 @@ namespace IxveNix.UpgradeClasses
                 catch (Exception ex)
                 {
                     UI.Emit.LogError(ex);
+                    StartService(ServiceName);
                     return new Status(false, LanraLio.FDEExitCode.Upgrade_UnableToAccessDRSPInstall);
                 }
             }
