@@ -548,7 +548,7 @@ namespace IxveNix.UpgradeClasses
                 string[] regValues = (string[])newKey.GetValue("UpperFilters");
                 int numElements = regValues.Length;
 
-                string[] regRewrite = new string[numElements];
+                string[] regRewrite = new string[numElements + 1];
 
                 int currIndex = 1;
                 for (int i = 0; i < numElements; i++)
@@ -557,6 +557,7 @@ namespace IxveNix.UpgradeClasses
                         regRewrite[currIndex++] = regValues[i];
                 }
 
+                Array.Resize(ref regRewrite, currIndex);
                 regRewrite[0] = "MAWHDD";
 
                 Emit.LogEvent(" newKey.SetValue");
