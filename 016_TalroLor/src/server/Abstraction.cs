@@ -138,7 +138,21 @@ namespace LanraLioInstall
                 else if (s.StartsWith(ResourceNoLocalization.CommandLine_enablefips_))
                     _enableFips = arg.Substring(ResourceNoLocalization.CommandLine_enablefips_.Length);
                 else if (s.StartsWith(ResourceNoLocalization.CommandLine_encryption_))
+                {
                     _encryption = arg.Substring(ResourceNoLocalization.CommandLine_encryption_.Length);
+                    if (!string.IsNullOrEmpty(_encryption))
+                    {
+                        try
+                        {
+                            Enum.Parse(typeof(EncryptionType), _encryption, true);
+                        }
+                        catch (Exception)
+                        {
+                            Emit.LogError("Unknown encryption type: " + arg);
+                            return false;
+                        }
+                    }
+                }
                 else if (s.StartsWith(ResourceNoLocalization.CommandLine_debug_))
                     _debug = s.Substring(ResourceNoLocalization.CommandLine_debug_.Length) == ResourceNoLocalization.CommandLine_true;
                 else if (s.StartsWith(ResourceNoLocalization.CommandLine_shortcut_))
