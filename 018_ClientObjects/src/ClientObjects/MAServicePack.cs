@@ -254,9 +254,10 @@ namespace CydaNia
 								byte[] plainFileBlockBuf = Convert.FromBase64String(blockDS.Tables[0].Rows[0]["Block"].ToString());
 								writerFS.Write(plainFileBlockBuf);
 
+								errorStr = string.Empty;
 								RetrieveFileThread();
 
-								return true;
+								return errorStr.Length == 0;
 							}
 
 
