@@ -214,7 +214,11 @@ namespace CydaNia
 							{
 								byte[] block=GetEnterprisePolicyFileBlock(fileIndex,blockOffset,blockSize);
 								if (block==null || block.Length==0)
+								{
+									if (blockOffset<fileSize)
+										return false;
 									break;
+								}
 								bw.Write(block);
 								blockOffset+=block.Length;
 							}
@@ -261,7 +265,11 @@ namespace CydaNia
 							{
 								byte[] block=GetGroupPolicyFileBlock(fileIndex,blockOffset,blockSize);
 								if (block==null || block.Length==0)
+								{
+									if (blockOffset<fileSize)
+										return false;
 									break;
+								}
 								bw.Write(block);
 								blockOffset+=block.Length;
 							}
