@@ -1032,7 +1032,7 @@ namespace CydaNia
                     token.Key = dek;
                     byte[] hash = token.Decrypt();
 
-                    byte[] checkHash = token.Hash(Encoding.Unicode.GetBytes("Success"));
+                    byte[] checkHash = token.Hash(Encoding.ASCII.GetBytes("Success"));
                     for (int i = 0; i < checkHash.Length; i++)
                         if (checkHash[i] != hash[i])
                             return null;
@@ -1121,7 +1121,7 @@ namespace CydaNia
                     token.EncryptedData = (byte[])rows[0]["TableSpecialValue"];
                     byte[] hash = token.Decrypt();
 
-                    byte[] checkHash = token.Hash(Encoding.Unicode.GetBytes("Success"));
+                    byte[] checkHash = token.Hash(Encoding.ASCII.GetBytes("Success"));
                     for (int i = 0; i < checkHash.Length; i++)
                         if (checkHash[i] != hash[i])
                             return null;
