@@ -367,6 +367,7 @@ namespace RecoveryUI
             {
                 CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.Flow,
                     "Error: Cannot find corresponding disk to be mounted");
+                return retCode;
             }
 
             if (MAed1 == null || !Path.Contains(MAed1.MountingPath.Substring(0, MAed1.MountingPath.Length - 1)))
@@ -781,8 +782,9 @@ namespace RecoveryUI
                     {
                         File.Copy(file, destinationPath, true);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        MAMessageBox.Show(ex.Message);
                     }
                 }
 
@@ -882,8 +884,9 @@ namespace RecoveryUI
                 {
                     File.Copy(file, targetPath, true);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MAMessageBox.Show(ex.Message);
                 }
             }
             cf.Close();
