@@ -86,7 +86,20 @@ namespace RecoveryUI
                     string target = Path.Combine(Path.GetDirectoryName(path), name);
                     if (target != path)
                     {
-                        File.Move(path, target);
+                        try
+                        {
+                            File.Move(path, target);
+                        }
+                        catch (IOException ex)
+                        {
+                            MAMessageBox.Show(ex.Message);
+                            continue;
+                        }
+                        catch (UnauthorizedAccessException ex)
+                        {
+                            MAMessageBox.Show(ex.Message);
+                            continue;
+                        }
                     }
                     renamedPath = target;
                     break;
