@@ -894,7 +894,7 @@ namespace RecoveryUI
                 {
                    MATrace.WriteLine(MATrace.LogLevel.Info, "[DecryptDiskOnLinux:decryptFunction] Close Recovery Console Form.");
                    System.Environment.ExitCode = 2;
-                   this.actionButton.FindForm().Close();
+                   this.actionButton.Invoke((MethodInvoker)(() => this.actionButton.FindForm().Close()));
                 }
             }
 
@@ -1533,18 +1533,21 @@ namespace RecoveryUI
                 }
                 finally
                 {
-                    if (this.FailedProvisionDiskList != null && this.FailedProvisionDiskList.Count > 0)
+                    actionButton.Invoke((MethodInvoker)(() =>
                     {
-                        // reinit provision
-                        this.actionButton.Text = Properties.Resources.MainMenu_Button_ProvisionDisk; //'Provision Disk'
-                    }
-                    else
-                    {
-                        SetActionButtonAccordingToCurrentState();
-                    }
+                        if (this.FailedProvisionDiskList != null && this.FailedProvisionDiskList.Count > 0)
+                        {
+                            // reinit provision
+                            this.actionButton.Text = Properties.Resources.MainMenu_Button_ProvisionDisk; //'Provision Disk'
+                        }
+                        else
+                        {
+                            SetActionButtonAccordingToCurrentState();
+                        }
 
-                    leftMenuStrip.Enabled = true;
-                    diskSelection.EnableDiskPageSelection = true;
+                        leftMenuStrip.Enabled = true;
+                        diskSelection.EnableDiskPageSelection = true;
+                    }));
 
                     IsRunningProvision = false;
                 }
