@@ -48,6 +48,7 @@ namespace LoginUI.wifi
                 psi.RedirectStandardOutput = true;
                 p.StartInfo = psi;
                 p.Start();
+                p.BeginErrorReadLine();
                 string result = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
                 return result;
