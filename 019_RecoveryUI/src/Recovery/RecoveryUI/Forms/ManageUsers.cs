@@ -229,6 +229,7 @@ namespace RecoveryUI
                     MAMessageBox.Show(Resources.ManageUsers_onSaveClicked_Sucessfuly_modifed_user_ + isEditUser.UserID, Resources.ManageUsers_removeUserClick_FDE);
 
                 }
+                ((PolicyValueBool)RecoveryUI.serverComm.GetServerData.PolicyCollection[skipPasscodeComplexityChange.Index]).Value = tempPasscodeComplexityValue;
                 return;
             }
             User userAdded;
@@ -244,6 +245,8 @@ namespace RecoveryUI
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                ((PolicyValueBool)RecoveryUI.serverComm.GetServerData.PolicyCollection[skipPasscodeComplexityChange.Index]).Value = tempPasscodeComplexityValue;
+                MAMessageBox.Show(Resources.ManageUsers_onSaveClicked_Unable_to_create_user__ + ex.Message, Resources.ManageUsers_removeUserClick_FDE);
                 return;
             }
             passwordToUse = null;
@@ -256,9 +259,10 @@ namespace RecoveryUI
                 MAMessageBox.Show(Resources.ManageUsers_onSaveClicked_Unable_to_create_user__ + status.Reason);
                 return;
             }
+            string addedUserID = userAdded.UserID;
             for (int i = 0; i < _userList.Length; i++)
             {
-                if (_userList[i].UserID == userAdded.UserID)
+                if (_userList[i].UserID == addedUserID)
                 {
                     _userList[i] = userAdded;
                     userAdded = null;
@@ -281,7 +285,7 @@ namespace RecoveryUI
             ClearForm();
 
 
-            MAMessageBox.Show(string.Format(Resources.ManageUsers_onSaveClicked_User___0___created_sucessfuly_, userAdded.UserID), Resources.ManageUsers_removeUserClick_FDE);
+            MAMessageBox.Show(string.Format(Resources.ManageUsers_onSaveClicked_User___0___created_sucessfuly_, addedUserID), Resources.ManageUsers_removeUserClick_FDE);
         }
 
 
