@@ -15,6 +15,7 @@ using NetworkControl;
 using RecoveryUI.Properties;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
 
 namespace RecoveryUI
 {
@@ -135,6 +136,14 @@ namespace RecoveryUI
 		private Uri _policyServerAddress;
 		private string _enterprise;
 		private NetworkControl.NetworkConfig[] _allConfigs;
+		private List<int> _comboConfigIndex = new List<int>();
+
+		private int ConfigIndexOf(int comboIndex)
+		{
+			if ((comboIndex >= 0) && (comboIndex < _comboConfigIndex.Count))
+				return _comboConfigIndex[comboIndex];
+			return comboIndex;
+		}
 
 		public Uri PolicyServerAddress
 		{
@@ -224,6 +233,8 @@ namespace RecoveryUI
 			get
 			{
 				PopulateConfFromUI();
+				//Configure Search Domain
+				UpdateSrhDomToScratch(txtBoxSearchDomain.Text);
 				return _allConfigs;
 			}
 			set
@@ -231,11 +242,19 @@ namespace RecoveryUI
 				if (value == null)
 					return;
 
-				_allConfigs = value;
+				// edit a copy: only Save (the getter) hands the edits back, Cancel drops them
+				using (MemoryStream copy = new MemoryStream())
+				{
+					BinaryFormatter formatter = new BinaryFormatter();
+					formatter.Serialize(copy, value);
+					copy.Position = 0;
+					_allConfigs = (NetworkConfig[])formatter.Deserialize(copy);
+				}
 				_currentIndex = 0;
 
 				comboBoxIPv4Adaptor.Items.Clear();
 				comboBoxIPv6Adaptor.Items.Clear();
+				_comboConfigIndex.Clear();
 				for (int i = 0; i < _allConfigs.Length; i++)
 				{
 					if ((_allConfigs[i] == null) || (_allConfigs[i].MAC == null))
@@ -245,7 +264,10 @@ namespace RecoveryUI
 					}
 					comboBoxIPv4Adaptor.Items.Add(_allConfigs[i].MAC);
 					comboBoxIPv6Adaptor.Items.Add(_allConfigs[i].MAC);
+					_comboConfigIndex.Add(i);
 				}
+				if (_comboConfigIndex.Count > 0)
+					_currentIndex = _comboConfigIndex[0];
 				comboBoxIPv4Adaptor.SelectedItem = _allConfigs[_currentIndex].MAC;
 				comboBoxIPv6Adaptor.SelectedItem = _allConfigs[_currentIndex].MAC;
 
@@ -342,13 +364,16 @@ namespace RecoveryUI
 				{
 					try
 					{
+						IPAddress staticAddress = IPAddress.Parse(textBoxIPv4StaticAddress.Text);
+						IPAddress staticSubnet = IPAddress.Parse(textBoxIPv4StaticSubnet.Text);
+						IPAddress staticGateway = IPAddress.Parse(textBoxIPv4StaticGateway.Text);
 						_allConfigs[_currentIndex].IPv4DNS = new List<IPAddress>();
 						_allConfigs[_currentIndex].IPv4Gateway = new List<IPAddress>();
 						_allConfigs[_currentIndex].IPv4Subnet = new List<IPAddress>();
 						_allConfigs[_currentIndex].IPv4Addresses = new List<IPAddress>();
-						_allConfigs[_currentIndex].IPv4Addresses.Add(IPAddress.Parse(textBoxIPv4StaticAddress.Text));
-						_allConfigs[_currentIndex].IPv4Subnet.Add(IPAddress.Parse(textBoxIPv4StaticSubnet.Text));
-						_allConfigs[_currentIndex].IPv4Gateway.Add(IPAddress.Parse(textBoxIPv4StaticGateway.Text));
+						_allConfigs[_currentIndex].IPv4Addresses.Add(staticAddress);
+						_allConfigs[_currentIndex].IPv4Subnet.Add(staticSubnet);
+						_allConfigs[_currentIndex].IPv4Gateway.Add(staticGateway);
 						if (textBoxIPv4StaticDNS1.Text != "")
 						{
 							_allConfigs[_currentIndex].IPv4DNS.Add(IPAddress.Parse(textBoxIPv4StaticDNS1.Text));
@@ -418,14 +443,15 @@ namespace RecoveryUI
 				}
 			}
 
-            //Configure Search Domain
-            UpdateSrhDomToScratch(txtBoxSearchDomain.Text);
-
 			Refresh();
 		}
 
 		private void PopulateUIFromConfig()
 		{
+			textBoxIPv4DHCPDns1.Text = textBoxIPv4DHCPDns2.Text = textBoxIPv4DHCPGateway.Text = string.Empty;
+			textBoxIPv4StaticAddress.Text = textBoxIPv4StaticDNS1.Text = textBoxIPv4StaticDNS2.Text = textBoxIPv4StaticGateway.Text = textBoxIPv4StaticSubnet.Text = string.Empty;
+			textBoxIPv6AutomaticDNS1.Text = textBoxIPv6AutomaticDNS2.Text = textBoxIPv6AutomaticGateway.Text = string.Empty;
+			textBoxIPv6StaticIPAddress.Text = textBoxIPv6StaticDNS1.Text = textBoxIPv6StaticDNS2.Text = textBoxIPv6StaticGateway.Text = textBoxIPv6StaticSubnet.Text = string.Empty;
 			checkBoxIPv4GetWindowsConfig.Checked = _allConfigs[_currentIndex].IPv4SettingsFromWindows;
 			checkBoxIPv4DNSFromDHCP.Checked = _allConfigs[_currentIndex].IPv4AutoDNS;
 			checkBoxIPv4DHCPGateway.Checked = _allConfigs[_currentIndex].IPv4AutoGateway;
@@ -1016,10 +1042,10 @@ namespace RecoveryUI
 						textBoxIPv4StaticGateway.Focus();
 						return;
 					}
-					if (!string.IsNullOrEmpty(textBoxIPv4StaticGateway.Text) && !ValidIPv4Address(textBoxIPv4StaticGateway.Text))
+					if (!ValidIPv4Address(textBoxIPv4StaticSubnet.Text))
 					{
 						MAMessageBox.Show(Resources.networkControl_IPv4SaveClicked_Please_enter_a_valid_IPv4_address_, Resources.ManageUsers_removeUserClick_FDE);
-						textBoxIPv4StaticGateway.Focus();
+						textBoxIPv4StaticSubnet.Focus();
 						return;
 					}
 					if (!string.IsNullOrEmpty(textBoxIPv4StaticDNS1.Text) && !ValidIPv4Address(textBoxIPv4StaticDNS1.Text))
@@ -1164,15 +1190,21 @@ namespace RecoveryUI
 
 		private void onAdaptorChange(object sender, EventArgs e)
 		{
-			_currentIndex = comboBoxIPv4Adaptor.SelectedIndex;
-			comboBoxIPv6Adaptor.SelectedIndex = _currentIndex;
+			int newIndex = ConfigIndexOf(comboBoxIPv4Adaptor.SelectedIndex);
+			if ((newIndex != _currentIndex) && (newIndex >= 0) && (_currentIndex >= 0))
+				PopulateConfFromUI();
+			_currentIndex = newIndex;
+			comboBoxIPv6Adaptor.SelectedIndex = comboBoxIPv4Adaptor.SelectedIndex;
 			PopulateUIFromConfig();
 		}
 
 		private void AdaptorIndexChangeIPv6(object sender, EventArgs e)
 		{
-			_currentIndex = comboBoxIPv6Adaptor.SelectedIndex;
-			comboBoxIPv4Adaptor.SelectedIndex = _currentIndex;
+			int newIndex = ConfigIndexOf(comboBoxIPv6Adaptor.SelectedIndex);
+			if ((newIndex != _currentIndex) && (newIndex >= 0) && (_currentIndex >= 0))
+				PopulateConfFromUI();
+			_currentIndex = newIndex;
+			comboBoxIPv4Adaptor.SelectedIndex = comboBoxIPv6Adaptor.SelectedIndex;
 			PopulateUIFromConfig();
 		}
 
