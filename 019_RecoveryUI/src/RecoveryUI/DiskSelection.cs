@@ -110,6 +110,8 @@ namespace RecoveryUI
 
 			CydaNia.LanraLio.DiskEncryptionStatus status =
 				CydaNia.LanraLio.DiskPropertyUtil.GetDiskStatusByDiskName(diskName, this.DisksEncryptionStatus);
+			if (status == null)
+				return String.Empty;
 
 			ulong gb = 0;
 			double gbDouble = 0;
@@ -245,7 +247,7 @@ namespace RecoveryUI
 
             if (IsDiskPageSelected())
             {
-                UpdateSpecificDiskStatus(diskIndex);
+                UpdateSpecificDiskStatus(comboBox_diskPage.SelectedIndex - FIRST_DISK_STATUS_INTEM_INDEX);
             }
             else
             {
