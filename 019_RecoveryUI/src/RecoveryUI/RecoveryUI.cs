@@ -71,7 +71,7 @@ namespace RecoveryUI
                 && serverComm.SystemInfoDS.Tables != null && serverComm.SystemInfoDS.Tables.Count > 0
                 && serverComm.SystemInfoDS.Tables[0].Rows != null && serverComm.SystemInfoDS.Tables[0].Rows.Count > 0)
             {
-                string user = (string)serverComm.SystemInfoDS.Tables[0].Rows[0]["LastUser"];
+                string user = serverComm.SystemInfoDS.Tables[0].Rows[0]["LastUser"] as string;
                 if (string.IsNullOrEmpty(user))
                 {
                     MATrace.WriteLine(MATrace.LogLevel.recoveryMedia, "[RecoveryUI] last userId = NULL");
