@@ -293,6 +293,13 @@ namespace EncryptionProcess
 		{
 			try
 			{
+				if (InvokeRequired)
+				{
+					MethodInvoker update = delegate() { UpdateDisk(diskUpdate); };
+					Invoke(update);
+					return;
+				}
+
 				// update disk caption
 				DiskDriveText.Text = diskUpdate.Caption;
 
