@@ -346,7 +346,7 @@ namespace NetworkControl
 
                 if (setting.IPv4DHCP)
                 {
-                    CallDHCP(eth);
+                    CallDHCP(eth, iDHCPTimeout);
                 }
 
                 // we need to handle the condition when a static IP is assigned instead of DHCP.
