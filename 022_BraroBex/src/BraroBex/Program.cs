@@ -575,7 +575,7 @@ namespace FDESetup
         {
             foreach (string argument in commandline)
             {
-                if (argument.ToLower().StartsWith("stopifinstalled=yes"))
+                if (argument.ToLower().TrimStart('/').StartsWith("stopifinstalled=yes"))
                 {
                     return true;
                 }
