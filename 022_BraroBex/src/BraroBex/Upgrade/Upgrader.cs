@@ -18,7 +18,7 @@ namespace FDESetup
         {
             string log = Path.Combine(Path.GetTempPath(), "FDEForBitlocker.uninstall.log");
             int exitCode = InstallActions.RunMsiexec("/norestart /qn /x " + ProductCode + " /l*v \"" + log + "\"");
-            if (exitCode == 0)
+            if (exitCode == 0 || exitCode == 3010)
             {
                 return (int)FDEForBitlocker.FDEExitCode.NoError;
             }
