@@ -383,7 +383,7 @@ namespace IxveNix.UpgradeClasses
 
             Emit.LogEvent("MSIEXEC exited with the exit code: " + process.ExitCode);
 
-            if (process.ExitCode == 0)
+            if (process.ExitCode == 0 || process.ExitCode == 3010)
             {
                 return new Status.Status(true);
             }
@@ -500,7 +500,7 @@ namespace IxveNix.UpgradeClasses
 
             Emit.LogEvent("MSIEXEC exited with the exit code: " + process.ExitCode);
 
-            if (process.ExitCode == 0)
+            if (process.ExitCode == 0 || process.ExitCode == 3010)
             {
                 return new Status.Status(true);
             }
