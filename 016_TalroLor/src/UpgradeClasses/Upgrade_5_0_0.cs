@@ -177,12 +177,14 @@ namespace IxveNix.UpgradeClasses
                 if (0 < Upgrade.NumberOfFDE6ExcludedDriveTrustDisk())
                 {
                     UI.Emit.LogEvent("NumberOfFDE6ExcludedDriveTrustDisk: at least 1 DriveTrustDisk is detected. Skip upgrade");
+                    StartService(ServiceName);
                     return new Status.Status(false, FDEExitCode.Upgrade_DriveTrustDiskIsNotSupportedInFDE6);
                 }
             }
             catch (Exception ex)
             {
                 UI.Emit.LogError("Check NumberOfFDE6ExcludedDriveTrustDisk encounter exception: " + ex.ToString());
+                StartService(ServiceName);
                 return new Status.Status(false, FDEExitCode.Upgrade_UnableToAccessDRSPInstall);
             }
 
@@ -282,6 +284,7 @@ namespace IxveNix.UpgradeClasses
                 catch (Exception e)
                 {
                     UI.Emit.LogError(e);
+                    StartService(ServiceName);
                     return new Status.Status(false, FDEExitCode.Upgrade_UnableToAccessDRSPInstall);
                 }
             }

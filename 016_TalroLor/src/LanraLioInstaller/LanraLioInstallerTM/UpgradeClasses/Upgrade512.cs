@@ -109,7 +109,7 @@ namespace IxveNix.UpgradeClasses
                 //"UpperFilters"=hex(7):4d,00,41,00,57,00,48,00,44,00,44,00,00,00,56,00,46,00,53,00,4b,00,00,00,00,00
                 string[] filterList = (string[])newKey.GetValue("UpperFilters");
                 int numFilterItems = filterList.Length;
-                string[] newFilterList = new String[numFilterItems];
+                string[] newFilterList = new String[numFilterItems + 1];
                 int Use = 1;
 
                 // Scan the original UpperFilter list and remove any MAWHDD entries.
@@ -123,6 +123,7 @@ namespace IxveNix.UpgradeClasses
 
                 // finally - add HDD item at the top of the list
                 newFilterList[0] = "MAWHDD"; 
+                Array.Resize(ref newFilterList, Use);
               
                 Emit.LogEvent(" newKey.SetValue");
 
@@ -230,6 +231,7 @@ namespace IxveNix.UpgradeClasses
                 if(0 < NumberOfFDE6ExcludedDriveTrustDisk())
                 {
                     Emit.LogEvent("NumberOfFDE6ExcludedDriveTrustDisk: at least 1 DriveTrustDisk is detected. Skip upgrade");
+                    StartService(ServiceName);
                     return new Status(false, FDEExitCode.Upgrade_DriveTrustDiskIsNotSupportedInFDE6);
                 }
 
@@ -237,6 +239,7 @@ namespace IxveNix.UpgradeClasses
             catch(Exception ex)
             {
                 Emit.LogError("Check NumberOfFDE6ExcludedDriveTrustDisk encounter exception: " + ex.ToString());
+                StartService(ServiceName);
                 return new Status(false, FDEExitCode.Upgrade_UnableToAccessDRSPInstall);
             }
 
@@ -337,6 +340,7 @@ namespace IxveNix.UpgradeClasses
                 catch (Exception ex)
                 {
                     Emit.LogError(ex);
+                    StartService(ServiceName);
                     return new Status(false, FDEExitCode.Upgrade_UnableToAccessDRSPInstall);
                 }
             }
