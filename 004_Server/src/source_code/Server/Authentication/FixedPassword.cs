@@ -123,6 +123,10 @@ namespace CydaNia.Authentication
 								userIdObj.UserDomain = responseUser.Domain;
 							}
 						}
+						else
+						{
+							return new AuthenticationStatus(false, AuthenticationStatus.AuthenticationStatusInfo.InvalidUsername);
+						}
 
 						// now finish server authentication
 						AuthenticationStatus status = new AuthenticationStatus(
