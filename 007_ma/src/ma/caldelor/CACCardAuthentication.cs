@@ -282,7 +282,7 @@ namespace CydaNia.Authentication
                                         return new PasscodeChangeStatus(false, PasscodeChangeStatus.PasscodeChangeStatusInfo.InvalidPasscodeEmpty);
                                     }
                                     updatedEncryptedDek = card.Encrypt(((EncryptionKey)authStatus.DEK).Key);
-                                    if (ServerComm.Connected)
+                                    if (updatedEncryptedDek != null && ServerComm.Connected)
                                     {
                                         bool updateSuccess;
                                         updateSuccess = UpdateServerPassword(authStatus.User.UserID, authStatus.Passcode, new X509Certificate2(card.GetKeyEnciphermentCert()), authStatus.Domain);
@@ -326,9 +326,9 @@ namespace CydaNia.Authentication
         {
             
             CaldeLor.CaldaVel card = new CaldaVel();
-            card.Open(card.SlotList[0]);
+            string name = (card.SlotList == null || card.SlotList.Count == 0) ? string.Empty : card.GetName(card.SlotList[0]);
             
-            return ChangePasscode(authenticationStatusObject, card.GetName(card.SlotList[0]), card.GetName(card.SlotList[0]), newPasscode == null ? string.Empty : newPasscode.ToString());
+            return ChangePasscode(authenticationStatusObject, name, name, newPasscode == null ? string.Empty : newPasscode.ToString());
         }
         #endregion Helper Functions
 
