@@ -49,10 +49,10 @@ namespace LanraLioLogin.WiFi
 				pinf.RedirectStandardOutput = true;
 				p.StartInfo = pinf;
 				p.Start();
+				System.Threading.Tasks.Task<string> error = p.StandardError.ReadToEndAsync ();
 				p.WaitForExit ();
 				string output = p.StandardOutput.ReadToEnd ();
-				string error = p.StandardError.ReadToEnd ();
-				string outputString = output + error;
+				string outputString = output + error.Result;
 				MATrace.WriteLine (MATrace.LogLevel.LL_DEBUG, "WiFi: Command: " + command + " " + arguments + " : Returned: " + outputString);
 				return outputString;
 			}
@@ -158,6 +158,7 @@ namespace LanraLioLogin.WiFi
 			pinf.RedirectStandardOutput = true;
 			p.StartInfo = pinf;
 			p.Start();
+			p.BeginErrorReadLine();
 			p.WaitForExit();
 			string results = p.StandardOutput.ReadToEnd ();
 			return results;

@@ -161,6 +161,7 @@ namespace NetworkControl
             p.StartInfo.UseShellExecute = false;
             p.StartInfo.RedirectStandardError = true;
             p.Start();
+            System.Threading.Tasks.Task<string> error = p.StandardError.ReadToEndAsync();
 
             if (0 != timeout)
             {
@@ -179,7 +180,7 @@ namespace NetworkControl
                 }
             }
 
-            string strRestfulResult = p.StandardError.ReadToEnd();
+            string strRestfulResult = error.Result;
 
             // Since we may block main service in this case, add an additional log file only for dhclient -6
             using (StreamWriter w = File.AppendText("/var/log/dhcpV6.log"))
@@ -207,6 +208,7 @@ namespace NetworkControl
             p.StartInfo.RedirectStandardError = true;
             p.StartInfo.UseShellExecute = false;
             p.Start();
+            System.Threading.Tasks.Task<string> error = p.StandardError.ReadToEndAsync();
 
             if (timeout == 0)
             {
@@ -221,7 +223,7 @@ namespace NetworkControl
                 }
             }
 
-            string strRestfulResult = p.StandardError.ReadToEnd();
+            string strRestfulResult = error.Result;
 
             // Since we may block main service in this case, add an additional log file only for dhclient -4
             using (StreamWriter w = File.AppendText("/var/log/dhcpV4.log"))
