@@ -252,6 +252,12 @@ namespace EncryptionProcess
 
 		public void OnlyShowDiskCaption(DiskEncryptionStatus diskUpdate)
 		{ 
+			if (InvokeRequired)
+			{
+				MethodInvoker update = delegate() { OnlyShowDiskCaption(diskUpdate); };
+				Invoke(update);
+				return;
+			}
 			label7.Text = GetDrivesString(diskUpdate);
 
 			if (diskUpdate.Encrypting == EncryptionStatus.Orphan)
@@ -623,6 +629,10 @@ namespace EncryptionProcess
 
 		private void UpdateChartPercentage(double encryptedPercentage)
 		{
+			if (double.IsNaN(encryptedPercentage))
+			{
+				encryptedPercentage = 0;
+			}
             String percentageStr = String.Empty;
             String encryptedToolTip = String.Empty;
             String UnencryptedToolTip = String.Empty;
