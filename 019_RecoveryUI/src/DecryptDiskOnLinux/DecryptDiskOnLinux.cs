@@ -622,7 +622,8 @@ namespace RecoveryUI
                 diskSelection.UpdateDetectedDisksList(DiskPropertyUtil.SetDiskPropertyByDiskID(disk.DiskID, diskSelection.DetectedDiskList, disk));
 
                 DiskEncryptionStatus diskStatus = DiskPropertyUtil.GetDiskStatusByDiskName(disk.DiskName, diskSelection.DisksEncryptionStatus);
-                diskStatus.Encrypting = EncryptionStatus.InstallAnyDecrypted;
+                if (diskStatus != null)
+                    diskStatus.Encrypting = EncryptionStatus.InstallAnyDecrypted;
             }
 
             MATrace.WriteLine(MATrace.LogLevel.Info, "[DecryptDiskOnLinux:RemoveDiskFromDiskTable] out");

@@ -909,7 +909,8 @@ namespace RecoveryUI
                         aDisk.ErrorCode = resultStatus.GetDiskList[i].Response;
                         DiskEncryptionStatus diskStatus = DiskPropertyUtil.GetDiskStatusByDiskName(aDisk.DiskName, diskSelection.DisksEncryptionStatus);
 
-                        aDisk.Caption = diskStatus.Caption;
+                        if (diskStatus != null)
+                            aDisk.Caption = diskStatus.Caption;
 
                         logger.Debug(string.Format("Disk {0} is allowed to the machine, start to set its' key to driver", aDisk.DiskName));
                         bool isSFSuccessfulProvisioned = false;
