@@ -209,7 +209,7 @@ namespace FDE.Tests
         }
 
         // The encrypt-device policy on, the service protects and encrypts C: (the WMI stand-in's volume) over the next
-        // status polls; off, it decrypts it.
+        // status polls; off, it decrypts it; on again with the TPM off, it leaves it.
         [Fact]
         public void ServiceEncryptsTheSystemVolumeByPolicyAndDecryptsItWhenThePolicyIsOff()
         {
@@ -232,6 +232,12 @@ namespace FDE.Tests
                     Assert.Equal(encrypt ? 100u : 0u, service.DisksStatus[0].EncryptionPercentage);
                     Assert.True(between);
                 }
+                // With the TPM off, C: is not protected, so it is not encrypted, and the sync still completes.
+                File.WriteAllText(Path.Combine(device.Folder, "device", "tpm"), "enabled=0\n");
+                device.Admin("set-policy", "Acme 19145 true TM_FDE_ENCRYPTDEVICE Boolean");
+                Assert.False(SyncFailed(service));
+                Thread.Sleep(2000);
+                Assert.Equal(ConversionStatus.FullyDecrypted, service.DisksStatus[0].Status);
             });
         }
 

@@ -41,6 +41,7 @@ namespace FDE.Tests
 
             Assert.True(new X9Dot9(desKey, challenge).IsAuthenticated(issued.Response));
             Assert.False(new X9Dot9(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, challenge).IsAuthenticated(issued.Response));
+            Assert.Equal("88888888", new X9Dot9(desKey, Encoding.ASCII.GetBytes("88888888")).DisplayChallenge);
         }
     }
 }

@@ -142,6 +142,10 @@ namespace FDE.Tests
                     _server.WaitForExit();
                 }
                 Process.Start("pkill", "-f " + Folder).WaitForExit();   // the service and the tray program the setup started
+                for (int i = 0; i < 100 && Runs(""); i++)
+                {
+                    Thread.Sleep(100);   // a stopped service still writes its scratch space back
+                }
                 Directory.Delete(Folder, true);
             }
         }
@@ -199,6 +203,7 @@ namespace FDE.Tests
 
                 Assert.Equal(0, machine.Setup(install + "S3cret!", out output));
                 Assert.Equal(LinuxExitCode(FDEExitCode.AlreadyInstalled), machine.Setup("stopifinstalled=yes", out output));
+                Assert.Equal(LinuxExitCode(FDEExitCode.AlreadyInstalled), machine.Setup("/stopifinstalled=yes", out output));
             }
         }
 

@@ -186,6 +186,7 @@ namespace FDE.Tests
 
             Assert.Equal((int)FDEExitCode.InvalidCommandLine, new Abstraction().Main(new string[] { "/host=127.0.0.1:1", "/username=admin" }));
             Assert.Equal((int)FDEExitCode.InvalidCommandLine, new Abstraction().Main(new string[] { "/host=127.0.0.1:1", "/enterprise=Acme", "/username=admin", "/password=x", "/nosuchswitch" }));
+            Assert.Equal((int)FDEExitCode.InvalidCommandLine, new Abstraction().Main(new string[] { "/host=127.0.0.1:1", "/enterprise=Acme", "/username=admin", "/password=x", "/encryption=AES-256" }));
         }
 
         // Job 20: the loader unpacks the setup and its files, runs it with the same arguments and returns its exit code.

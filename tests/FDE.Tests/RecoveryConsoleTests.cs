@@ -171,6 +171,10 @@ namespace FDE.Tests
                 Assert.False(Field<Panel>(menu, "panelMenu").Visible);
 
                 login.TextboxFixedPassword.Text = RecoveryConsoleFixture.Password;
+                // a letter typed on the focused sign-in button does not press it
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(Field<CydaNia.UI.CrossOS.button>(login, "buttonLogin"), new object[] { new KeyPressEventArgs('a') });
+                Assert.Null(RecoveryUI.RecoveryUI.authStatus);
                 fixedLogin.Invoke(menu, null);
                 Assert.Equal(RecoveryConsoleFixture.User, RecoveryUI.RecoveryUI.authStatus.User.UserID);
                 Assert.False(Field<Panel>(menu, "panelLogin").Visible);
