@@ -113,7 +113,7 @@ namespace PreInstallCheck
       _checks.Add(new Checks.FreeSpace());
       _checks.Add(new Checks.Memory());
       _checks.Add(new Checks.NumberOfPartitions());
-      _checks.Add(new Checks.PhysicalDriveBootablecs());
+      _checks.Add(new Checks.PhysicalDriveBootable());
       _checks.Add(new Checks.SCSI());
       _checks.Add(new Checks.SED());
       _checks.Add(new Checks.BitLocker());

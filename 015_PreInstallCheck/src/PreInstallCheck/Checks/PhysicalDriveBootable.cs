@@ -10,7 +10,7 @@ namespace PreInstallCheck.Checks
   /// <summary>
   /// Checks that physical drive is setup with boot partition.
   /// </summary>
-  public class PhysicalDriveBootablecs : Check
+  public class PhysicalDriveBootable : Check
   {
     private readonly string _name = Properties.Resource.PhysicalDriveBootablecs__name_PhysicalDrive_is_bootable;
     private readonly string _description = Properties.Resource.PhysicalDriveBootablecs__description_Checks_that_the_PhysicalDisk0_contains_the_boot_partition_;
