@@ -113,9 +113,9 @@ namespace FDE.Tests
             return server;
         }
 
-        // Jobs 18 and 19: a fresh install (pre-install checks, device registered, MSI and parts installed), its failures
+        // A fresh install (pre-install checks, device registered, MSI and parts installed), its failures
         // (a failed check, a wrong password), then the same setup again takes the upgrade path of the installed version,
-        // which stops the running service, as the custom action's uninstall does (job 21).
+        // which stops the running service, as the custom action's uninstall does.
         [Fact]
         public void InstallRegistersTheDevice_AndRunAgainUpgrades()
         {
@@ -151,7 +151,7 @@ namespace FDE.Tests
                     Assert.Equal(Code(FDEExitCode.AlreadyInstalled), machine.Run("TalroLor.exe", "/stopifinstalled=yes"));
 
                     // with DrAService running, the upgrade class of the installed version stops it (Upgrade_Preboot: the
-                    // restart it asks for starts the service again); job 21: the uninstall of the custom action stops it too
+                    // restart it asks for starts the service again); the uninstall of the custom action stops it too
                     string lockFile = Path.Combine(machine.Dir, "device/services/DrAService.lock");
                     services += machine.StartDrAService() + " ";
                     Assert.Equal(0, machine.Run("TalroLor.exe", "/quiet"));
@@ -189,7 +189,7 @@ namespace FDE.Tests
             Assert.Equal((int)FDEExitCode.InvalidCommandLine, new Abstraction().Main(new string[] { "/host=127.0.0.1:1", "/enterprise=Acme", "/username=admin", "/password=x", "/encryption=AES-256" }));
         }
 
-        // Job 20: the loader unpacks the setup and its files, runs it with the same arguments and returns its exit code.
+        // The loader unpacks the setup and its files, runs it with the same arguments and returns its exit code.
         [Fact]
         public void LoaderRunsTheSetupAndReturnsItsExitCode()
         {
@@ -198,7 +198,7 @@ namespace FDE.Tests
             Assert.Contains("Invalid command line", machine.Output);
         }
 
-        // Job 21: the custom actions under Mono's installutil. DummyCustomAction does nothing on install and uninstall;
+        // The custom actions under Mono's installutil. DummyCustomAction does nothing on install and uninstall;
         // LanraLio.Install refuses to uninstall while a disk is encrypted and uninstalls the preboot once it is decrypted.
         [Fact]
         public void CustomActionsUnderInstallUtil()

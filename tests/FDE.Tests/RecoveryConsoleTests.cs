@@ -133,7 +133,7 @@ namespace FDE.Tests
             return new FixedPassword(serverComm).AuthenticateUser(user, new TMSecureString(password));
         }
 
-        // Job 8: without the service the console reads the server data from the scratch space, and saves its
+        // Without the service the console reads the server data from the scratch space, and saves its
         // changes there on exit (Program.Main).
         [Fact]
         public void StartReadsTheScratchSpaceAndExitSavesIt()
@@ -150,7 +150,7 @@ namespace FDE.Tests
             Assert.Equal("example.test", new LanraLio.LanraLioScratchSpace().ServerData.OtherItems["SearchDomain"]);
         }
 
-        // Job 9: the sign-in panel of the main menu refuses a wrong password and lets the right one in; the menu is
+        // The sign-in panel of the main menu refuses a wrong password and lets the right one in; the menu is
         // offered only after it.
         [Fact]
         public void SignInRefusesAWrongPasswordAndOpensTheDiskPage()
@@ -183,7 +183,7 @@ namespace FDE.Tests
             }
         }
 
-        // Jobs 10 and 11: the disk page lists each disk with its status, and the handler MainMenu binds offers to
+        // The disk page lists each disk with its status, and the handler MainMenu binds offers to
         // provision a plain disk (and nothing for the device's own encrypted disk).
         [Fact]
         public void DiskPageShowsTheStatusesAndOffersToProvisionAPlainDisk()
@@ -228,7 +228,7 @@ namespace FDE.Tests
             }
         }
 
-        // Job 11: provisioning registers the plain disk with the server (ServerInstall.InstallDisks, as
+        // Provisioning registers the plain disk with the server (ServerInstall.InstallDisks, as
         // DecryptDiskOnWindows.ProvisionDisks calls it); the disk key comes back under the device's hashed DEK.
         [Fact]
         public void ProvisioningRegistersTheDiskAndItsKeyOpensWithTheHashedDeviceKey()
@@ -245,7 +245,7 @@ namespace FDE.Tests
             Assert.Equal(32, CydaNia.Cryptography.Cryptography.AesDecryptPadded(result.GetDiskList[0].DiskEncryptionKey, recoveryKey).Length);
         }
 
-        // Job 12: users added, changed and removed the way ManageUsers does it; the added user signs in.
+        // Users added, changed and removed the way ManageUsers does it; the added user signs in.
         [Fact]
         public void UsersAreAddedChangedAndRemovedAsManageUsersDoes()
         {
@@ -271,7 +271,7 @@ namespace FDE.Tests
             Assert.Single(serverComm.GetAllUsers());
         }
 
-        // Job 13: a value changed in the policy editor is what its Save hands over, and the editor shows it again.
+        // A value changed in the policy editor is what its Save hands over, and the editor shows it again.
         [Fact]
         public void PolicyChangedInTheEditorIsSavedAndReadBack()
         {
@@ -290,7 +290,7 @@ namespace FDE.Tests
             Assert.Equal(7, Find<NumericUpDown>(Find<RecoveryUI.PolicyInt>(reopened)).Value);
         }
 
-        // Job 14: the log page lists the events of the server data's event log, with their names.
+        // The log page lists the events of the server data's event log, with their names.
         [Fact]
         public void LogPageListsTheEventLog()
         {
@@ -308,7 +308,7 @@ namespace FDE.Tests
             Assert.Equal("High", last["Severity"]);
         }
 
-        // Job 15: network settings typed into the network page are what its Save hands over, and shown again; the
+        // Network settings typed into the network page are what its Save hands over, and shown again; the
         // adapter is this machine's first eth, as the ifconfig stand-in first on the console's PATH prints it.
         [Fact]
         public void NetworkSettingsAreSavedAndReloaded()
@@ -336,7 +336,7 @@ namespace FDE.Tests
             Assert.Equal("10.0.0.53", Find<TextBox>(reopened, "textBoxIPv4DHCPDns1").Text);
         }
 
-        // Job 16: a new server address is taken only when a policy server answers there (ChangeServer.TestNewAddress).
+        // A new server address is taken only when a policy server answers there (ChangeServer.TestNewAddress).
         [Fact]
         public void ChangeServerTakesOnlyAServerThatAnswers()
         {
@@ -351,7 +351,7 @@ namespace FDE.Tests
             Assert.Equal(server.ServerAddress, new Uri(new ServerCommunications(ApplicationIndex.Bitmap, serverComm.GetServerData, false).ServerAddress));
         }
 
-        // Job 17: the device moves to another enterprise with the credentials of a user of that enterprise only
+        // The device moves to another enterprise with the credentials of a user of that enterprise only
         // (ChangeEnterprise.DoChangeEnterprise); that user then signs in.
         [Fact]
         public void ChangeEnterpriseNeedsTheNewEnterprisesCredentials()
