@@ -336,11 +336,13 @@ namespace FDE.Tests
             Assert.Equal("10.0.0.53", Find<TextBox>(reopened, "textBoxIPv4DHCPDns1").Text);
         }
 
-        // A new server address is taken only when a policy server answers there (ChangeServer.TestNewAddress).
+        // A new server address is taken only when a policy server answers there (ChangeServer.TestNewAddress); an
+        // https address keeps its scheme.
         [Fact]
         public void ChangeServerTakesOnlyAServerThatAnswers()
         {
             ServerCommunications serverComm = _fixture.Session();
+            Assert.Equal("https://fde.example:8443/VELNENORService", CydaNia.Util.ServerAddressUtil.FixURL("https://fde.example:8443").AbsoluteUri);
             Uri dead = CydaNia.Util.ServerAddressUtil.FixURL("127.0.0.1:1");
             Assert.False(new CydaNia.VELNENORServer.VELNENORServer(dead, new Guid(serverComm.DeviceID), serverComm.DeviceName, serverComm.GetServerData.ApplicationIndex).IsServerAvailable());
 

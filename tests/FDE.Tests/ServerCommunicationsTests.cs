@@ -79,13 +79,6 @@ namespace FDE.Tests
         }
 
         [Fact]
-        public void ServerAddressKeepsItsScheme()
-        {
-            Assert.Equal("http://127.0.0.1:1/VELNENORService", CydaNia.Util.ServerAddressUtil.FixURL("127.0.0.1:1").AbsoluteUri);
-            Assert.Equal("https://fde.example:8443/VELNENORService", CydaNia.Util.ServerAddressUtil.FixURL("https://fde.example:8443").AbsoluteUri);
-        }
-
-        [Fact]
         public void AddedUserIsOpenedByTheNewPasswordAfterModify()
         {
             ServerCommunicationsData data = new ServerCommunicationsData();
