@@ -38,29 +38,7 @@ namespace CydaNia
 			RSAParameters RSAParameters = new RSAParameters();   
 			try
 			{
-				byte[] publicKeyInfo = Certificate.GetPublicKey();
-
-				int pos = 1;
-				ReadDerLength( publicKeyInfo, ref pos );
-				pos ++;
-				int lengthModulus = ReadDerLength( publicKeyInfo, ref pos );
-				if( publicKeyInfo[ pos ] == 0 )
-				{
-					pos ++;
-					lengthModulus --;
-				}
-				byte[] modulus = new byte[ lengthModulus ];
-    
-				Array.Copy( publicKeyInfo, pos, modulus, 0, lengthModulus );
-				pos += lengthModulus + 1;
-    
-				int lengthPublicExponent = ReadDerLength( publicKeyInfo, ref pos );
-				byte[] publicExponent = new byte[ lengthPublicExponent ];
-    
-				Array.Copy( publicKeyInfo, pos, publicExponent, 0, lengthPublicExponent );
-    
-				RSAParameters.Modulus           = modulus;
-				RSAParameters.Exponent          = publicExponent;
+				RSAParameters = ((RSACryptoServiceProvider) new X509Certificate2(Certificate).PublicKey.Key).ExportParameters(false);
 			}
 			catch(Exception)
 			{
@@ -68,20 +46,6 @@ namespace CydaNia
 			return RSAParameters;
 		}
 
-		private static int ReadDerLength(byte[] data, ref int pos)
-		{
-			int length = data[ pos ++ ];
-			if( length > 0x7F )
-			{
-				int count = length & 0x7F;
-				length = 0;
-				for( int i = 0; i < count; i ++ )
-				{
-					length = ( length << 8 ) | data[ pos ++ ];
-				}
-			}
-			return length;
-		}
 		#endregion
 	}
 }
