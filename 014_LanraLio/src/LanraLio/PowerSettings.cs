@@ -58,7 +58,7 @@ namespace LanraLio
         }
 
         /// <summary>
-        /// Gives back the standby that SavePowerSetting/DisableStandby took: imports the saved power scheme.
+        /// Gives back the standby that SavePowerSetting/DisableStandby took: imports the saved power scheme and makes it active.
         /// </summary>
         public static void DelSleepStopper()
         {
@@ -71,21 +71,24 @@ namespace LanraLio
                 }
                 if (File.Exists(savedScheme))
                 {
-                    string importedScheme = ImportPowerScheme(savedScheme);
-                    if (importedScheme != null)
+                    Match importedScheme = Regex.Match(RunPowerCfg("/import \"" + savedScheme + "\"") ?? string.Empty, @"[0-9a-fA-F]{8}-(?:[0-9a-fA-F]{4}-){3}[0-9a-fA-F]{12}");
+                    if (importedScheme.Success)
                     {
-                        RunPowerCfg("/setactive " + importedScheme);
+                        RunPowerCfg("/setactive " + importedScheme.Value);
                     }
                 }
                 key.DeleteValue(CydaNia.ProductInfo.VELNENOR_REG_SAVE_POWERSETTING_WHEN_INSTALL, false);
             }
         }
 
-        private static string ImportPowerScheme(string file)
+        /// <summary>
+        /// Runs powercfg; gives back what it printed, or null when it failed.
+        /// </summary>
+        private static string RunPowerCfg(string arguments)
         {
             ProcessStartInfo psi = new ProcessStartInfo();
             psi.FileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "powercfg.exe");
-            psi.Arguments = "/import \"" + file + "\"";
+            psi.Arguments = arguments;
             psi.UseShellExecute = false;
             psi.CreateNoWindow = true;
             psi.RedirectStandardOutput = true;
@@ -93,24 +96,8 @@ namespace LanraLio
             {
                 string output = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
-                CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.Info, "powercfg " + psi.Arguments + " returned " + p.ExitCode);
-                Match m = Regex.Match(output, @"[0-9a-fA-F]{8}-(?:[0-9a-fA-F]{4}-){3}[0-9a-fA-F]{12}");
-                return p.ExitCode == 0 && m.Success ? m.Value : null;
-            }
-        }
-
-        private static int RunPowerCfg(string arguments)
-        {
-            ProcessStartInfo psi = new ProcessStartInfo();
-            psi.FileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "powercfg.exe");
-            psi.Arguments = arguments;
-            psi.UseShellExecute = false;
-            psi.CreateNoWindow = true;
-            using (Process p = Process.Start(psi))
-            {
-                p.WaitForExit();
                 CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.Info, "powercfg " + arguments + " returned " + p.ExitCode);
-                return p.ExitCode;
+                return p.ExitCode == 0 ? output : null;
             }
         }
     }
