@@ -12,8 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace System.Management
 {
@@ -56,9 +54,7 @@ namespace System.Management
                     var state = ReadState(file);
                     uint status = Number(state, "status", FullyDecrypted);
                     bool protectors = state.ContainsKey("tpm") || state.ContainsKey("password");
-                    Guid id;
-                    using (MD5 md5 = MD5.Create())
-                        id = new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes((string)disk.Drive["SerialNumber"] + part.Partition["Index"])));
+                    Guid id = part.VolumeId;
                     var volume = new ManagementObject("Win32_EncryptableVolume")
                     {
                         ["ConversionStatus"] = status,

@@ -14,6 +14,8 @@ using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace System.Management
 {
@@ -63,7 +65,7 @@ namespace System.Management
                 case "win32_diskpartition": return Disks().SelectMany(d => d.Partitions).Select(p => p.Partition);
                 case "win32_logicaldisk": return Disks().SelectMany(d => d.Partitions).Where(p => p.Letter != null).Select(p => p.LogicalDisk);
                 case "win32_volume": return Disks().SelectMany(d => d.Partitions).Select(p => Instance("Win32_Volume", "DriveLetter", p.Letter,
-                    "DeviceID", string.Format(@"\\?\Volume{{{0}}}\", new Guid((int)(uint)p.Partition["DiskIndex"], (short)(uint)p.Partition["Index"], 0, new byte[8]))));
+                    "DeviceID", string.Format(@"\\?\Volume{0:B}\", p.VolumeId)));
                 case "cim_logicaldiskbasedonpartition": return Disks().SelectMany(d => d.Partitions).Where(p => p.Letter != null).Select(p => p.Link);
                 case "win32_operatingsystem": return new[] { OperatingSystem() };
                 case "win32_computersystem": return new[] { ComputerSystem() };
@@ -98,6 +100,7 @@ namespace System.Management
         {
             public string Letter;
             public ManagementObject Partition, LogicalDisk, Link;
+            public Guid VolumeId;
         }
 
         public static string DeviceFolder
@@ -164,6 +167,8 @@ namespace System.Management
                     }
                     part.Partition.Related = c => c.Equals("Win32_LogicalDisk", StringComparison.OrdinalIgnoreCase) && part.LogicalDisk != null ? new[] { part.LogicalDisk }
                         : c.Equals("Win32_DiskDrive", StringComparison.OrdinalIgnoreCase) ? new[] { disk.Drive } : Enumerable.Empty<ManagementObject>();
+                    using (MD5 md5 = MD5.Create())
+                        part.VolumeId = new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(f[2] + i)));
                     disk.Partitions.Add(part);
                     start += length;
                 }
