@@ -222,7 +222,7 @@ namespace CydaNia
 
 						errorStr = string.Empty;
 						RetrieveFileThread();
-						return errorStr.Length == 0;
+						return errorStr.Length == 0 || errorStr == "BlockNotFoundError";
 					}
 				}
 				catch (Exception ex)
@@ -423,6 +423,7 @@ namespace CydaNia
 					}
 					else
 					{
+						errorStr = MAClient.ErrorStr;
 						if (errorStr == "BlockNotFoundError")
 						{
 							if (UploadComplete != null)

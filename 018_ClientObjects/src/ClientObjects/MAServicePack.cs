@@ -257,7 +257,7 @@ namespace CydaNia
 								errorStr = string.Empty;
 								RetrieveFileThread();
 
-								return errorStr.Length == 0;
+								return errorStr.Length == 0 || errorStr == "BlockNotFoundError";
 							}
 
 
@@ -492,6 +492,7 @@ namespace CydaNia
 					{
 						// Exited loop. Notify parent
 						//
+						errorStr = MAClient.ErrorStr;
 						if(errorStr== "BlockNotFoundError")
 						{
 							if (UploadComplete!=null)
