@@ -397,9 +397,13 @@ namespace LanraLio
                     else if (aDisk.Type == CydaNia.LanraLio.DiskType.Hardware)
                     {
                         Int32 result = CheckHardwareSignature("/dev/" + aDiskProperty.DiskName);
-                        if (result == 1)
+                        if (result > 0)
                         {
                             aDiskProperty.ScratchSpace = CydaNia.LanraLio.DiskScratchSpace.Full;
+                            if (result == 2)
+                            {
+                                aDiskProperty.Role = CydaNia.LanraLio.DiskRole.System;
+                            }
                         }
                         else
                         {
