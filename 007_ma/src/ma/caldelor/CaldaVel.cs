@@ -275,7 +275,7 @@ namespace CaldeLor
             try {
                 string ret = String.Empty;
                 Open(slot);
-                ret = _caccard.GetLabel(slot);                    
+                ret = _caccard.GetManufacturerID(slot);                    
                 return ret;
             } catch (Exception ex) {
                 MATrace.WriteLine(MATrace.LogLevel.SmartCardModule, String.Format("GetManufacturerID: Exception: {0}", ex));
