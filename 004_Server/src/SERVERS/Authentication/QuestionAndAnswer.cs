@@ -43,7 +43,8 @@ namespace CydaNia.Authentication
         /// <returns>AuthenticationStatus object</returns>
         public AuthenticationStatus AuthenticateUser(string username, string answer, string domain)
         {
-            return AuthenticateUser(username, new string[] { answer } );
+            UserIdentity userIdObj = User.SplitUserIdDomain(username);
+            return AuthenticateUser(userIdObj.UserDomain.Length == 0 ? UserIdentity.ToString(userIdObj.UserId, domain) : username, new string[] { answer } );
         }
 
         /// <summary>

@@ -15,6 +15,8 @@ namespace CydaNia.Authentication
         public AuthenticationStatus AuthenticateUserWithNextPassCode(string username, TMSecureString passcode, string domain) 
         {
             UserIdentity userIdObj = CydaNia.Credentials.User.SplitUserIdDomain(username);
+            if (userIdObj.UserDomain.Length == 0)
+                userIdObj = new UserIdentity(userIdObj.UserId, domain);
             return AuthenticateUser(userIdObj , passcode, true);            
         }
 

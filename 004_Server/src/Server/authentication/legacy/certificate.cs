@@ -16,6 +16,8 @@ namespace CydaNia.Authentication
 		public AuthenticationStatus AuthenticateUser(string username, TMSecureString passcode, X509Certificate2 cert, string domain)
 		{
             global::LanraLio.UserIdentity userIdObj = Credentials.User.SplitUserIdDomain(username);
+            if (userIdObj.UserDomain.Length == 0)
+                userIdObj = new global::LanraLio.UserIdentity(userIdObj.UserId, domain);
 
             if (cert == null)
             {
