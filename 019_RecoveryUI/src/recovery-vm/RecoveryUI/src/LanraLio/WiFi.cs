@@ -534,7 +534,7 @@ namespace LanraLioLogin.WiFi
 
             string newNetwork =
                 "\nnetwork={\n" +
-                string.Format("\tssid=\"{0}\"", _ei.ssid) +
+                string.Format("\tssid={0}", Hex(_ei.ssid)) +
                 "\n\tscan_ssid=1" +
                 "\n\tkey_mgmt=NONE" +
                 "\n\twep_tx_keyidx=0\n" +
@@ -558,7 +558,7 @@ namespace LanraLioLogin.WiFi
             {
                 string newNetwork =
                  "\nnetwork={\n" +
-                 string.Format("\tssid=\"{0}\"", _ei.ssid) +
+                 string.Format("\tssid={0}", Hex(_ei.ssid)) +
                  "\n\tscan_ssid=1" +
                  "\n\tkey_mgmt=NONE" +
                  "\n\tpriority=" + priority.ToString(System.Globalization.CultureInfo.InvariantCulture) +
@@ -579,11 +579,11 @@ namespace LanraLioLogin.WiFi
                 Console.WriteLine("WriteWPA_Enterprise: Called");
                 string newNetwork =
                     "\nnetwork={\n" +
-                        string.Format("\tssid=\"{0}\"", _ei.ssid) +
+                        string.Format("\tssid={0}", Hex(_ei.ssid)) +
                         "\n\tscan_ssid=1" +
                         "\n\tkey_mgmt=WPA-EAP\n" +
-                        string.Format("\tidentity=\"{0}\"", _ei.username) + "\n" +
-                        string.Format("\tpassword=\"{0}\"", _ei.password) + "\n" +
+                        string.Format("\tidentity={0}", Hex(_ei.username)) + "\n" +
+                        string.Format("\tpassword={0}", Hex(_ei.password)) + "\n" +
                         "\tphase1=\"peaplabel=0\"\n" +
                         "\tphase2=\"auth=MSCHAPV2\"\n" +
                         "\tpriority=" + priority.ToString(System.Globalization.CultureInfo.InvariantCulture) +
@@ -597,6 +597,12 @@ namespace LanraLioLogin.WiFi
                 Console.WriteLine(e.ToString());
                 CydaNia.MATrace.WriteLine(CydaNia.MATrace.LogLevel.LL_DEBUG, e.ToString());
             }
+        }
+
+        // A string value of the supplicant's configuration, written in hex so that no character of it ends the value
+        private static string Hex(string value)
+        {
+            return BitConverter.ToString(Encoding.UTF8.GetBytes(value)).Replace("-", string.Empty);
         }
 
         private void AppendConfig(string newNetwork)
@@ -639,7 +645,7 @@ namespace LanraLioLogin.WiFi
 
             string newNetwork =
                 "\nnetwork={\n" +
-                string.Format("\tssid=\"{0}\"", _ei.ssid) +
+                string.Format("\tssid={0}", Hex(_ei.ssid)) +
                 "\n\tscan_ssid=1" +
                 "\n\tkey_mgmt=WPA-PSK" +
                 "\n\tpairwise=CCMP TKIP" +
