@@ -41,7 +41,8 @@ namespace CydaNia.Disk
         /// <summary>
         /// Asks the server at serverAddress for the disks. With bNewDisks the disks go with their keys (new to the
         /// server); without, the server hands over the keys it keeps for them. The disks it grants (Response 0, with a
-        /// key) are kept in scData; their keys are encrypted with key when one is given.
+        /// key) are kept in scData as the server sends them; the copies handed back have their keys encrypted with key when
+        /// one is given.
         /// </summary>
         public RequestDiskStatus RequestDisks(string serverAddress, AesKey key, ServerCommunicationsData scData, List<DiskIdentity> disks, bool bNewDisks)
         {
