@@ -44,7 +44,9 @@ namespace CydaNia.Authentication
         public AuthenticationStatus AuthenticateUser(string username, string answer, string domain)
         {
             UserIdentity userIdObj = User.SplitUserIdDomain(username);
-            return AuthenticateUser(userIdObj.UserDomain.Length == 0 ? UserIdentity.ToString(userIdObj.UserId, domain) : username, new string[] { answer } );
+            if (userIdObj.UserDomain.Length == 0)
+                userIdObj = new UserIdentity(userIdObj.UserId, domain);
+            return AuthenticateUser(userIdObj.ToString(), new string[] { answer } );
         }
 
         /// <summary>
